@@ -1,0 +1,165 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Waits spawnDelay, then each tick lets decorators modify, spawns if allowed, and waits Interval.
+/// Subclasses supply the hooks.
+/// </summary>
+public abstract class AbstractZombieSpawner : MonoBehaviour, ISpawner {
+	public float spawnInterval;
+	public float spawnDelay;
+	public float spawnVariance;
+
+	// VFXs
+	public Transform zapSource;
+	public GameObject zapEffect;
+	public AudioClip[] zapSounds;
+	public float zapSize;
+	public AudioClip[] dirtSounds;
+	public AudioClip[] spawnSound;
+	
+	public int minZombies;
+	public int maxZombies;
+
+	private SpawnDecorator[] _sd;
+	private Pausable _p;
+	protected bool preventSpawn;
+
+	private bool isZapFree;
+	// accessors
+
+	public float elapsedTime {get; protected set;}
+	public float delta {get; protected set;}
+
+	protected SpawnDecorator[] sd {
+		get {
+			if(_sd == null) _sd = GetComponents<SpawnDecorator>();
+			return _sd;
+		}
+	}
+
+	protected Pausable p {
+		get {
+			if(_p == null) _p = GetComponent<Pausable>();
+			return _p;
+		}
+	}
+
+	void Awake() {
+		OnAwake();
+	}
+
+	void Start() {
+		OnStart();
+		isZapFree = true;
+	}
+
+	void LateUpdate() {
+		// Reset every frame so zap and dirt sounds play at most once per frame, however many
+		// zombies spawn together.
+		isZapFree = true;
+	}
+
+	protected void GenerateZap(GameObject o) {
+		if(zapSounds != null && zapSounds.Length > 0) {
+			if(isZapFree) {
+				zapSounds.PlayOneShot();
+				dirtSounds.PlayOneShot();
+				isZapFree = false;
+			}
+		} 
+
+		Vector3 sourcePos = zapSource.position;
+		Vector3 targetPos = o.transform.position;
+		// Converting to Vector2 drops z, so angle and length are measured in the XY plane.
+		Vector2 direction = targetPos-sourcePos;
+
+		GameObject effect = zapEffect.Spawn(sourcePos);
+		float zAngle = Mathf.Atan2(direction.y, direction.x)*Mathf.Rad2Deg;
+		effect.transform.Rotate(0, 0, zAngle);
+		float xScale = direction.magnitude;
+		
+		// Stretches the effect along x to reach the target; zapSize is its unscaled length.
+		// Example: distance 6 with zapSize 2 gives x scale 3.
+		effect.transform.localScale = new Vector3(xScale/zapSize, 1f, 1f);
+	}
+
+
+	/// <summary>
+	/// Once the count reaches maxZombies, spawning stops until it falls below minZombies. Between
+	/// the two, the last decision holds.
+	/// </summary>
+	protected virtual bool IsValidToSpawn {
+		get {
+			var zlist = Zombie.zombies;
+			if(zlist.Count >= maxZombies) {
+				preventSpawn = true;
+			} else if(zlist.Count < minZombies) {
+				preventSpawn = false;
+			} 
+
+			return !preventSpawn;
+		}
+	}
+
+	protected virtual float Interval {
+		get { return spawnInterval; }
+	}
+
+	IEnumerator SpawnCo() {
+		// Prefers the attached Pausable's wait over the plain one.
+		if(p) yield return StartCoroutine(p.WaitForSeconds(spawnDelay));
+		else yield return new WaitForSeconds(spawnDelay);
+
+		while(true) {
+			// Decorators see the previous tick's delta; on the first pass after Reset it is 0.
+			foreach(SpawnDecorator s in sd) {
+				s.Modify(this);
+			}
+
+			if(IsValidToSpawn) Spawn();
+			delta = Interval;
+
+			if(p) yield return StartCoroutine(p.WaitForSeconds(delta));
+			else yield return new WaitForSeconds(delta);
+			
+
+			elapsedTime += delta;
+
+			OnUpdate();
+		}
+	}
+
+	#region abstract methods
+	protected abstract void OnAwake();
+	protected abstract void OnStart();
+	protected abstract void OnUpdate();
+	protected abstract void Spawn();
+	#endregion
+
+	#region public functions
+	public virtual void StartSpawn() {
+		foreach(SpawnDecorator s in sd) {
+			s.StartSpawn(this);
+		}
+		// Started by name so StopSpawn can stop it by the same name.
+		StartCoroutine("SpawnCo");
+	}
+
+	public virtual	void StopSpawn() {
+		StopCoroutine("SpawnCo");
+		foreach(SpawnDecorator s in sd) {
+			s.StopSpawn();
+		}
+	}
+
+	public virtual void Reset() {
+		elapsedTime = 0f;
+		delta = 0f;
+
+		foreach(SpawnDecorator s in sd) {
+			s.Reset(this);
+		}
+	}
+	#endregion
+}

@@ -1,0 +1,77 @@
+using UnityEngine;
+
+/// <summary>
+/// Revives the owner when a hit brings its health to zero, then waits cooldown seconds before it
+/// can revive again.
+/// </summary>
+public class AutoReviver : MonoBehaviour {
+
+	public float cooldown;
+	public float healthScale;
+	public GameObject effect;
+
+	private DefaultBehavior behavior;
+	private bool isReady;
+	private float timer;
+
+	void Start() {
+		behavior = GetComponent<DefaultBehavior>();
+		isReady = true;
+		timer = 0;
+	}
+
+	void Update() {
+		if (!isReady) {
+			if (timer > 0) {
+				timer -= Time.deltaTime;
+			} else {
+				isReady = true;
+			}
+		}
+	}
+	
+	void OnHit() {
+		// This runs on a hit. Revival happens only if health is already zero or below and the
+		// cooldown has ended.
+		if (behavior.target.CurrentHealth <= 0 && isReady) {
+			Revive();
+		}
+	}
+
+	void Revive() {
+		Revivable revivable;
+		foreach (var component in GetComponentsInChildren(typeof(Revivable))) {
+			revivable = (Revivable) component;
+			revivable.Revive();
+		}
+
+		// healthScale is passed to UpdateHealth to set the health after revival.
+		behavior.target.UpdateHealth(healthScale);
+
+		if (effect != null) {
+			GameObject temp = effect.Spawn(effect.transform.position, effect.transform.rotation);
+			Vector3 pos = temp.transform.position;
+			// The effect keeps its prefab height and rotation and only follows the character on x.
+			pos.x = behavior.GetPosition().x;
+			temp.transform.position = pos;
+		}
+
+		// Revival knocks back every target within 3 units, throwing it away from the reviver.
+		Collider2D[] hits = Physics2D.OverlapCircleAll(behavior.GetPosition(), 3, behavior.targetFilter.value);
+		DefaultBehavior temp2;
+		Vector2 vect;
+
+		foreach (Collider2D hit in hits) {
+			temp2 = hit.GetComponent<DefaultBehavior>();
+			if (temp2 != null) {
+				// Mathf.Sign returns 1 for 0, so a target directly overhead is thrown to the
+				// right.
+				vect = new Vector2(60 * Mathf.Sign(temp2.GetPosition().x - behavior.GetPosition().x), 5);
+				temp2.motion.ForceThrow(vect);
+			}
+		}
+
+		isReady = false;
+		timer = cooldown;
+	}
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class Invulnerable : Buff {
+
+	public GameObject effect;
+	public GameObject afterEffect;
+	private GameObject o;
+
+	/// <summary>
+	/// When a second Invulnerable is added, the new copy destroys itself and the existing one takes
+	/// the longer duration and restarts its timer.
+	/// </summary>
+	void Awake() {
+		Invulnerable[] buffs = GetComponents<Invulnerable>();
+		if (buffs.Length > 1) {
+			foreach (Invulnerable temp in buffs) {
+				if (temp == this) {
+					Destroy(temp);
+					continue;
+				}
+				temp.duration = Mathf.Max(duration, temp.duration);
+				temp.Reset();
+			}
+		}
+	}
+
+	protected override void ApplyOnStart() {
+		if (effect) {
+			// The effect is parented to this object so it follows the character.
+			o = effect.Spawn(transform.position);
+			o.transform.parent = transform;
+		}
+	}
+
+	public override void Dispose() {
+		if (o != null) o.Recycle();
+		if (afterEffect) {
+			afterEffect.Spawn(transform.position);
+		}
+		base.Dispose();
+	}
+}
