@@ -451,7 +451,7 @@ public class BlessingManager : MonoBehaviour {
 	public bool UseZeus() {
 		if (GameController.Instance == null) return false;
 		if (!GameController.Instance.isPausable) return false;
-		if (GameController.Instance.state != GameState.Running) return false;
+		if (GameController.Instance.state != GameController.GameState.Run) return false;
 		if (GameController.Instance.player == null) return false;
 		
 		var player = GameController.Instance.player.GetComponent<PlayerBehavior>();
@@ -492,7 +492,7 @@ public class BlessingManager : MonoBehaviour {
 	public bool UsePoseidon() {
 		if (GameController.Instance == null) return false;
 		if (!GameController.Instance.isPausable) return false;
-		if (GameController.Instance.state != GameState.Running) return false;
+		if (GameController.Instance.state != GameController.GameState.Run) return false;
 		if (GameController.Instance.player == null) return false;
 		
 		var player = GameController.Instance.player.GetComponent<PlayerBehavior>();

@@ -21,7 +21,7 @@ public class BuffOnSpecificTime : IItemFunctionEquip, IItemFunctionUnequip, IEqu
 
         // The modifiers for the current phase are applied straight away, since the listener only
         // fires on a later change.
-        if (DayTimeController.Instance.State == DayTimeController.DayTimeState.Day)
+        if (DayTimeController.Instance.State == DayTimeController.DayState.Day)
             ApplyDayModifier(0);
         else
             ApplyNightModifier(0);

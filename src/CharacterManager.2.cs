@@ -10,7 +10,7 @@ using Exception = System.Exception;
 /// <summary>
 /// Lazily loaded character data keyed by id, with skin queries running against the same table.
 /// </summary>
-public static class CharacterManager{
+public static partial class CharacterManager{
 	public static Dictionary<int, PlayerCharacter> characters;
 
 	static PlayerCharacter GetCharacterData(Dictionary<string, object> data)
@@ -20,7 +20,7 @@ public static class CharacterManager{
 		playerCharacter.name = Localization.Get((string)data["name"]);
 		playerCharacter.maxHealth = (int)data["max_health"];
 		playerCharacter.movementRatio = (float)data["movement_ratio"];
-		playerCharacter.defaultWeapon = ResourceManager.Load<BasicGun>((string)data["default_weapon"]);
+		playerCharacter.defaultWeapon = ResourceManager.Load<BasicWeapon>((string)data["default_weapon"]);
 		playerCharacter.better = (int)data["better_char"];
 		playerCharacter.worse = (int)data["worse_char"];
 		playerCharacter.stat.atk = Convert.ToInt32(data["atk"]);
@@ -45,14 +45,6 @@ public static class CharacterManager{
 			characters.Add(pc.id, pc);
 		}
 	}
-	public static PlayerCharacter GetCharacter(int id)
-	{
-		if (characters == null) {
-			GetCharacters();
-		}
-		// An unknown id throws KeyNotFoundException.
-		return characters[id];
-	}
 	public static PlayerCharacter GetCharacter(string hash)
 	{
 		if (characters == null) {
@@ -69,17 +61,6 @@ public static class CharacterManager{
 			}
 		}
 		return null;
-	}
-	public static List<PlayerCharacter> GetAllCharacters()
-	{
-		if (characters == null) {
-			GetCharacters();
-		}	
-		List<PlayerCharacter> result = new List<PlayerCharacter>();
-		foreach (var pc in characters.Values) {
-			result.Add(pc);
-		}
-		return result;
 	}
 	public static List<string> GetAllPedias()
 	{

@@ -8,7 +8,7 @@ using Fentaza.Framework;
 /// Static facade over the hero roster: database lookups, gem purchases, level and experience, and
 /// stamina that refills one point per regen period.
 /// </summary>
-public static class CharacterManager {
+public static partial class CharacterManager {
   
   /// <summary>
   /// Seconds needed to regain one stamina point; the countdown and the refill math both use this
@@ -697,7 +697,7 @@ public static class CharacterManager {
   public static Promotion GetPromotion(this PlayerCharacter pc) {
     var backendService = ApplicationController.Instance.GetBackendService();
     foreach (Promotion promo in backendService.GetPromotions()) {
-      if (promo.type == Promotion.PromoType.CharDiscount && promo.isValid && promo.targetId == pc.id) {
+      if (promo.type == Promotion.PromoType.CharacterDiscount && promo.isValid && promo.targetId == pc.id) {
         return promo;
       }
     }

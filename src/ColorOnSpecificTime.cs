@@ -9,7 +9,7 @@ public class ColorOnSpecificTime : MonoBehaviour {
   /// fade to the new colour.
   /// </summary>
   void Start() {
-    if (DayTimeController.Instance.State == DayTimeController.DayTimeState.Day) {
+    if (DayTimeController.Instance.State == DayTimeController.DayState.Day) {
       OnDay(0f);
     } else {
       OnNight(0f);

@@ -31,7 +31,7 @@ public class NightRage : MonoBehaviour {
     void Start() {
         // Applies the current phase straight away, because the listeners only fire on later
         // changes.
-        if(DayTimeController.Instance.State == DayTimeController.State.Day) {
+        if(DayTimeController.Instance.State == DayTimeController.DayState.Day) {
             OnDay(0);
         }
         else {

@@ -25,6 +25,24 @@ public class PlayerCharacter
 	public float growthTime;
 	public float addTime;
 
+	// Read by CharacterManager.2's table-wide loader.
+	public int maxHealth;
+	public float movementRatio;
+	public BasicWeapon defaultWeapon;
+	public int better;
+	public int worse;
+	public BaseStat stat = new BaseStat();
+	public string description;
+	public string skillDescription;
+
+	public class BaseStat
+	{
+		public int atk, block, mtn, act;
+		public float criRate, eff;
+	}
+
+	public PlayerCharacter() { }
+
 	public PlayerCharacter(Dictionary<string, object> data)
 	{
 		id = (int)data["id"];

@@ -132,7 +132,7 @@ public class PowerSkill : BaseBehavior {
 	public bool Use() {
 		// Refused unless gameplay is running and pausing is allowed, so two skills can never
 		// overlap.
-		if(GameController.Instance==null || !GameController.Instance.isPausable || GameController.Instance.state != GameController.State.Play)
+		if(GameController.Instance==null || !GameController.Instance.isPausable || GameController.Instance.state != GameController.GameState.Run)
 			return false;
 		
 		// Casting is only allowed on the ground and when the cooldown has finished.

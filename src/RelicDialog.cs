@@ -167,13 +167,13 @@ public class RelicDialog : BaseMenu {
 			yield return null;
 			// One button per frame spreads spawning across frames so a large inventory does not
 			// stall a single frame.
-			foreach (RelicInventorySlot slot in PlayerDataManager.Instance.playerData.relics) {
+			foreach (RelicInventorySlot slot in PlayerDataManager.Instance.GetAllRelicSlot()) {
 				CreateSelectButton(slot);
 				yield return null;
 			}
 			
 			foreach (var btn in btnMap.Values) {
-				if (RelicManager.Retrieve(slotMap[btn].inventoryId) != null) {
+				if (PlayerDataManager.Instance.GetRelicSlot(slotMap[btn].inventoryId) != null) {
 					NGUITools.SetActive(btn.gameObject, btn == null? false : btn.value);
 				}
 			}

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Fentaza.Framework.FentazaSDK;
+using static Fentaza.Framework.FentazaSDK;
 using UnityEngine;
 
 /// <summary>

@@ -37,7 +37,7 @@ public class TimedAttackMode : BasicGame {
 		}
 	}
 
-	protected virtual void OnDead(){
+	protected override void OnDead(){
 		Win();
 	}
 
