@@ -1,0 +1,147 @@
+// Stand-in for NGUI: layout (UIGrid, UITable, UIScrollView, UICenterOnChild, UICenterOnClick) (see README.md).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIGrid : MonoBehaviour {
+	public enum Arrangement { Horizontal, Vertical }
+	public enum Sorting { None, Alphabetic }
+	public delegate void OnReposition();
+
+	public Arrangement arrangement;
+	public Sorting sorting;
+	public int maxPerLine;
+	public float cellWidth = 200f, cellHeight = 200f;
+	public bool hideInactive = true, repositionNow;
+	public OnReposition onReposition;
+
+	public List<Transform> GetChildList() {
+		List<Transform> l = new List<Transform>();
+		for (int i = 0; i < transform.childCount; i++) {
+			Transform t = transform.GetChild(i);
+			if (!hideInactive || t.gameObject.activeSelf) l.Add(t);
+		}
+		if (sorting == Sorting.Alphabetic) l.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+		return l;
+	}
+
+	void Start() { Reposition(); }
+	void Update() { if (repositionNow) Reposition(); }
+
+	public void Reposition() {
+		repositionNow = false;
+		int x = 0, y = 0;
+		foreach (Transform t in GetChildList()) {
+			float z = t.localPosition.z;
+			t.localPosition = arrangement == Arrangement.Horizontal
+				? new Vector3(cellWidth * x, -cellHeight * y, z) : new Vector3(cellWidth * y, -cellHeight * x, z);
+			if (++x >= maxPerLine && maxPerLine > 0) { x = 0; y++; }
+		}
+		if (onReposition != null) onReposition();
+	}
+}
+
+// Rows of `columns` cells sized by each child's UIWidget, cells padded on every side.
+public class UITable : MonoBehaviour {
+	public enum Sorting { None, Alphabetic }
+	public Sorting sorting;
+	public int columns;
+	public Vector2 padding;
+	public bool hideInactive = true, repositionNow;
+
+	void Start() { Reposition(); }
+	void Update() { if (repositionNow) Reposition(); }
+
+	public void Reposition() {
+		repositionNow = false;
+		List<Transform> l = new List<Transform>();
+		for (int i = 0; i < transform.childCount; i++)
+			if (!hideInactive || transform.GetChild(i).gameObject.activeSelf) l.Add(transform.GetChild(i));
+		if (sorting == Sorting.Alphabetic) l.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+		int cols = columns > 0 ? columns : Math.Max(1, l.Count);
+		float[] cw = new float[cols], rh = new float[(l.Count + cols - 1) / cols];
+		for (int i = 0; i < l.Count; i++) {
+			UIWidget w = l[i].GetComponent<UIWidget>();
+			if (w == null) continue;
+			cw[i % cols] = Mathf.Max(cw[i % cols], w.width);
+			rh[i / cols] = Mathf.Max(rh[i / cols], w.height);
+		}
+		float y = 0f;
+		for (int r = 0; r < rh.Length; y += rh[r++] + 2f * padding.y) {
+			float x = 0f;
+			for (int c = 0; c < cols && r * cols + c < l.Count; x += cw[c++] + 2f * padding.x) {
+				Transform t = l[r * cols + c];
+				t.localPosition = new Vector3(x + padding.x + cw[c] / 2f, -(y + padding.y + rh[r] / 2f), t.localPosition.z);
+			}
+		}
+	}
+}
+
+// The view's centre is where the scroll view first stood; dragging moves the scroll view.
+public class UIScrollView : MonoBehaviour {
+	public enum Movement { Horizontal, Vertical, Unrestricted }
+	public Movement movement;
+	Vector3 mStart;
+	bool mInit;
+
+	public Vector3 restPosition {
+		get { if (!mInit) { mInit = true; mStart = transform.localPosition; } return mStart; }
+	}
+
+	public void ResetPosition() { transform.localPosition = restPosition; }
+
+	public void MoveRelative(Vector3 relative) {
+		_ = restPosition;
+		if (movement == Movement.Horizontal) relative.y = 0f;
+		if (movement == Movement.Vertical) relative.x = 0f;
+		relative.z = 0f;
+		transform.localPosition += relative;
+	}
+}
+
+public class UICenterOnChild : MonoBehaviour {
+	public delegate void OnCenterCallback(GameObject centeredObject);
+	public OnCenterCallback onCenter;
+	GameObject mCentered;
+
+	public GameObject centeredObject { get { return mCentered; } }
+
+	void Start() { Recenter(); }
+
+	UIScrollView View { get { return NGUITools.FindInParents<UIScrollView>(gameObject); } }
+
+	// A point in the scroll view's parent space (world space without a scroll view).
+	Vector3 Local(UIScrollView sv, Transform t) {
+		Transform s = sv != null ? sv.transform.parent : null;
+		return s != null ? s.InverseTransformPoint(t.position) : t.position;
+	}
+
+	public void Recenter() {
+		UIScrollView sv = View;
+		Vector3 c = sv != null ? sv.restPosition : transform.position;
+		Transform best = null;
+		float min = float.MaxValue;
+		for (int i = 0; i < transform.childCount; i++) {
+			Transform t = transform.GetChild(i);
+			float d = (Local(sv, t) - c).sqrMagnitude;
+			if (t.gameObject.activeInHierarchy && d < min) { min = d; best = t; }
+		}
+		if (best != null) CenterOn(best);
+	}
+
+	public void CenterOn(Transform target) {
+		UIScrollView sv = View;
+		if (sv != null) sv.MoveRelative(sv.restPosition - Local(sv, target));
+		mCentered = target.gameObject;
+		if (onCenter != null) onCenter(mCentered);
+	}
+}
+
+public class UICenterOnClick : MonoBehaviour {
+	void OnClick() { ReCenter(); }
+
+	public void ReCenter() {
+		UICenterOnChild c = NGUITools.FindInParents<UICenterOnChild>(gameObject);
+		if (c != null && c.enabled) c.CenterOn(transform);
+	}
+}

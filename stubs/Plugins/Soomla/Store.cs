@@ -1,0 +1,93 @@
+// Stand-in for Soomla store: SoomlaStore, StoreInfo, StoreInventory, StoreEvents, IStoreAssets (see README.md). No network: answers locally; a market purchase answers unpaid unless a test sets SoomlaStore.TestMarketPaysNext.
+using System;
+using System.Collections.Generic;
+
+namespace Soomla.Store
+{
+	public interface IStoreAssets
+	{
+		int GetVersion();
+		VirtualCurrency[] GetCurrencies();
+		VirtualGood[] GetGoods();
+		VirtualCurrencyPack[] GetCurrencyPacks();
+		VirtualCategory[] GetCategories();
+	}
+
+	public static class StoreEvents
+	{
+		public static Action OnSoomlaStoreInitialized = delegate { };
+		public static Action<PurchasableVirtualItem> OnMarketPurchaseStarted = delegate { };
+		public static Action<PurchasableVirtualItem> OnMarketPurchaseCancelled = delegate { };
+		public static Action<PurchasableVirtualItem, string, Dictionary<string, string>> OnMarketPurchase = delegate { };
+		public static Action<PurchasableVirtualItem, string> OnItemPurchased = delegate { };
+		public static Action<string> OnUnexpectedErrorInStore = delegate { };
+		public static Action<bool> OnRestoreTransactionsFinished = delegate { };
+		public static Action<VirtualCurrency, int, int> OnCurrencyBalanceChanged = delegate { };
+		public static Action<VirtualGood, int, int> OnGoodBalanceChanged = delegate { };
+	}
+
+	public static class StoreInfo
+	{
+		static readonly Dictionary<string, VirtualItem> items = new Dictionary<string, VirtualItem>();
+		static readonly Dictionary<string, PurchasableVirtualItem> byProduct = new Dictionary<string, PurchasableVirtualItem>();
+
+		internal static void SetStoreAssets(IStoreAssets assets)
+		{
+			items.Clear();
+			byProduct.Clear();
+			var all = new List<VirtualItem>(assets.GetCurrencies());
+			all.AddRange(assets.GetCurrencyPacks());
+			all.AddRange(assets.GetGoods());
+			foreach (VirtualItem vi in all)
+			{
+				items[vi.ItemId] = vi;
+				var pwm = (vi as PurchasableVirtualItem)?.PurchaseType as PurchaseWithMarket;
+				if (pwm != null) byProduct[pwm.MarketItem.ProductId] = (PurchasableVirtualItem)vi;
+			}
+		}
+
+		public static VirtualItem GetItemByItemId(string itemId)
+		{
+			VirtualItem vi;
+			if (itemId == null || !items.TryGetValue(itemId, out vi)) throw new VirtualItemNotFoundException("itemId", itemId);
+			return vi;
+		}
+
+		public static PurchasableVirtualItem GetPurchasableItemWithProductId(string productId)
+		{
+			PurchasableVirtualItem pvi;
+			if (productId == null || !byProduct.TryGetValue(productId, out pvi)) throw new VirtualItemNotFoundException("productId", productId);
+			return pvi;
+		}
+	}
+
+	public static class StoreInventory
+	{
+		public static int GetItemBalance(string itemId) { return StoreInfo.GetItemByItemId(itemId).GetBalance(); }
+		public static void GiveItem(string itemId, int amount) { StoreInfo.GetItemByItemId(itemId).Give(amount); }
+		public static void TakeItem(string itemId, int amount) { StoreInfo.GetItemByItemId(itemId).Take(amount); }
+
+		public static void BuyItem(string itemId, string payload = "")
+		{
+			var pvi = StoreInfo.GetItemByItemId(itemId) as PurchasableVirtualItem;
+			if (pvi == null) throw new VirtualItemNotFoundException("itemId", itemId);
+			pvi.Buy(payload);
+		}
+	}
+
+	public static class SoomlaStore
+	{
+		public static bool TestMarketPaysNext;
+		public static bool Initialized { get; private set; }
+
+		public static bool Initialize(IStoreAssets storeAssets)
+		{
+			StoreInfo.SetStoreAssets(storeAssets);
+			Initialized = true;
+			StoreEvents.OnSoomlaStoreInitialized();
+			return true;
+		}
+
+		public static void RestoreTransactions() { StoreEvents.OnRestoreTransactionsFinished(true); }
+	}
+}

@@ -1,0 +1,33 @@
+// Stand-in for StrangeIoC: signals with zero to two arguments (see README.md).
+using System;
+
+namespace strange.extensions.signal.impl {
+	public abstract class BaseSignal {
+		internal event Action<object[]> dispatched;
+		public virtual Type[] GetTypes() => Type.EmptyTypes;
+		protected void Raise(params object[] args) => dispatched?.Invoke(args);
+	}
+
+	public abstract class BaseSignal<D> : BaseSignal where D : Delegate {
+		protected D listener, once;
+		static D Add(D list, D d) => list != null && Array.IndexOf(list.GetInvocationList(), d) >= 0 ? list : (D)Delegate.Combine(list, d);
+		public void AddListener(D d) => listener = Add(listener, d);
+		public void AddOnce(D d) => once = Add(once, d);
+		public void RemoveListener(D d) { listener = (D)Delegate.Remove(listener, d); once = (D)Delegate.Remove(once, d); }
+		protected D TakeOnce() { var o = once; once = null; return o; }
+	}
+
+	public class Signal : BaseSignal<Action> {
+		public void Dispatch() { listener?.Invoke(); TakeOnce()?.Invoke(); Raise(); }
+	}
+
+	public class Signal<T> : BaseSignal<Action<T>> {
+		public override Type[] GetTypes() => new[] { typeof(T) };
+		public void Dispatch(T a) { listener?.Invoke(a); TakeOnce()?.Invoke(a); Raise(a); }
+	}
+
+	public class Signal<T, U> : BaseSignal<Action<T, U>> {
+		public override Type[] GetTypes() => new[] { typeof(T), typeof(U) };
+		public void Dispatch(T a, U b) { listener?.Invoke(a, b); TakeOnce()?.Invoke(a, b); Raise(a, b); }
+	}
+}

@@ -1,0 +1,172 @@
+// Stand-in for the Unity engine: renderers, materials, shaders, sprites, textures and GUIText; they keep their values (see README.md).
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public class Renderer : Component
+	{
+		Material shared;
+		[System.NonSerialized] Material instance;
+		Material[] sharedList;
+		public bool enabled { get; set; } = true;
+		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+		public int sortingOrder { get; set; }
+		public string sortingLayerName { get; set; } = "Default";
+		public int sortingLayerID { get; set; }
+		internal virtual Material DefaultMaterial() { return null; }
+		public Material sharedMaterial { get { return shared ?? (shared = DefaultMaterial()); } set { shared = value; instance = null; } }
+		// Like Unity, the first read makes this renderer its own copy of the shared material.
+		public Material material
+		{
+			get
+			{
+				if (instance == null && sharedMaterial != null) { instance = new Material(shared) { name = shared.name + " (Instance)" }; shared = instance; }
+				return instance;
+			}
+			set { shared = instance = value; }
+		}
+		public Material[] sharedMaterials { get { return sharedList ?? (sharedMaterial == null ? new Material[0] : new[] { shared }); } set { sharedList = value; sharedMaterial = value?.FirstOrDefault(); } }
+		public Material[] materials { get { return sharedList ?? (material == null ? new Material[0] : new[] { instance }); } set { sharedMaterials = value; } }
+		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+	}
+
+	public sealed class SpriteRenderer : Renderer
+	{
+		public Sprite sprite { get; set; }
+		public Color color { get; set; } = Color.white;
+		public bool flipX { get; set; }
+		public bool flipY { get; set; }
+		internal override Material DefaultMaterial() { return new Material(Shader.Find("Sprites/Default")) { name = "Sprites-Default" }; }
+		public override Bounds bounds
+		{
+			get
+			{
+				if (sprite == null) return base.bounds;
+				var b = sprite.bounds;
+				var s = transform.lossyScale;
+				return new Bounds(transform.TransformPoint(b.center), Vector3.Scale(b.size, new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z))));
+			}
+		}
+	}
+	public class MeshRenderer : Renderer { }
+
+	public sealed class Shader : Object
+	{
+		static readonly Dictionary<string, Shader> known = new Dictionary<string, Shader>();
+		public static Shader Find(string name)
+		{
+			if (!known.TryGetValue(name, out var s)) known[name] = s = new Shader { name = name };
+			return s;
+		}
+		public int renderQueue { get { return name.Contains("Transparent") || name.StartsWith("Sprites") || name.StartsWith("Particles") || name.StartsWith("Unlit/Transparent") ? 3000 : 2000; } }
+		public bool isSupported { get { return true; } }
+	}
+
+	public class Material : Object
+	{
+		Dictionary<string, object> props = new Dictionary<string, object>();
+		int queue = -1;
+		public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
+		public Material(Material source)
+		{
+			shader = source.shader;
+			name = source.name;
+			queue = source.queue;
+			props = new Dictionary<string, object>(source.props);
+		}
+		internal override Object CloneAsset() { return new Material(this); }
+		public Shader shader { get; set; }
+		public int renderQueue { get { return queue >= 0 ? queue : shader?.renderQueue ?? 2000; } set { queue = value; } }
+		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+		T Get<T>(string n, T def) { return props.TryGetValue(n, out var v) && v is T t ? t : def; }
+		public bool HasProperty(string propertyName) { return props.ContainsKey(propertyName); }
+		public void SetColor(string propertyName, Color color) { props[propertyName] = color; }
+		public Color GetColor(string propertyName) { return Get(propertyName, Color.white); }
+		public void SetFloat(string propertyName, float value) { props[propertyName] = value; }
+		public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
+		public void SetInt(string propertyName, int value) { props[propertyName] = (float)value; }
+		public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
+		public void SetVector(string propertyName, Vector4 value) { props[propertyName] = value; }
+		public Vector4 GetVector(string propertyName) { return Get(propertyName, Vector4.zero); }
+		public void SetTexture(string propertyName, Texture value) { props[propertyName] = value; }
+		public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
+	}
+
+	public class Texture : Object
+	{
+		public virtual int width { get; set; }
+		public virtual int height { get; set; }
+		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+		public TextureWrapMode wrapMode { get; set; }
+	}
+	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
+	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+
+	public sealed class Texture2D : Texture
+	{
+		Color32[] pixels;
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
+		internal Texture2D() { }
+		Color32[] Pixels { get { return pixels ?? (pixels = new Color32[width * height]); } }
+		public Color GetPixel(int x, int y) { return x < 0 || y < 0 || x >= width || y >= height ? Color.clear : (Color)Pixels[y * width + x]; }
+		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) Pixels[y * width + x] = color; }
+		public Color32[] GetPixels32() { return (Color32[])Pixels.Clone(); }
+		public void SetPixels32(Color32[] colors) { pixels = (Color32[])colors.Clone(); }
+		// The stand-in has no frame buffer: the screen reads as the background colour of the main camera.
+		public void ReadPixels(Rect source, int destX, int destY)
+		{
+			Color c = Camera.main != null ? Camera.main.backgroundColor : Color.black;
+			for (int y = 0; y < (int)source.height; y++)
+				for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, c);
+		}
+		public void Apply() { }
+		public void Apply(bool updateMipmaps) { }
+		public bool Resize(int width, int height) { this.width = width; this.height = height; pixels = null; return true; }
+	}
+
+	public sealed class Sprite : Object
+	{
+		public Rect rect { get; set; }
+		public Texture2D texture { get; set; }
+		public Vector2 pivot { get; set; }
+		public float pixelsPerUnit { get; set; } = 100f;
+		public Rect textureRect { get { return rect; } }
+		public Bounds bounds
+		{
+			get
+			{
+				var size = new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f);
+				var center = new Vector3((rect.width / 2f - pivot.x) / pixelsPerUnit, (rect.height / 2f - pivot.y) / pixelsPerUnit, 0f);
+				return new Bounds(center, size);
+			}
+		}
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+		{
+			return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
+		}
+	}
+
+	public class GUIElement : Behaviour { }
+	public sealed class GUIText : GUIElement
+	{
+		public string text { get; set; } = "";
+		public Color color { get; set; } = Color.white;
+		public int fontSize { get; set; }
+		public Vector2 pixelOffset { get; set; }
+	}
+	public class Font : Object { }
+
+	public static class Gizmos
+	{
+		public static Color color { get; set; } = Color.white;
+		public static void DrawLine(Vector3 from, Vector3 to) { }
+		public static void DrawWireCube(Vector3 center, Vector3 size) { }
+		public static void DrawWireSphere(Vector3 center, float radius) { }
+		public static void DrawCube(Vector3 center, Vector3 size) { }
+		public static void DrawSphere(Vector3 center, float radius) { }
+	}
+}

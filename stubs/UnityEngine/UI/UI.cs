@@ -1,0 +1,27 @@
+// Stand-in for the Unity engine: UnityEngine.UI.Button and UnityEngine.Events.UnityEvent (see README.md).
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public class UnityEvent
+	{
+		readonly List<UnityAction> calls = new List<UnityAction>();
+		public void AddListener(UnityAction call) { calls.Add(call); }
+		public void RemoveListener(UnityAction call) { calls.Remove(call); }
+		public void RemoveAllListeners() { calls.Clear(); }
+		public void Invoke() { foreach (var c in calls.ToArray()) c(); }
+	}
+}
+
+namespace UnityEngine.UI
+{
+	public class Button : MonoBehaviour
+	{
+		public class ButtonClickedEvent : Events.UnityEvent { }
+		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+		public bool interactable { get; set; } = true;
+		// Host API: a click, as the event system would deliver it.
+		public void Click() { if (interactable && isActiveAndEnabled) onClick.Invoke(); }
+	}
+}
