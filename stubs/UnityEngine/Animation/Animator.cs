@@ -16,9 +16,6 @@ namespace UnityEngine
 		internal float time, len;
 		internal bool looping;
 		public bool IsName(string name) { return name == fullName || name == shortName; }
-		public int fullPathHash { get { return Animator.StringToHash(fullName ?? ""); } }
-		public int shortNameHash { get { return Animator.StringToHash(shortName ?? ""); } }
-		public int nameHash { get { return fullPathHash; } }
 		public float normalizedTime { get { return len > 0f ? time / len : 0f; } }
 		public float length { get { return len; } }
 		public bool loop { get { return looping; } }
@@ -35,23 +32,17 @@ namespace UnityEngine
 		public float stateLength { get; set; } = 1f;
 		public float speed { get; set; } = 1f;
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-		public bool applyRootMotion { get; set; }
-		public int layerCount { get { return layers.Count; } }
 
-		public static int StringToHash(string name) { unchecked { int h = 23; foreach (var ch in name) h = h * 31 + ch; return h; } }
 		T Get<T>(string name) { return parameters.TryGetValue(name, out var v) && v is T t ? t : default(T); }
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public bool GetBool(string name) { return Get<bool>(name); }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
-		public void SetFloat(string name, float value, float dampTime, float deltaTime) { parameters[name] = value; }
 		public float GetFloat(string name) { return Get<float>(name); }
 		public void SetInteger(string name, int value) { parameters[name] = value; }
 		public int GetInteger(string name) { return Get<int>(name); }
+		// A trigger stays set until ResetTrigger (there is no state machine to consume it); GetBool reads it.
 		public void SetTrigger(string name) { parameters[name] = true; }
 		public void ResetTrigger(string name) { parameters.Remove(name); }
-		// True while a trigger is set and not reset (the stand-in has no state machine to consume it).
-		public bool IsTriggerSet(string name) { return Get<bool>(name); }
-		public bool IsParameterSet(string name) { return parameters.ContainsKey(name); }
 
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
 		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
@@ -70,8 +61,6 @@ namespace UnityEngine
 			states[layer] = (layers[layer] + "." + shortName, shortName, Time.t - normalizedTime * stateLength / Mathf.Max(speed, 0.0001f));
 			playedStates.Add(stateName);
 		}
-		public void CrossFade(string stateName, float transitionDuration, int layer = -1) { Play(stateName, layer, 0f); }
-		public string GetLayerName(int layerIndex) { return layers[layerIndex]; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			if (!states.TryGetValue(layerIndex, out var s)) return new AnimatorStateInfo { len = stateLength };
@@ -79,10 +68,8 @@ namespace UnityEngine
 		}
 		// Host API: an animation event reaching the scripts of this object, as a clip's event would.
 		public void FireEvent(string functionName, object parameter = null) { gameObject.SendMessage(functionName, parameter, SendMessageOptions.DontRequireReceiver); }
-		public void Rebind() { parameters.Clear(); states.Clear(); }
 	}
 
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
 	[Serializable]
 	public struct Keyframe
@@ -98,17 +85,6 @@ namespace UnityEngine
 		public Keyframe[] keys;
 		public AnimationCurve() : this(new Keyframe[0]) { }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
-		public int length { get { return keys.Length; } }
-		public Keyframe this[int index] { get { return keys[index]; } }
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			float t = (valueEnd - valueStart) / (timeEnd - timeStart);
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, t), new Keyframe(timeEnd, valueEnd, t, 0f));
-		}
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-		}
 		// Hermite interpolation between the keys, clamped at both ends.
 		public float Evaluate(float time)
 		{

@@ -6,14 +6,9 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-	public enum SystemLanguage { English = 10, Unknown = 42 }
 
 	public static class Application
 	{
-		public delegate void LogCallback(string condition, string stackTrace, LogType type);
-		public static event LogCallback logMessageReceived;
-		internal static void Report(string msg, LogType type) { logMessageReceived?.Invoke(msg, "", type); }
-
 		static string Env(string name, string fallback)
 		{
 			var v = Environment.GetEnvironmentVariable(name);
@@ -28,25 +23,18 @@ namespace UnityEngine
 				return p;
 			}
 		}
-		public static string temporaryCachePath { get { var p = Path.Combine(persistentDataPath, "cache"); Directory.CreateDirectory(p); return p; } }
 		public static string streamingAssetsPath { get { return Env("UNITY_STREAMING_ASSETS_PATH", Path.Combine(AppContext.BaseDirectory, "StreamingAssets")); } }
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static string version { get; set; } = "1.0";
-		public static string bundleIdentifier { get; set; } = "com.example.game";
-		public static string unityVersion { get { return "4.6.0f1"; } }
-		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		// The host may set this to test offline behaviour.
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		public static string loadedLevelName { get { return SceneBuilder.loadedName; } }
 		public static int loadedLevel { get { return SceneBuilder.loadedIndex; } }
-		public static int levelCount { get { return SceneBuilder.scenes.Count; } }
 		public static void LoadLevel(string name) { SceneBuilder.Request(name); }
 		public static void LoadLevel(int index) { SceneBuilder.Request(SceneBuilder.NameOf(index)); }
 		public static AsyncOperation LoadLevelAsync(string levelName) { return SceneBuilder.RequestAsync(levelName); }

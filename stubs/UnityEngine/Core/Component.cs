@@ -19,13 +19,11 @@ namespace UnityEngine
 		public Component GetComponent(string type) { return go.GetComponent(type); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public Component[] GetComponents(Type type) { return go.GetComponents(type); }
-		public void GetComponents<T>(List<T> results) { go.GetComponents(results); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
 		public Component GetComponentInChildren(Type type) { return go.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { go.GetComponentsInChildren(includeInactive, results); }
 		public Component[] GetComponentsInChildren(Type type) { return go.GetComponentsInChildren(type); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return go.GetComponentsInChildren(type, includeInactive); }
 		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
@@ -57,7 +55,6 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; }
 		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine, null); }
@@ -69,7 +66,6 @@ namespace UnityEngine
 			var e = m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null) as IEnumerator;
 			return Coroutines.Start(this, e, methodName);
 		}
-		[Obsolete] public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(string methodName) { Coroutines.Stop(this, c => c.methodName == methodName); }
 		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, c => c.root == routine); }
 		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, c => c == routine); }

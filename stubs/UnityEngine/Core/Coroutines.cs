@@ -67,7 +67,7 @@ namespace UnityEngine
 					continue;
 				}
 				var y = top.Current;
-				if (y is IEnumerator e2 && !(y is CustomYieldInstruction)) { c.stack.Push(e2); continue; }
+				if (y is IEnumerator e2) { c.stack.Push(e2); continue; }
 				c.wait = y;
 				c.frame = Time.frameCount;
 				if (y is WaitForSeconds ws) c.until = Time.t + ws.seconds;
@@ -83,7 +83,6 @@ namespace UnityEngine
 				case WaitForSeconds _: return Time.t >= c.until - 1e-6;
 				case Coroutine w: return w.done;
 				case AsyncOperation op: return op.isDone;
-				case CustomYieldInstruction cy: return !cy.keepWaiting;
 				default: return true;
 			}
 		}

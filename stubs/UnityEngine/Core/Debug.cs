@@ -14,14 +14,12 @@ namespace UnityEngine
 		public static event Action<LogType, string> logged;
 		public static bool echo = true;
 		public static bool isDebugBuild { get { return true; } }
-		public static bool developerConsoleVisible { get; set; }
 
 		internal static void Write(LogType type, string msg)
 		{
 			history.Add(new Entry { type = type, message = msg });
 			if (echo) Console.WriteLine(type == LogType.Log ? msg : "[" + type + "] " + msg);
 			logged?.Invoke(type, msg);
-			Application.Report(msg, type);
 		}
 		static string S(object o) { return o == null ? "Null" : o.ToString(); }
 		public static void Log(object message) { Write(LogType.Log, S(message)); }
@@ -38,8 +36,5 @@ namespace UnityEngine
 		public static void Clear() { history.Clear(); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
-		public static void Break() { }
 	}
 }

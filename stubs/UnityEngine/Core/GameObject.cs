@@ -88,7 +88,6 @@ namespace UnityEngine
 		public Component GetComponent(string type) { return Live.FirstOrDefault(c => NameIs(c.GetType(), type)); }
 		public T[] GetComponents<T>() { return Live.OfType<T>().ToArray(); }
 		public Component[] GetComponents(Type type) { return Live.Where(type.IsInstanceOfType).ToArray(); }
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(Live.OfType<T>()); }
 
 		internal IEnumerable<GameObject> Tree(bool includeInactive)
 		{
@@ -102,7 +101,6 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type) { return GetComponentsInChildren(type, false).FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Tree(includeInactive).SelectMany(g => g.Live.OfType<T>()).ToArray(); }
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
 		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return Tree(includeInactive).SelectMany(g => g.Live.Where(type.IsInstanceOfType)).ToArray(); }
 		IEnumerable<GameObject> Up(bool includeInactive) { for (var t = tr; t != null; t = t.parentT) if (includeInactive || t.gameObject.activeInHierarchy) yield return t.gameObject; }

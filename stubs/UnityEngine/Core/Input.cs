@@ -25,10 +25,6 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition { get; set; }
 		public static Vector3 acceleration { get; set; } = new Vector3(0f, 0f, -1f);
-		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool touchSupported { get { return true; } }
-		public static bool anyKey { get { return held.Count > 0; } }
-		public static bool anyKeyDown { get { return down.Count > 0; } }
 
 		// Host API: the key state from the next frame on (GetKeyDown/Up are true for that one frame).
 		public static void SetKey(KeyCode key, bool pressed) { keyQueue[key] = pressed; }
@@ -86,8 +82,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return up.Contains(KeyCode.Mouse0 + button); }
 		public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out var v) ? v : 0f; }
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
-		public static bool GetButton(string buttonName) { return GetAxis(buttonName) != 0f; }
 	}
 
 	public enum KeyCode

@@ -83,7 +83,6 @@ namespace UnityEngine
 			Time.Reset();
 			Physics2D.Reset();
 			ParticleSystem.playing.Clear();
-			AudioListener.played.Clear();
 			Input.Reset();
 			SceneBuilder.Reset();
 			Resources.Reset();
@@ -136,7 +135,9 @@ namespace UnityEngine
 
 		internal static void ScheduleDestroy(Object obj, float t)
 		{
-			if (!doomed.Any(d => d.obj == (object)obj)) doomed.Add((obj, Time.t + t));
+			int i = doomed.FindIndex(d => d.obj == (object)obj);
+			if (i < 0) doomed.Add((obj, Time.t + t));
+			else if (Time.t + t < doomed[i].at) doomed[i] = (obj, Time.t + t);
 		}
 
 		internal static void DestroyNow(Object obj)

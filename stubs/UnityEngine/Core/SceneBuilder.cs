@@ -69,7 +69,6 @@ namespace UnityEngine
 				if (!g.destroyed && g.transform.parentT == null && !g.keep) PlayerLoop.DestroyNow(g);
 			loadedName = name;
 			loadedIndex = names.IndexOf(name);
-			Time.levelStart = Time.t;
 			Build(build);
 			foreach (var b in PlayerLoop.behaviours.ToArray())
 				if (!b.destroyed && b.go.activeInHierarchy) Messages.Call(b, "OnLevelWasLoaded", loadedIndex, true);

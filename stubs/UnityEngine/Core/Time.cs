@@ -3,20 +3,16 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		internal static double t, ut, ft, levelStart;
+		internal static double t, ut, ft;
 		static float scale = 1f;
 		public static float time { get { return (float)t; } }
-		public static float fixedTime { get { return (float)ft; } }
 		public static float unscaledTime { get { return (float)ut; } }
 		public static float realtimeSinceStartup { get { return (float)ut; } }
-		public static float timeSinceLevelLoad { get { return (float)(t - levelStart); } }
 		public static float deltaTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 		public static float timeScale { get { return scale; } set { scale = Mathf.Max(0f, value); } }
 		public static int frameCount { get; internal set; }
-		internal static void Reset() { t = ut = ft = levelStart = 0; scale = 1f; deltaTime = unscaledDeltaTime = 0f; frameCount = 0; fixedDeltaTime = 0.02f; }
+		internal static void Reset() { t = ut = ft = 0; scale = 1f; deltaTime = unscaledDeltaTime = 0f; frameCount = 0; fixedDeltaTime = 0.02f; }
 	}
 }

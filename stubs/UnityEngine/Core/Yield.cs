@@ -7,20 +7,12 @@ namespace UnityEngine
 	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
-	}
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool done;
 		internal float prog;
 		public bool isDone { get { return done; } }
 		public float progress { get { return prog; } }
-		public int priority { get; set; }
 		public bool allowSceneActivation { get; set; } = true;
 	}
 }

@@ -25,9 +25,6 @@ namespace UnityEngine
 		}
 		public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
 		public void Encapsulate(Bounds o) { Encapsulate(o.min); Encapsulate(o.max); }
-		public void Expand(float amount) { e += Vector3.one * (amount * 0.5f); }
-		public void Expand(Vector3 amount) { e += amount * 0.5f; }
-		public Vector3 ClosestPoint(Vector3 p) { return Vector3.Max(min, Vector3.Min(max, p)); }
 		public static bool operator ==(Bounds a, Bounds b) { return a.c == b.c && a.e == b.e; }
 		public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }
 		public bool Equals(Bounds o) { return c.Equals(o.c) && e.Equals(o.e); }

@@ -5,10 +5,7 @@ namespace UnityEngine
 	{
 		Vector3 n; float d;
 		public Plane(Vector3 inNormal, Vector3 inPoint) { n = inNormal.normalized; d = -Vector3.Dot(n, inPoint); }
-		public Plane(Vector3 inNormal, float d) { n = inNormal.normalized; this.d = d; }
 		public Vector3 normal { get { return n; } set { n = value; } }
-		public float distance { get { return d; } set { d = value; } }
 		public float GetDistanceToPoint(Vector3 p) { return Vector3.Dot(n, p) + d; }
-		public bool GetSide(Vector3 p) { return GetDistanceToPoint(p) > 0f; }
 	}
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
 				return new Bounds(c, Half * 2f);
 			}
 		}
-		public bool OverlapPoint(Vector2 p) { return Physics2D.Overlap(this, p, p, 0f); }
 	}
 
 	public sealed class BoxCollider2D : Collider2D

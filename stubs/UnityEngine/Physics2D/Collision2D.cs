@@ -18,7 +18,6 @@ namespace UnityEngine
 		public Transform transform { get { return collider.transform; } }
 		public ContactPoint2D[] contacts { get; internal set; }
 		public Vector2 relativeVelocity { get; internal set; }
-		public bool enabled { get { return true; } }
 	}
 
 	public struct RaycastHit2D
@@ -27,7 +26,6 @@ namespace UnityEngine
 		public Vector2 point { get; internal set; }
 		public Vector2 normal { get; internal set; }
 		public float distance { get; internal set; }
-		public float fraction { get; internal set; }
 		public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
 		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }

@@ -108,7 +108,7 @@ namespace UnityEngine
 			var hits = new List<RaycastHit2D>();
 			foreach (var c in Live(mask))
 				if (Ray(c, o, u, len, out float t, out Vector2 n))
-					hits.Add(new RaycastHit2D { collider = c, point = o + u * t, normal = n, distance = t, fraction = float.IsInfinity(len) || len == 0f ? 0f : t / len });
+					hits.Add(new RaycastHit2D { collider = c, point = o + u * t, normal = n, distance = t });
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
 
@@ -201,7 +201,7 @@ namespace UnityEngine
 		static void Send(Pair pr, string what)
 		{
 			Send(pr.a, pr.b, pr.n, pr, what);
-			Send(pr.b, pr.a, -pr.n, pr, what);
+			Send(pr.b, pr.a, Vector2.zero - pr.n, pr, what);
 		}
 		static void Send(Collider2D self, Collider2D other, Vector2 n, Pair pr, string what)
 		{

@@ -13,8 +13,6 @@ namespace UnityEngine
 		public static float dpi { get; set; } = 320f;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static bool fullScreen { get; set; } = true;
-		public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
 	}
 
 	public static class QualitySettings
@@ -24,18 +22,12 @@ namespace UnityEngine
 		public static int GetQualityLevel() { return level; }
 		public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = Mathf.Clamp(index, 0, names.Length - 1); }
-		public static int vSyncCount { get; set; } = 1;
 	}
 
 	public static class SystemInfo
 	{
 		public static string deviceUniqueIdentifier { get { return Environment.GetEnvironmentVariable("UNITY_DEVICE_ID") ?? "stand-in-device-0001"; } }
 		public static string deviceModel { get; set; } = "Stand-in Device";
-		public static string deviceName { get; set; } = "stand-in";
 		public static string operatingSystem { get; set; } = "Android OS 5.0 / API-21";
-		public static int systemMemorySize { get; set; } = 2048;
-		public static int graphicsMemorySize { get; set; } = 512;
-		public static string graphicsDeviceName { get; set; } = "Stand-in GPU";
-		public static int processorCount { get { return 4; } }
 	}
 }

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ParticleSystemSimulationSpace { Local = 0, World = 1 }
-
 	[RequireComponent(typeof(ParticleSystemRenderer))]
 	public sealed class ParticleSystem : Component
 	{
@@ -34,14 +32,10 @@ namespace UnityEngine
 		public float emissionRate { get; set; } = 10f;
 		public bool enableEmission { get; set; } = true;
 		public bool loop { get; set; } = true;
-		public bool playOnAwake { get; set; } = true;
 		public float duration { get; set; } = 5f;
 		public float time { get; set; }
-		public ParticleSystemSimulationSpace simulationSpace { get; set; }
 		public bool isPlaying { get; private set; }
 		public bool isPaused { get; private set; }
-		public bool isStopped { get { return !isPlaying && !isPaused; } }
-		public int particleCount { get { return particles.Count; } }
 
 		public void Play() { Play(true); }
 		public void Play(bool withChildren) { isPlaying = true; isPaused = false; playing.Add(this); Children(withChildren, p => p.Play(false)); }
@@ -51,7 +45,6 @@ namespace UnityEngine
 		public void Stop(bool withChildren) { isPlaying = isPaused = false; time = 0f; Children(withChildren, p => p.Stop(false)); }
 		public void Clear() { Clear(true); }
 		public void Clear(bool withChildren) { particles.Clear(); Children(withChildren, p => p.Clear(false)); }
-		public bool IsAlive() { return isPlaying || particles.Count > 0; }
 		void Children(bool withChildren, System.Action<ParticleSystem> a)
 		{
 			if (!withChildren) return;

@@ -8,12 +8,9 @@ namespace UnityEngine
 	{
 		Material shared;
 		[System.NonSerialized] Material instance;
-		Material[] sharedList;
 		public bool enabled { get; set; } = true;
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public int sortingOrder { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
-		public int sortingLayerID { get; set; }
 		internal virtual Material DefaultMaterial() { return null; }
 		public Material sharedMaterial { get { return shared ?? (shared = DefaultMaterial()); } set { shared = value; instance = null; } }
 		// Like Unity, the first read makes this renderer its own copy of the shared material.
@@ -26,8 +23,7 @@ namespace UnityEngine
 			}
 			set { shared = instance = value; }
 		}
-		public Material[] sharedMaterials { get { return sharedList ?? (sharedMaterial == null ? new Material[0] : new[] { shared }); } set { sharedList = value; sharedMaterial = value?.FirstOrDefault(); } }
-		public Material[] materials { get { return sharedList ?? (material == null ? new Material[0] : new[] { instance }); } set { sharedMaterials = value; } }
+		public Material[] materials { get { return material == null ? new Material[0] : new[] { material }; } set { material = value?.FirstOrDefault(); } }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 
@@ -49,7 +45,6 @@ namespace UnityEngine
 			}
 		}
 	}
-	public class MeshRenderer : Renderer { }
 
 	public sealed class Shader : Object
 	{
@@ -60,7 +55,6 @@ namespace UnityEngine
 			return s;
 		}
 		public int renderQueue { get { return name.Contains("Transparent") || name.StartsWith("Sprites") || name.StartsWith("Particles") || name.StartsWith("Unlit/Transparent") ? 3000 : 2000; } }
-		public bool isSupported { get { return true; } }
 	}
 
 	public class Material : Object
@@ -79,43 +73,27 @@ namespace UnityEngine
 		public Shader shader { get; set; }
 		public int renderQueue { get { return queue >= 0 ? queue : shader?.renderQueue ?? 2000; } set { queue = value; } }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		T Get<T>(string n, T def) { return props.TryGetValue(n, out var v) && v is T t ? t : def; }
-		public bool HasProperty(string propertyName) { return props.ContainsKey(propertyName); }
 		public void SetColor(string propertyName, Color color) { props[propertyName] = color; }
 		public Color GetColor(string propertyName) { return Get(propertyName, Color.white); }
 		public void SetFloat(string propertyName, float value) { props[propertyName] = value; }
 		public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
-		public void SetInt(string propertyName, int value) { props[propertyName] = (float)value; }
-		public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
-		public void SetVector(string propertyName, Vector4 value) { props[propertyName] = value; }
-		public Vector4 GetVector(string propertyName) { return Get(propertyName, Vector4.zero); }
-		public void SetTexture(string propertyName, Texture value) { props[propertyName] = value; }
-		public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
 	}
 
 	public class Texture : Object
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
 	}
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
 	public sealed class Texture2D : Texture
 	{
 		Color32[] pixels;
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 		internal Texture2D() { }
 		Color32[] Pixels { get { return pixels ?? (pixels = new Color32[width * height]); } }
 		public Color GetPixel(int x, int y) { return x < 0 || y < 0 || x >= width || y >= height ? Color.clear : (Color)Pixels[y * width + x]; }
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) Pixels[y * width + x] = color; }
-		public Color32[] GetPixels32() { return (Color32[])Pixels.Clone(); }
-		public void SetPixels32(Color32[] colors) { pixels = (Color32[])colors.Clone(); }
 		// The stand-in has no frame buffer: the screen reads as the background colour of the main camera.
 		public void ReadPixels(Rect source, int destX, int destY)
 		{
@@ -124,8 +102,6 @@ namespace UnityEngine
 				for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, c);
 		}
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public bool Resize(int width, int height) { this.width = width; this.height = height; pixels = null; return true; }
 	}
 
 	public sealed class Sprite : Object
@@ -134,7 +110,6 @@ namespace UnityEngine
 		public Texture2D texture { get; set; }
 		public Vector2 pivot { get; set; }
 		public float pixelsPerUnit { get; set; } = 100f;
-		public Rect textureRect { get { return rect; } }
 		public Bounds bounds
 		{
 			get
@@ -144,29 +119,18 @@ namespace UnityEngine
 				return new Bounds(center, size);
 			}
 		}
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-		{
-			return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
-		}
 	}
 
-	public class GUIElement : Behaviour { }
-	public sealed class GUIText : GUIElement
+	public sealed class GUIText : Behaviour
 	{
 		public string text { get; set; } = "";
 		public Color color { get; set; } = Color.white;
-		public int fontSize { get; set; }
-		public Vector2 pixelOffset { get; set; }
 	}
-	public class Font : Object { }
 
 	public static class Gizmos
 	{
 		public static Color color { get; set; } = Color.white;
-		public static void DrawLine(Vector3 from, Vector3 to) { }
 		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawCube(Vector3 center, Vector3 size) { }
-		public static void DrawSphere(Vector3 center, float radius) { }
 	}
 }

@@ -1,0 +1,8 @@
+/// <summary>
+/// The blessings; each name is the store id of its tokens.
+/// </summary>
+public enum BlessingType {
+	blessing_zeus,
+	blessing_poseidon,
+	blessing_hades
+}

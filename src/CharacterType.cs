@@ -1,0 +1,5 @@
+public enum CharacterType {
+	Player,
+	Zombie,
+	Boss
+}

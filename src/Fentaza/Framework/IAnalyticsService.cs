@@ -1,0 +1,14 @@
+// Own interface of the publisher's SDK (issue 6), from its callers: one analytics service behind FentazaSDK.Analytics.
+using System.Collections.Generic;
+
+namespace Fentaza.Framework
+{
+	public interface IAnalyticsService
+	{
+		void Init();
+		void SendIAPTransactionEvent(string productId, decimal price, string currency, string receipt = null, string signature = null);
+		void SendCustomEvent(string customEventName, Dictionary<string, object> eventData);
+		void ResumeGameSession();
+		void PauseGameSession();
+	}
+}

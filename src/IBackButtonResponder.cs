@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Something the back button can close; the responder with the greatest depth answers.
+/// </summary>
+public interface IBackButtonResponder {
+	GameObject responderObject { get; }
+	int depth { get; set; }
+	void RespondToBackButton();
+}

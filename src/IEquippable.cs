@@ -1,0 +1,5 @@
+/// <summary>
+/// An equip function that also undoes itself on unequip.
+/// </summary>
+public interface IEquippable : IItemFunctionEquip, IItemFunctionUnequip {
+}

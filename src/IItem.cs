@@ -1,0 +1,5 @@
+/// <summary>
+/// Marks an item asset.
+/// </summary>
+public interface IItem {
+}

@@ -1,0 +1,3 @@
+public interface IItemFunctionEquip {
+	void OnEquip(DefaultBehavior user);
+}

@@ -1,0 +1,3 @@
+public interface IItemFunctionUnequip {
+	void OnUnequip(DefaultBehavior user);
+}

@@ -1,0 +1,5 @@
+/// <summary>
+/// Marks a spawner that spawns in waves.
+/// </summary>
+public interface ISpawnByWave {
+}

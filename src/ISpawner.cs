@@ -1,0 +1,6 @@
+/// <summary>
+/// A zombie spawner as its decorators see it: delta is the interval of the last spawn tick.
+/// </summary>
+public interface ISpawner {
+	float delta { get; }
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public struct ZombieSkinPair {
+	public int zombieId;
+	public int skinId;
+}
