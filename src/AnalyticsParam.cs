@@ -1,6 +1,4 @@
-/// <summary>
-/// Analytics parameter keys, reported by name.
-/// </summary>
+// Analytics parameter keys, reported by name.
 public enum AnalyticsParam {
 	action_source, action_special_name, character_ariadne_level, character_leon_level, character_level_group, character_name,
 	character_skin_name, character_source, character_stat_attack, character_stat_health, character_stat_special,

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Music and sound effects without position: one looping source for the background music
-/// (bgm: 0 menu, 1 stage, 2 boss, 3 boss killed) and reused sources for effects.
-/// </summary>
+// Music and sound effects without position: one looping source for the background music
+// (bgm: 0 menu, 1 stage, 2 boss, 3 boss killed) and reused sources for effects.
 public class Audio2D : MonoBehaviour {
 	public AudioClip[] bgm;
 
@@ -36,11 +34,11 @@ public class Audio2D : MonoBehaviour {
 	}
 
 	public void PlayBGM() {
-		music.Play();
+		if (!music.isPlaying) music.Play();
 	}
 
 	public void PauseBGM() {
-		music.Pause();
+		music.Stop();
 	}
 
 	AudioSource FreeSource() {

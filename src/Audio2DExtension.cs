@@ -1,9 +1,7 @@
 using UnityEngine;
 
-/// <summary>
-/// Plays clips through Audio2D. A one-shot varies its pitch a little unless randomPitch is false
-/// (voices, jingles, UI sounds); an array plays one clip picked at random.
-/// </summary>
+// Plays clips through Audio2D. A one-shot varies its pitch a little unless randomPitch is false
+// (voices, jingles, UI sounds); an array plays one clip picked at random.
 public static class Audio2DExtension {
 	public static AudioSource PlayOneShot(this AudioClip clip, bool randomPitch = true) {
 		return Audio2D.Instance.PlayOneShot(clip, randomPitch ? Random.Range(0.9f, 1.1f) : 1f);

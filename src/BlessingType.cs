@@ -1,6 +1,4 @@
-/// <summary>
-/// The blessings; each name is the store id of its tokens.
-/// </summary>
+// The blessings; each name is the store id of its tokens.
 public enum BlessingType {
 	blessing_zeus,
 	blessing_poseidon,

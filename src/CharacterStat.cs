@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 
-/// <summary>
-/// Base stats and the modifiers on them; modified holds the stats with every modifier applied and
-/// is rebuilt after a change (SetDirty after writing a base stat directly).
-/// </summary>
+// Base stats and the modifiers on them; modified holds the stats with every modifier applied and
+// is rebuilt after a change (SetDirty after writing a base stat directly).
 [Serializable]
 public class CharacterStat {
 	public float speed, jumpPower, health, damage, cd, force, regeneration, dodge, resistance, critChance, critDamage;
@@ -39,9 +37,7 @@ public class CharacterStat {
 		_modified = null;
 	}
 
-	/// <summary>
-	/// Removes one modifier equal to the given one; removing one that is not there does nothing.
-	/// </summary>
+	// Removes one modifier equal to the given one; removing one that is not there does nothing.
 	public void RemoveModifier(StatModifier modifier) {
 		if (modifiers != null && modifiers.Remove(modifier)) _modified = null;
 	}

@@ -2,10 +2,8 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-/// <summary>
-/// Runs a callback after a delay in scaled time, as a coroutine of the given owner: it stops if
-/// the owner is disabled or destroyed first.
-/// </summary>
+// Runs a callback after a delay in scaled time, as a coroutine of the given owner: it stops if
+// the owner is disabled or destroyed first.
 public static class CoroutineHelper {
 	public static Coroutine DoAfter(this MonoBehaviour owner, float seconds, Action action) {
 		return owner.StartCoroutine(After(seconds, action));

@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-/// <summary>
-/// Runs coroutines for code that has no MonoBehaviour, on a hidden object kept across scenes.
-/// </summary>
+// Runs coroutines for code that has no MonoBehaviour, on a hidden object kept across scenes.
 public class Coroutiner : MonoBehaviour {
 	static Coroutiner _instance;
 

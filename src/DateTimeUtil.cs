@@ -1,8 +1,6 @@
 using System;
 
-/// <summary>
-/// Unix time in seconds.
-/// </summary>
+// Unix time in seconds.
 public static class DateTimeUtil {
 	public static readonly DateTime unixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
@@ -12,9 +10,7 @@ public static class DateTimeUtil {
 		return (time.ToUniversalTime() - unixEpoch).TotalSeconds;
 	}
 
-	/// <summary>
-	/// True when the time stored under prefKey is not from today (local date); store saves now.
-	/// </summary>
+	// True when the time stored under prefKey is not from today (local date); store saves now.
 	public static bool IsUniqueToday(string prefKey, bool store) {
 		int last = SecurePrefs.GetInt(prefKey, -1);
 		bool unique = last < 0 || unixEpoch.AddSeconds(last).ToLocalTime().Date != DateTime.Now.Date;

@@ -8,7 +8,7 @@ public class DummyGame : NormalMode{
 	#region implemented abstract members of GameController
 	protected override PlayerBehavior PreparePlayer (bool resetAll)
 	{
-        PlayerBehavior pc;
+        PlayerBehavior pc = null;
         PlayerCharacter pd = CharacterManager.trialCharacter;
         PlayerSkin ps = CharacterManager.trialSkin;
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Something the back button can close; the responder with the greatest depth answers.
-/// </summary>
+// Something the back button can close; the responder with the greatest depth answers.
 public interface IBackButtonResponder {
 	GameObject responderObject { get; }
 	int depth { get; set; }

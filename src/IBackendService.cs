@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 
-/// <summary>
-/// The game's server: time, remote content (news, event quests, promotions, wheel and chest tables),
-/// daily rewards and event progress. DummyBackendService answers offline.
-/// </summary>
+// The game's server: time, remote content (news, event quests, promotions, wheel and chest tables),
+// daily rewards and event progress. DummyBackendService answers offline.
 public interface IBackendService {
 	event Action onConnected;
 	event Action onDisconnected;

@@ -1,5 +1,3 @@
-/// <summary>
-/// An equip function that also undoes itself on unequip.
-/// </summary>
+// An equip function that also undoes itself on unequip.
 public interface IEquippable : IItemFunctionEquip, IItemFunctionUnequip {
 }

@@ -1,5 +1,3 @@
-/// <summary>
-/// Marks an item asset.
-/// </summary>
+// Marks an item asset.
 public interface IItem {
 }

@@ -1,6 +1,4 @@
-/// <summary>
-/// Called every physics step while the item is equipped.
-/// </summary>
+// Called every physics step while the item is equipped.
 public interface IItemFunctionFixedUpdate {
 	void OnFixedUpdate(DefaultBehavior user);
 }

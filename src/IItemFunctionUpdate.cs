@@ -1,6 +1,4 @@
-/// <summary>
-/// Called every frame while the item is equipped.
-/// </summary>
+// Called every frame while the item is equipped.
 public interface IItemFunctionUpdate {
 	void OnUpdate(DefaultBehavior user);
 }

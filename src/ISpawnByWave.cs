@@ -1,5 +1,3 @@
-/// <summary>
-/// Marks a spawner that spawns in waves.
-/// </summary>
+// Marks a spawner that spawns in waves.
 public interface ISpawnByWave {
 }

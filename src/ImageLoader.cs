@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Loads remote images into UITextures, keeping each loaded texture by its address.
-/// </summary>
+// Loads remote images into UITextures, keeping each loaded texture by its address.
 public static class ImageLoader {
 	static readonly Dictionary<string, Texture2D> cache = new Dictionary<string, Texture2D>();
 

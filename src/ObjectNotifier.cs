@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// Calls onDestroyDelegate when its object is destroyed.
-/// </summary>
+// Calls onDestroyDelegate when its object is destroyed.
 public class ObjectNotifier : MonoBehaviour {
 	public Action onDestroyDelegate;
 

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Object pool: Spawn reuses a recycled instance of the prefab (or instantiates one) and
-/// activates it; Recycle deactivates a spawned instance for reuse and destroys anything else.
-/// </summary>
+// Object pool: Spawn reuses a recycled instance of the prefab (or instantiates one) and
+// activates it; Recycle deactivates a spawned instance for reuse and destroys anything else.
 public static class ObjectPoolExtensions {
 	static readonly Dictionary<GameObject, Stack<GameObject>> pools = new Dictionary<GameObject, Stack<GameObject>>();
 	static readonly Dictionary<GameObject, GameObject> prefabOf = new Dictionary<GameObject, GameObject>();
@@ -41,9 +39,7 @@ public static class ObjectPoolExtensions {
 		return prefab as GameObject ?? ((Component)prefab).gameObject;
 	}
 
-	/// <summary>
-	/// T is a component type, or GameObject itself.
-	/// </summary>
+	// T is a component type, or GameObject itself.
 	public static T Spawn<T>(this T prefab, Vector3 position, Quaternion rotation) where T : Object {
 		var obj = Owner(prefab).Spawn(position, rotation);
 		return obj as T ?? obj.GetComponent(typeof(T)) as T;

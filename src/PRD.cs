@@ -1,9 +1,7 @@
 using System;
 
-/// <summary>
-/// Pseudo-random distribution: the n-th roll since the last proc succeeds with chance c * n, with c
-/// chosen so that procs come at the given percent on average but are spread more evenly.
-/// </summary>
+// Pseudo-random distribution: the n-th roll since the last proc succeeds with chance c * n, with c
+// chosen so that procs come at the given percent on average but are spread more evenly.
 public class PRD {
 	public int probability { get; private set; }
 	readonly double c;
@@ -31,9 +29,7 @@ public class PRD {
 		return 1 / expectedRolls;
 	}
 
-	/// <summary>
-	/// Each read is one roll.
-	/// </summary>
+	// Each read is one roll.
 	public bool isProc {
 		get {
 			n++;

@@ -2,11 +2,9 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Freezes its object while paused: the other behaviours on it are disabled, animators stop and
-/// the rigidbody holds still. PauseObject/ResumeObject act on every Pausable but those with
-/// ignoreThis set.
-/// </summary>
+// Freezes its object while paused: the other behaviours on it are disabled, animators stop and
+// the rigidbody holds still. PauseObject/ResumeObject act on every Pausable but those with
+// ignoreThis set.
 public class Pausable : MonoBehaviour {
 	static readonly List<Pausable> all = new List<Pausable>();
 	static bool pausedAll;
@@ -70,9 +68,7 @@ public class Pausable : MonoBehaviour {
 		foreach (var p in all.ToArray()) if (!p.ignoreThis) p.Resume();
 	}
 
-	/// <summary>
-	/// Waits the given scaled seconds, not counting time while this object is paused.
-	/// </summary>
+	// Waits the given scaled seconds, not counting time while this object is paused.
 	public IEnumerator WaitForSeconds(float seconds) {
 		while (seconds > 0) {
 			yield return null;
@@ -80,9 +76,7 @@ public class Pausable : MonoBehaviour {
 		}
 	}
 
-	/// <summary>
-	/// Waits the given scaled seconds, not counting time while PauseObject holds.
-	/// </summary>
+	// Waits the given scaled seconds, not counting time while PauseObject holds.
 	public static IEnumerator PausedWaitForSeconds(float seconds) {
 		while (seconds > 0) {
 			yield return null;

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Lends Pausable timers on objects of their own and takes them back for reuse.
-/// </summary>
+// Lends Pausable timers on objects of their own and takes them back for reuse.
 public static class PauseManager {
 	static readonly Stack<Pausable> pool = new Stack<Pausable>();
 

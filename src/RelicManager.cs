@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Project.Store;
 using UnityEngine;
 using Randomize = UnityEngine.Random;
 

@@ -5,16 +5,12 @@ using System.Text;
 using Microsoft.Data.Sqlite;
 using UnityEngine;
 
-/// <summary>
-/// One open SQLite database under the persistent path. Rows come back as dictionaries: INTEGER as
-/// int (long only past int's range), REAL as float, TEXT as string, NULL as null.
-/// </summary>
+// One open SQLite database under the persistent path. Rows come back as dictionaries: INTEGER as
+// int (long only past int's range), REAL as float, TEXT as string, NULL as null.
 public static class SQLite {
 	static SqliteConnection db;
 
-	/// <summary>
-	/// Returns the SQLite result code: 0 when opened, else the error (14 for a missing file).
-	/// </summary>
+	// Returns the SQLite result code: 0 when opened, else the error (14 for a missing file).
 	public static int OpenAtPersistent(string file) {
 		Close();
 		var path = Path.Combine(Application.persistentDataPath, file);
@@ -35,9 +31,7 @@ public static class SQLite {
 		db = null;
 	}
 
-	/// <summary>
-	/// Each ? is bound to the next argument. A failing statement is logged and gives no rows.
-	/// </summary>
+	// Each ? is bound to the next argument. A failing statement is logged and gives no rows.
 	public static List<Dictionary<string, object>> ExecuteQuery(string sql, bool returnsRows = true, params object[] args) {
 		var rows = new List<Dictionary<string, object>>();
 		if (db == null) {
@@ -82,10 +76,8 @@ public static class SQLite {
 		return rows;
 	}
 
-	/// <summary>
-	/// Runs the query and hands the rows (never null) to onResult before returning, so a run stays
-	/// repeatable; callers wait for the result in a coroutine.
-	/// </summary>
+	// Runs the query and hands the rows (never null) to onResult before returning, so a run stays
+	// repeatable; callers wait for the result in a coroutine.
 	public static void ExecuteQueryAsync(string sql, bool returnsRows, Action<List<Dictionary<string, object>>> onResult, params object[] args) {
 		onResult(ExecuteQuery(sql, returnsRows, args));
 	}

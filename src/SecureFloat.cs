@@ -1,8 +1,6 @@
 using System;
 
-/// <summary>
-/// A float kept masked in memory, like SecureInt.
-/// </summary>
+// A float kept masked in memory, like SecureInt.
 [Serializable]
 public struct SecureFloat {
 	static int nextMask = 0x51C9A07;

@@ -1,8 +1,6 @@
 using System;
 
-/// <summary>
-/// An int kept masked in memory, so the plain value cannot be found by scanning memory.
-/// </summary>
+// An int kept masked in memory, so the plain value cannot be found by scanning memory.
 [Serializable]
 public struct SecureInt {
 	static int nextMask = 0x2F6B1D3;

@@ -2,9 +2,7 @@ using System;
 using System.Text;
 using UnityEngine;
 
-/// <summary>
-/// PlayerPrefs whose values are stored masked; a value that does not decode reads as the default.
-/// </summary>
+// PlayerPrefs whose values are stored masked; a value that does not decode reads as the default.
 public static class SecurePrefs {
 	static byte[] Mask(string key, byte[] b) {
 		for (int i = 0; i < b.Length; i++) b[i] ^= (byte)(key[i % key.Length] * 31 + i);

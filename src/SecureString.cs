@@ -1,8 +1,6 @@
 using System;
 
-/// <summary>
-/// A string kept masked in memory; it converts to and from string and equals the same text.
-/// </summary>
+// A string kept masked in memory; it converts to and from string and equals the same text.
 [Serializable]
 public class SecureString {
 	static int nextMask = 0x1D2C3B;

@@ -1,9 +1,7 @@
 using System;
 
-/// <summary>
-/// A change to one stat: added, multiplied or replacing it. Modifiers apply in rising priority,
-/// so a Rep with the highest priority decides the value. Equal fields make equal modifiers.
-/// </summary>
+// A change to one stat: added, multiplied or replacing it. Modifiers apply in rising priority,
+// so a Rep with the highest priority decides the value. Equal fields make equal modifiers.
 [Serializable]
 public struct StatModifier {
 	public enum Stat { Speed, JumpPower, Health, Damage, CD, Force, Regeneration, Dodge, Resistance, CritChance, CritDamage }

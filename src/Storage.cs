@@ -6,10 +6,8 @@ using System.Text.Json.Serialization;
 using System.Text.Json.Serialization.Metadata;
 using UnityEngine;
 
-/// <summary>
-/// Files under the persistent path. Serialize keeps every instance field of a class or struct,
-/// private ones too (as a binary formatter would), as JSON in a file named by the key.
-/// </summary>
+// Files under the persistent path. Serialize keeps every instance field of a class or struct,
+// private ones too (as a binary formatter would), as JSON in a file named by the key.
 public static class Storage {
 	static readonly JsonSerializerOptions options = new JsonSerializerOptions {
 		NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
@@ -37,9 +35,7 @@ public static class Storage {
 		WriteTo(JsonSerializer.SerializeToUtf8Bytes(value, options), key);
 	}
 
-	/// <summary>
-	/// A missing or unreadable file gives default(T).
-	/// </summary>
+	// A missing or unreadable file gives default(T).
 	public static T Deserialize<T>(string key) {
 		var bytes = ReadFromPersistent(key);
 		if (bytes == null) return default(T);

@@ -26,7 +26,7 @@ namespace Fentaza.Framework
 			}
 
 			// The file name is appended to the query without escaping.
-			string persistenSaveUrl = "https://api4.gamecloud.example/api/player/saves?fileName=" + fileName;
+			string persistenSaveUrl = FentazaPlatformSettings.API_URL + "/api/player/saves?fileName=" + fileName;
 
 			var restService = injectionBinder.GetInstance<ITTRestService>();
 

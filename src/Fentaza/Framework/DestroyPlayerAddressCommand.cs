@@ -26,7 +26,7 @@ namespace Fentaza.Framework
 			
 			if(Debug.isDebugBuild) Debug.Log("[Address] Destroy Player Address");
 		
-			var url = "https://api.example/api/player/address/" + playerAddress.objectID;
+			var url = FentazaPlatformSettings.API_URL + "/api/player/address/" + playerAddress.objectID;
 		
 			ITTRestService client = injectionBinder.GetInstance<ITTRestService>();
 			client.SetRequest( new Uri(url), TThttpMethod.Delete, OnRequestComplete, OnError);

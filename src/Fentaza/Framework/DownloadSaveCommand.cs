@@ -25,7 +25,7 @@ namespace Fentaza.Framework
 				Debug.Log("[Cloud Save] Download Save File");
 			}
 
-			string persistenSaveUrl = "https://api4.gamecloud.example/api/player/saves?fileName=" + fileName;
+			string persistenSaveUrl = FentazaPlatformSettings.API_URL + "/api/player/saves?fileName=" + fileName;
 
 			var restService = injectionBinder.GetInstance<ITTRestService>();
 

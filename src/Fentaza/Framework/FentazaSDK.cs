@@ -23,6 +23,7 @@ namespace Fentaza.Framework
 		{
 			Instance = this;
 			DontDestroyOnLoad(gameObject);
+			new FentazaContext(this);
 
 			adsServices.Clear();
 			foreach (AdsProvider provider in Enum.GetValues(typeof(AdsProvider)))

@@ -26,7 +26,7 @@ namespace Fentaza.Framework
 			
 			if(Debug.isDebugBuild) Debug.Log("[Address] Get Player Address");
 		
-			var url = "https://api.example/api/player/address";
+			var url = FentazaPlatformSettings.API_URL + "/api/player/address";
 		
 			ITTRestService client = injectionBinder.GetInstance<ITTRestService>();
 			client.SetRequest( new Uri(url), TThttpMethod.Get, OnRequestComplete, OnError);

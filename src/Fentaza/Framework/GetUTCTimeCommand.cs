@@ -30,7 +30,7 @@ namespace Fentaza.Framework
                 Debug.Log("[Time] Requesting Server UTC Time");
             }
             
-            var url = "https://api4.game-server.example/api/player/serverTime";
+            var url = FentazaPlatformSettings.API_URL + "/api/player/serverTime";
             var restService = injectionBinder.GetInstance<ITTRestService>();
             restService.SetRequest(new Uri(url), TThttpMethod.Get, OnRequestComplete, OnError);
             restService.SetHeader("Authorization", AppAuthorization);

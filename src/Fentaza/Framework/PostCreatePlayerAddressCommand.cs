@@ -30,7 +30,7 @@ namespace Fentaza.Framework
 		
 			byte[] rawData = Encoding.UTF8.GetBytes( LitJson.JsonMapper.ToJson( playerAddress ) );
 		
-			var url = "https://api.example/api/player/address";
+			var url = FentazaPlatformSettings.API_URL + "/api/player/address";
 		
 			ITTRestService client = injectionBinder.GetInstance<ITTRestService>();
 			client.SetRequest( new Uri(url), TThttpMethod.Post, OnRequestComplete, OnError);

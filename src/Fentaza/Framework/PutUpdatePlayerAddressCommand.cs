@@ -28,7 +28,7 @@ namespace Fentaza.Framework
 		
 			byte[] rawData = Encoding.UTF8.GetBytes( LitJson.JsonMapper.ToJson( playerAddress ) );
 		
-			var url = "https://api.example/api/player/address/" + playerAddress.objectID;
+			var url = FentazaPlatformSettings.API_URL + "/api/player/address/" + playerAddress.objectID;
 		
 			ITTRestService client = injectionBinder.GetInstance<ITTRestService>();
 			client.SetRequest( new Uri(url), TThttpMethod.Put, OnRequestComplete, OnError);

@@ -39,7 +39,7 @@ namespace Fentaza.Framework
 	
 			byte[] rawData = Encoding.UTF8.GetBytes(LitJson.JsonMapper.ToJson(body));
 	
-			string url = "https://api.example/api/player/push/register";
+			string url = FentazaPlatformSettings.API_URL + "/api/player/push/register";
 			Debug.Log(url);
 			ITTRestService client = injectionBinder.GetInstance<ITTRestService>();
 			client.SetRequest( new Uri(url), TThttpMethod.Post, OnRequestComplete, OnError);

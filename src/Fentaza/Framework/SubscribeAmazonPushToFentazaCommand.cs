@@ -35,7 +35,7 @@ namespace Fentaza.Framework
 			Debug.Log(LitJson.JsonMapper.ToJson(model));
 			byte[] rawData = Encoding.UTF8.GetBytes( LitJson.JsonMapper.ToJson( model ) );
 			
-			string url = "https://api.example/api/player/push/subscribe";
+			string url = FentazaPlatformSettings.API_URL + "/api/player/push/subscribe";
 			ITTRestService client = injectionBinder.GetInstance<ITTRestService>();
 			client.SetRequest( new Uri(url), TThttpMethod.Post, OnRequestComplete, OnError);
 			client.SetHeader("Authorization", AppAuthorization);

@@ -23,13 +23,16 @@ namespace Soomla.Store
 
 		public virtual int GetBalance() { return PlayerPrefs.GetInt("soomla.balance." + ItemId, 0); }
 		public virtual int Give(int amount) { return ResetBalance(GetBalance() + amount); }
+		// notify false changes the balance without the balance-changed event.
+		public int Give(int amount, bool notify) { quiet = !notify; try { return Give(amount); } finally { quiet = false; } }
+		bool quiet;
 		public virtual int Take(int amount) { return ResetBalance(Math.Max(0, GetBalance() - amount)); }
 		public int ResetBalance(int balance)
 		{
 			int old = GetBalance();
 			PlayerPrefs.SetInt("soomla.balance." + ItemId, balance);
 			PlayerPrefs.Save();
-			Changed(balance, balance - old);
+			if (!quiet) Changed(balance, balance - old);
 			return balance;
 		}
 		protected virtual void Changed(int balance, int diff) { }

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: the player loop the host drives frame by frame (see README.md).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -230,7 +230,7 @@ namespace UnityEngine
 			t = Nullable.GetUnderlyingType(t) ?? t;
 			if (t == typeof(object))
 				return v.ValueKind == JsonValueKind.String ? v.GetString() : v.ValueKind == JsonValueKind.Number ? v.GetDouble() : v.ValueKind == JsonValueKind.True || v.ValueKind == JsonValueKind.False ? (object)v.GetBoolean() : v.GetRawText();
-			if (typeof(Object).IsAssignableFrom(t) || (t.IsInterface && v.ValueKind != JsonValueKind.Object) || (t.IsInterface && IsAssetRef(v)))
+			if (typeof(Object).IsAssignableFrom(t) || (t.IsInterface && (v.ValueKind == JsonValueKind.String || v.ValueKind == JsonValueKind.Object && IsAssetRef(v))))
 				return ObjectRef(v, typeof(Object).IsAssignableFrom(t) ? t : typeof(Object), ctx);
 			if (t == typeof(string)) return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
 			if (t.IsEnum) return v.ValueKind == JsonValueKind.String ? Enum.Parse(t, v.GetString(), true) : Enum.ToObject(t, v.GetInt64());

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: scenes, built in code by builders the host registers (see README.md).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -70,8 +69,6 @@ namespace UnityEngine
 			loadedName = name;
 			loadedIndex = names.IndexOf(name);
 			Build(build);
-			foreach (var b in PlayerLoop.behaviours.ToArray())
-				if (!b.destroyed && b.go.activeInHierarchy) Messages.Call(b, "OnLevelWasLoaded", loadedIndex, true);
 		}
 
 		internal static void Reset() { pending.Clear(); loadedName = ""; loadedIndex = -1; }

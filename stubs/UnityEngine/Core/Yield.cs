@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: the coroutine yield instructions and AsyncOperation (see README.md).
-using System.Collections;
 
 namespace UnityEngine
 {

@@ -61,6 +61,7 @@ namespace UnityEngine
 	{
 		Dictionary<string, object> props = new Dictionary<string, object>();
 		int queue = -1;
+		Material() : this((Shader)null) { }
 		public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
 		public Material(Material source)
 		{

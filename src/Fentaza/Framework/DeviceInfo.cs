@@ -1,0 +1,13 @@
+// Own class of the publisher's SDK (issue 9), from its callers: the device's id.
+using UnityEngine;
+
+namespace Fentaza.Framework
+{
+	public static class DeviceInfo
+	{
+		public static string GetUniqueID()
+		{
+			return SystemInfo.deviceUniqueIdentifier;
+		}
+	}
+}

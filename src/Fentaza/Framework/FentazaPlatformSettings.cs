@@ -1,0 +1,14 @@
+// Own settings of the publisher's SDK (issue 9), from their callers: the game's ids and the base address of the
+// publisher's REST server, FENTAZA_API_URL (the replacement in stubs/FentazaServer on this machine).
+using System;
+
+namespace Fentaza.Framework
+{
+	public static class FentazaPlatformSettings
+	{
+		public const string BUNDLE_ID = "com.example.zombiegame";
+		public const string GAME_APP_ID = "zombiegame";
+		public const string GAME_APP_SECRET = "zombiegame-secret";
+		public static string API_URL { get { return Environment.GetEnvironmentVariable("FENTAZA_API_URL") ?? "http://127.0.0.1:5080"; } }
+	}
+}

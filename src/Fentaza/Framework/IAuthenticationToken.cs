@@ -1,0 +1,13 @@
+// Own interface of the publisher's SDK (issue 9), from its callers: the player's membership token, sent as "Bearer".
+namespace Fentaza.Framework
+{
+	public interface IAuthenticationToken
+	{
+		string membershipToken { get; }
+	}
+
+	public class TTAuthenticationToken : IAuthenticationToken
+	{
+		public string membershipToken { get; set; }
+	}
+}

@@ -1,0 +1,14 @@
+// Own interface of the publisher's SDK (issue 9), from its callers: a REST request, one instance a request.
+using System;
+using System.Net;
+
+namespace Fentaza.Framework
+{
+	public interface ITTRestService
+	{
+		byte[] RawData { set; }
+		void SetRequest(Uri uri, TThttpMethod method, Action<HttpStatusCode, string> onComplete, Action<string> onError);
+		void SetHeader(string name, string value);
+		void Send();
+	}
+}

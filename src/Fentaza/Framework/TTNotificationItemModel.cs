@@ -1,0 +1,10 @@
+// Own class of the publisher's SDK (issue 9), from its callers: one inbox item.
+namespace Fentaza.Framework
+{
+	public class TTNotificationItemModel
+	{
+		public string title, message;
+
+		public override string ToString() { return title + ": " + message; }
+	}
+}
