@@ -78,6 +78,22 @@ namespace UnityEngine
 					if (Serialized(f, fi)) f.SetValue(dst, CopyValue(f.GetValue(src), map));
 		}
 
+		// As Unity does for a new script: null serialized fields of serializable classes, arrays and lists get empty values.
+		internal static void Defaults(Component c)
+		{
+			if (c.GetType().Assembly == engine) return;
+			bool fi = FullInspector(c.GetType());
+			for (var t = c.GetType(); t != null && t.Assembly != engine; t = t.BaseType)
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					var ft = f.FieldType;
+					if (f.GetValue(c) != null || !Serialized(f, fi) || ft == typeof(string) || typeof(Object).IsAssignableFrom(ft)) continue;
+					if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsClass && !ft.IsAbstract && ft.GetConstructor(Type.EmptyTypes) != null && (ft.IsDefined(typeof(SerializableAttribute), false) || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)))
+						f.SetValue(c, Activator.CreateInstance(ft));
+				}
+		}
+
 		internal static bool Serialized(FieldInfo f, bool fi)
 		{
 			if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;

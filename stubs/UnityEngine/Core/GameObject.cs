@@ -61,6 +61,7 @@ namespace UnityEngine
 				foreach (var r in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
 					if (r != null && GetComponent(r) == null) AddComponent(r);
 			var c = (Component)Activator.CreateInstance(type, true);
+			Cloner.Defaults(c);
 			Attach(c);
 			PlayerLoop.Refresh(c);
 			return c;
