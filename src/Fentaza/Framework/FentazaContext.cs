@@ -65,9 +65,10 @@ namespace Fentaza.Framework
 			}
 		}
 
-		// FentazaSDK starts its own analytics services; the context starts attribution and the push service.
+		// The context starts the analytics services, attribution and the push service.
 		public override void Launch()
 		{
+			injectionBinder.GetInstance<InitAnalyticsSignal>().Dispatch();
 			injectionBinder.GetInstance<IPushNotificationService>().Init();
 			injectionBinder.GetInstance<InitAppTrackingAttributionSignal>().Dispatch();
 		}

@@ -1,6 +1,7 @@
 // Stand-in for the publisher's SDK facade (issue 6), written from its callers: the component on the SDK prefab that
 // ApplicationController spawns. It makes the services named in its fields (the game's classes that implement the SDK
-// interfaces, found by name), starts the purchase service and passes its events on; no native views or notifications.
+// interfaces, found by name), starts the purchase service and passes its events on; analytics go to the context's service
+// that FentazaAnalyticsSettings.ActiveAnalytics names. No native views or notifications.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,10 +12,7 @@ namespace Fentaza.Framework
 	{
 		public string iapServiceClass = "SoomlaService";
 		// An ad network's service is the class "<provider>Service" of this namespace; Chartboost has none, so it never has ads.
-		public string[] analyticsServiceClasses = { "Fentaza.Framework.AmazonMobileAnalyticsService", "Fentaza.Framework.UnityAnalyticsService" };
-
 		static readonly Dictionary<AdsProvider, IAdsService> adsServices = new Dictionary<AdsProvider, IAdsService>();
-		static readonly List<IAnalyticsService> analyticsServices = new List<IAnalyticsService>();
 
 		public static FentazaSDK Instance { get; private set; }
 		public IIAPService iapService { get; private set; }
@@ -35,15 +33,6 @@ namespace Fentaza.Framework
 				adsServices[provider] = ads;
 			}
 
-			analyticsServices.Clear();
-			foreach (string name in analyticsServiceClasses)
-			{
-				IAnalyticsService service = Create<IAnalyticsService>(name);
-				if (service == null) continue;
-				service.Init();
-				analyticsServices.Add(service);
-			}
-
 			// Without a purchase service the start-up still goes on, told that purchases failed to start.
 			iapService = Create<IIAPService>(iapServiceClass);
 			if (iapService == null)
@@ -58,11 +47,10 @@ namespace Fentaza.Framework
 
 		void OnApplicationPause(bool isPause)
 		{
-			foreach (IAnalyticsService service in analyticsServices)
-			{
-				if (isPause) service.PauseGameSession();
-				else service.ResumeGameSession();
-			}
+			IAnalyticsService service = Analytics.Active();
+			if (service == null) return;
+			if (isPause) service.PauseGameSession();
+			else service.ResumeGameSession();
 		}
 
 		static T Create<T>(string className) where T : class
@@ -124,35 +112,52 @@ namespace Fentaza.Framework
 
 		public static class Analytics
 		{
+			internal static IAnalyticsService Active()
+			{
+				FentazaContext context = FentazaContext.Current;
+				return context == null ? null : context.injectionBinder.GetInstance<IAnalyticsService>(FentazaAnalyticsSettings.ActiveAnalytics);
+			}
+
 			public static void SendIAPTransactionEvent(string productId, decimal price, string currency, string receipt = null, string signature = null)
 			{
-				foreach (IAnalyticsService service in analyticsServices)
-					service.SendIAPTransactionEvent(productId, price, currency, receipt, signature);
+				IAnalyticsService service = Active();
+				if (service != null) service.SendIAPTransactionEvent(productId, price, currency, receipt, signature);
 			}
 
 			public static void SendCustomEvent(string customEventName, Dictionary<string, object> eventData)
 			{
-				foreach (IAnalyticsService service in analyticsServices)
-					service.SendCustomEvent(customEventName, eventData);
+				IAnalyticsService service = Active();
+				if (service != null) service.SendCustomEvent(customEventName, eventData);
 			}
 		}
 
-		// Local notifications are only kept in a schedule here: no device shows them, so none is ever tapped.
+		// Local notifications are only kept in a schedule here (no device shows them); the host taps one with Tap.
 		public static class Notification
 		{
 			public static event Action<Dictionary<string, string>> OnNativeNotificationClickedEvent;
-			static readonly Dictionary<int, string> scheduled = new Dictionary<int, string>();
+			public static readonly Dictionary<int, string> Scheduled = new Dictionary<int, string>();
+			static readonly Dictionary<int, Dictionary<string, string>> scheduledData = new Dictionary<int, Dictionary<string, string>>();
 
 			public static void CreateNativeNotification(int id, string title, string message, Dictionary<string, string> data = null,
 				bool addSound = false, bool addIcon = false, bool addBadgeNumber = false, float date = 0f)
 			{
-				scheduled[id] = title + ": " + message;
-				Debug.Log("[FentazaSDK] Notification " + id + " in " + date + " s: " + scheduled[id]);
+				Scheduled[id] = title + ": " + message;
+				scheduledData[id] = data ?? new Dictionary<string, string>();
+				Debug.Log("[FentazaSDK] Notification " + id + " in " + date + " s: " + Scheduled[id]);
 			}
 
 			public static void CancelAllScheduledNativeNotification()
 			{
-				scheduled.Clear();
+				Scheduled.Clear();
+				scheduledData.Clear();
+			}
+
+			public static void Tap(int id)
+			{
+				Dictionary<string, string> data = scheduledData[id];
+				Scheduled.Remove(id);
+				scheduledData.Remove(id);
+				if (OnNativeNotificationClickedEvent != null) OnNativeNotificationClickedEvent(data);
 			}
 		}
 

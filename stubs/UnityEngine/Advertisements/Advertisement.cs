@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.Advertisements (Unity Ads) (see README.md). No network: answers locally; a video "plays" at once and reports Finished.
+// Stand-in for the Unity engine: UnityEngine.Advertisements (Unity Ads) (see README.md). No network: answers locally; a video "plays" at once and reports Finished; the host sets noFill for none ready.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -19,7 +19,8 @@ namespace UnityEngine.Advertisements
 		public static int shownCount { get; private set; }
 
 		public static void Initialize(string appId, bool testMode) { gameId = appId; isInitialized = true; }
-		public static bool isReady(string zoneId) { return isInitialized; }
+		public static bool noFill;
+		public static bool isReady(string zoneId) { return isInitialized && !noFill; }
 
 		public static void Show(string zoneId, ShowOptions options)
 		{
