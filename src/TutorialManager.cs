@@ -11,6 +11,7 @@ public class TutorialManager : MonoBehaviour
 	void Awake()
 	{
 		Instance = this;
+		DontDestroyOnLoad(gameObject);
 	}
 
 	void Start()

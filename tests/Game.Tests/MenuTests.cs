@@ -1,0 +1,118 @@
+using UnityEngine;
+using Xunit;
+
+// J2 menus, J3 options and control schemes, J26 tutorials and stories: from the boot scene to the main menu, then the game's calls.
+public class MenuTests : GameTest
+{
+	static UIController UI { get { return UIController.Instance; } }
+	static ApplicationController App { get { return ApplicationController.Instance; } }
+
+	static bool Showing(string menu)
+	{
+		var s = UI != null ? UI.currentState : null;
+		var go = GameObject.Find(menu);
+		return s != null && s.menuName == menu && Application.loadedLevelName == s.sceneName && go != null && go.activeInHierarchy;
+	}
+
+	static void ToMainMenu()
+	{
+		SecurePrefs.SetInt("intro_viewed", 1);
+		Scenes.StartApp();
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MainMenu")));
+	}
+
+	[Fact]
+	public void DetailMenuOpensAndBackReturnsThenADialogClosesOnBack()
+	{
+		ToMainMenu();
+		GameObject.Find("MainMenu").GetComponent<SidePanel>().GoToTemple();
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
+		Assert.Equal("MenuScene", Application.loadedLevelName);
+		Assert.Equal(ApplicationController.AppState.Menu, App.state);
+		var hub = GameObject.Find("MenuHub").GetComponent<MenuHub>();
+		hub.GoTo(new GameObject("BtnCharacter"));
+		Assert.True(PlayerLoop.RunUntil(() => Showing("Character")));
+		Assert.False(hub.gameObject.activeInHierarchy);
+		App.Back();
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
+		hub.Back();
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MainMenu")));
+		Assert.Equal(ApplicationController.AppState.MainMenu, App.state);
+
+		UI.ShowMessage("Title", "Text");
+		var dialog = System.Array.Find(Object.FindObjectsOfType<MessageDialog>(), d => d.title.text == "Title");
+		Assert.Equal("Text", dialog.message.text);
+		Input.PressKey(KeyCode.Escape);
+		PlayerLoop.RunFrames(2);
+		Assert.True(dialog == null);
+		Assert.True(Showing("MainMenu"));
+	}
+
+	[Fact]
+	public void FirstPlayAsksForTheControlThenTheChosenSchemeInstalls()
+	{
+		ToMainMenu();
+		GameObject.Find("MainMenu").GetComponent<MainMenu>().StartOtherMode("MainScene");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("OptionDialog")));
+		PlayerLoop.RunFrames(2);
+		Assert.Equal(1, (int)SecurePrefs.GetInt("had_chosen_control", 0));
+		Assert.Equal(ControlScheme.TOUCH_MANUAL_CONTROL, ControlScheme.GetControlString());
+		ControlScheme.SetControl(ControlScheme.VBUTTON_CONTROL);
+		var scheme = ControlScheme.GetControl();
+		Assert.Equal("Button", scheme.name);
+		var player = new GameObject("Player");
+		var control = scheme.Install(player);
+		Assert.Same(control, player.GetComponent<PlayerControl>());
+		Assert.True(control.gui.gameObject.activeInHierarchy);
+		scheme.UnInstall(player);
+		PlayerLoop.Step();
+		Assert.Null(player.GetComponent<PlayerControl>());
+	}
+
+	[Fact]
+	public void SavedGraphicsQualityAndParallaxApplyAtStartAndParallaxDefaultsOn()
+	{
+		SecurePrefs.SetInt("graphic_settings", 1);
+		ToMainMenu();
+		Assert.Equal(1, QualitySettings.GetQualityLevel());
+		Assert.Equal(1, (int)SecurePrefs.GetInt("parallax_settings", -1));
+		SecurePrefs.SetInt("parallax_settings", 0);
+		PlayerLoop.Reset();
+		ToMainMenu();
+		Assert.Equal(0, (int)SecurePrefs.GetInt("parallax_settings", -1));
+	}
+
+	[Fact]
+	public void TutorialWaitsForAnotherModuleAndWaitingObjectsShowWhenDone()
+	{
+		ToMainMenu();
+		var modules = TutorialManager.Instance.GetComponentsInChildren<TutorialModule>(true);
+		var temple = System.Array.Find(modules, m => m.name == "Temple");
+		Assert.True(System.Array.Find(modules, m => m.name == "FirstRun").IsDone);
+		var go = new GameObject("Marker");
+		var marker = go.AddComponent<DisableObjectWaitingModule>();
+		marker.modulesToWait = new[] { temple };
+		marker.invert = true;
+		TutorialManager.Instance.StartTutorial("Temple");
+		PlayerLoop.RunFrames(3);
+		Assert.True(temple.isStarted && !temple.IsDone);
+		Assert.True(go.activeSelf);
+		TutorialManager.Instance.StartTutorial("Chest");
+		PlayerLoop.RunFrames(3);
+		Assert.True(temple.IsDone && !temple.isStarted);
+		Assert.True(marker == null && !go.activeSelf);
+	}
+
+	[Fact]
+	public void StoryDialogShowsItsTextAndClearsWhatIsMissing()
+	{
+		ToMainMenu();
+		var prefab = Resources.Load<GameObject>(App.intro);
+		var story = UI.Show(prefab, "Once", "upon").GetComponent<StoryDialog>();
+		Assert.Equal("upon", story.descLabel.text);
+		story.Close();
+		story = UI.Show(prefab, "Again").GetComponent<StoryDialog>();
+		Assert.Equal("Again", story.storyLabel.text);
+		Assert.Equal("", story.descLabel.text);
+	}
+}

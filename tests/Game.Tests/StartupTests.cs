@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// J1: the start-up chain of the boot scene's ApplicationController.
+public class StartupTests : GameTest
+{
+	static StoryDialog Intro() { return Object.FindObjectOfType<StoryDialog>(); }
+
+	[Fact]
+	public void FreshSaveCopiesBaseDataFillsTheBarAndShowsTheIntro()
+	{
+		Scenes.StartApp();
+		var bar = new List<float>();
+		Assert.True(PlayerLoop.RunUntil(() => {
+			var app = ApplicationController.Instance;
+			if (app != null && app.initLoadingBar != null) bar.Add(app.initLoadingBar.value);
+			return Intro() != null;
+		}));
+		var a = ApplicationController.Instance;
+		Assert.True(File.Exists(Path.Combine(saveDir, "base_data.db")) && File.Exists(Path.Combine(saveDir, "data.db")));
+		Assert.NotEmpty(CharacterManager.GetAllCharacters());
+		Assert.Equal(a.connectingPart + a.updatingPart + a.syncPart, a.initLoadingBar.value, 4);
+		Assert.Contains(bar, v => v > a.connectingPart && v < a.connectingPart + a.updatingPart);
+		Assert.Equal(a.syncLabel, a.initLoadingLabel.text);
+		Assert.Equal("Boot", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void ClosedIntroLeadsToTheMainMenuNowAndOnTheNextStart()
+	{
+		Scenes.StartApp();
+		Assert.True(PlayerLoop.RunUntil(() => Intro() != null));
+		Assert.False(Audio2D.Instance.GetComponent<AudioSource>().isPlaying);
+		Intro().Close();
+		Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "MainScene" && GameObject.Find("MainMenu") != null));
+		Assert.True(Audio2D.Instance.GetComponent<AudioSource>().isPlaying);
+
+		PlayerLoop.Reset();
+		Scenes.StartApp();
+		Assert.True(PlayerLoop.RunUntil(() => Intro() != null || GameObject.Find("MainMenu") != null));
+		Assert.Null(Intro());
+		Assert.Equal(ApplicationController.AppState.MainMenu, ApplicationController.Instance.state);
+	}
+}
