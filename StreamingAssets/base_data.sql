@@ -5,9 +5,9 @@ CREATE TABLE character (id INTEGER PRIMARY KEY, name TEXT, price INTEGER, icon T
 	character_id INTEGER, store_id TEXT, max_health INTEGER DEFAULT 100, movement_ratio REAL DEFAULT 1.0, default_weapon TEXT DEFAULT '', better_char INTEGER DEFAULT -1, worse_char INTEGER DEFAULT -1,
 	atk INTEGER DEFAULT 10, cri REAL DEFAULT 0.05, block INTEGER DEFAULT 0, eff REAL DEFAULT 1.0, move INTEGER DEFAULT 1, action INTEGER DEFAULT 1, description TEXT DEFAULT '', skill_description TEXT DEFAULT '', skin_description TEXT DEFAULT '', is_adult INTEGER DEFAULT 0);
 INSERT INTO character (id, name, price, icon, wide_icon, skill_icon, bundle, prefab, tutorial, base_time, growth_time, add_time, character_id, store_id) VALUES
-	(0, 'Hoplite', 0, 'icon_hoplite', 'wide_hoplite', 'skill_hoplite', 'UpgradeHoplite', 'Hoplite', 'TutorialHoplite', 600, 60, 60, 0, 'character_0'),
-	(1, 'Archer', 150, 'icon_archer', 'wide_archer', 'skill_archer', 'UpgradeArcher', 'Archer', 'TutorialArcher', 600, 60, 60, 1, 'character_1'),
-	(2, 'Oracle', 300, 'icon_oracle', 'wide_oracle', 'skill_oracle', 'UpgradeOracle', 'Oracle', 'TutorialOracle', 600, 60, 60, 2, 'character_2');
+	(0, 'Hoplite', 0, 'icon_hoplite', 'wide_hoplite', 'skill_hoplite', 'Characters/UpgradeHoplite', 'Hoplite', 'TutorialHoplite', 600, 60, 60, 0, 'character_0'),
+	(1, 'Archer', 150, 'icon_archer', 'wide_archer', 'skill_archer', 'Characters/UpgradeArcher', 'Archer', 'TutorialArcher', 600, 60, 60, 1, 'character_1'),
+	(2, 'Oracle', 300, 'icon_oracle', 'wide_oracle', 'skill_oracle', 'Characters/UpgradeOracle', 'Oracle', 'TutorialOracle', 600, 60, 60, 2, 'character_2');
 
 CREATE TABLE level_data (level INTEGER PRIMARY KEY, xp INTEGER, bonus_gem INTEGER, multiplier REAL, stamina INTEGER);
 INSERT INTO level_data VALUES (0, 100, 1, 1.0, 3), (1, 150, 2, 1.1, 3), (2, 250, 3, 1.2, 4), (3, 400, 5, 1.35, 4), (4, 600, 8, 1.5, 5);
@@ -62,15 +62,15 @@ INSERT INTO achievement VALUES ('complete_almanac', 'ach_complete_almanac'), ('d
 
 CREATE TABLE relic (id INTEGER PRIMARY KEY, name TEXT, description TEXT, icon TEXT, relic TEXT);
 INSERT INTO relic VALUES
-	(0, 'relic.static_field', 'relic.static_field.desc', 'icon_static_field', 'StaticField'), (1, 'relic.chain_lightning', 'relic.chain_lightning.desc', 'icon_chain_lightning', 'ChainLightning'),
-	(2, 'relic.life_on_hit', 'relic.life_on_hit.desc', 'icon_life_on_hit', 'LifeOnHit'), (3, 'relic.stun_on_hit', 'relic.stun_on_hit.desc', 'icon_stun_on_hit', 'StunOnHit'),
-	(4, 'relic.thunder', 'relic.thunder.desc', 'icon_thunder', 'ThunderStrike'), (5, 'relic.berserker', 'relic.berserker.desc', 'icon_berserker', 'Berserker');
+	(0, 'relic.static_field', 'relic.static_field.desc', 'icon_static_field', 'Relics/StaticField'), (1, 'relic.chain_lightning', 'relic.chain_lightning.desc', 'icon_chain_lightning', 'Relics/ChainLightning'),
+	(2, 'relic.life_on_hit', 'relic.life_on_hit.desc', 'icon_life_on_hit', 'Relics/LifeOnHit'), (3, 'relic.stun_on_hit', 'relic.stun_on_hit.desc', 'icon_stun_on_hit', 'Relics/StunOnHit'),
+	(4, 'relic.thunder', 'relic.thunder.desc', 'icon_thunder', 'Relics/ThunderStrike'), (5, 'relic.berserker', 'relic.berserker.desc', 'icon_berserker', 'Relics/Berserker');
 
 CREATE TABLE relic_inventory (id INTEGER PRIMARY KEY, relic_id INTEGER, star INTEGER, xp INTEGER);
 
 CREATE TABLE chest (id INTEGER PRIMARY KEY, store_id TEXT, name TEXT, desc TEXT, icon TEXT, open_chest_effect TEXT, price INTEGER, weight_1 INTEGER, weight_2 INTEGER, weight_3 INTEGER, weight_4 INTEGER, weight_5 INTEGER);
-INSERT INTO chest VALUES (0, 'chest_normal', 'chest.normal', 'chest.normal.desc', 'icon_chest_normal', 'OpenChestNormal', 30, 60, 25, 10, 4, 1),
-	(1, 'chest_pandora', 'chest.pandora', 'chest.pandora.desc', 'icon_chest_pandora', 'OpenChestPandora', 100, 0, 40, 35, 20, 5);
+INSERT INTO chest VALUES (0, 'chest_normal', 'chest.normal', 'chest.normal.desc', 'icon_chest_normal', 'UI/Economy/OpenChestNormal', 30, 60, 25, 10, 4, 1),
+	(1, 'chest_pandora', 'chest.pandora', 'chest.pandora.desc', 'icon_chest_pandora', 'UI/Economy/OpenChestPandora', 100, 0, 40, 35, 20, 5);
 
 CREATE TABLE chest_table (chest_id INTEGER, relic_id INTEGER, weight REAL);
 INSERT INTO chest_table VALUES (0, 0, 30), (0, 1, 30), (0, 2, 20), (0, 3, 15), (0, 5, 5), (1, 1, 20), (1, 2, 20), (1, 3, 20), (1, 4, 20), (1, 5, 20);
@@ -107,3 +107,10 @@ INSERT INTO promotions VALUES (3, 4, 6, 0, 0, 4102444800);
 CREATE TABLE fortune_wheel (id INTEGER PRIMARY KEY, name TEXT, store_id TEXT, icon_scale REAL, icon_offset_x REAL, icon_offset_y REAL, count INTEGER, weight REAL);
 INSERT INTO fortune_wheel VALUES (0, 'wheel.coin', 'currency_coin', 1, 0, 0, 500, 40), (1, 'wheel.gem', 'currency_gem', 1, 0, 0, 5, 20), (2, 'wheel.zeus', 'blessing_zeus', 1, 0, 0, 1, 15),
 	(3, 'wheel.poseidon', 'blessing_poseidon', 1, 0, 0, 1, 15), (4, 'wheel.chest', 'chest_normal', 0.8, 0, 0.1, 1, 10);
+
+-- Relic of plain stat buffs (BuffStat), found in the pandora chest; missions' achievements (MissionManager: topic_id).
+INSERT INTO relic VALUES (6, 'relic.swiftness', 'relic.swiftness.desc', 'icon_swiftness', 'Relics/Swiftness');
+INSERT INTO chest_table VALUES (1, 6, 20);
+INSERT INTO achievement VALUES ('Kill_1', 'ach_kill_500'), ('Combo_21', 'ach_combo_50');
+-- Oracle on promotion: each ticket_2 held takes a third off its price.
+INSERT INTO promotions VALUES (4, 0, 2, 0, 0, 4102444800);

@@ -355,6 +355,7 @@ public class BlessingManager : MonoBehaviour {
 			// First roll path: shows all three blessings but only tops up types with a zero
 			// balance, and does not start the regen timer.
 			if (SecurePrefs.GetInt("first_roll", 0) == 0) {
+				SecurePrefs.SetInt("first_roll", 1);
 				rerollResult = new List<BlessingType>();
 				
 				rerollResult.Add(BlessingType.blessing_hades);

@@ -105,7 +105,7 @@ public class FeverManager : MonoBehaviour
 				Vector2 velocity = player.motion.velocity;
 				// Tilt sets horizontal speed; the sign of acceleration.x flips direction so
 				// steering stays consistent whichever way the device is held.
-				velocity.x = Input.acceleration.y * player.stat.speed * Mathf.Sign(Input.acceleration.x) * -1;
+				velocity.x = Input.acceleration.y * player.stat.modified.speed * Mathf.Sign(Input.acceleration.x) * -1;
 				velocity.y = -fallSpeed;
 				player.motion.velocity = velocity;
 

@@ -1,4 +1,4 @@
-// Win or lose dialog: shows the run's record, then calls onDone after resultDelay (unscaled seconds).
+// Win or lose dialog: shows the run's record, submits it (score to the leaderboard), then calls onDone after resultDelay (unscaled seconds).
 using System;
 using System.Collections;
 using UnityEngine;
@@ -17,6 +17,10 @@ public class GameOverDialog : MonoBehaviour
 		if (coinLabel != null) coinLabel.text = RecordMonitor.coinCollected.ToString("#,0");
 		if (expLabel != null) expLabel.text = RecordMonitor.expGained.ToString("#,0");
 		if (highScoreMark != null) highScoreMark.SetActive(RecordMonitor.isHighScore);
+		if (!RecordMonitor.Instance.isSubmitted) {
+			GameService.Instance.ReportScore(RecordMonitor.score, RecordMonitor.LEADERBOARD_ID);
+			RecordMonitor.Instance.SubmitRecord();
+		}
 		StartCoroutine(Done(onDone));
 	}
 

@@ -15,9 +15,9 @@ public class PlayerControl : MonoBehaviour {
 	}
 
 	const int LEFT = 0, RIGHT = 1, JUMP = 2, ATTACK = 3, SKILL = 4, ZEUS = 5, POSEIDON = 6;
-	// The menu's buttons, found by name anywhere below it ("Skill", "Zeus" and "Poseidon" sit under "Common"), and the
+	// The menu's buttons, found by name anywhere below it ("Skill", "ZeusBtn" and "PoseidonBtn" sit under "Common"), and the
 	// keys for the same actions.
-	static readonly string[] buttonNames = { "Left", "Right", "Jump", "Attack", "Skill", "Zeus", "Poseidon" };
+	static readonly string[] buttonNames = { "Left", "Right", "Jump", "Attack", "Skill", "ZeusBtn", "PoseidonBtn" };
 	static readonly KeyCode[] keys = { KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.Space, KeyCode.X, KeyCode.C, KeyCode.Alpha1, KeyCode.Alpha2 };
 
 	// JoyPad deflections: sideways past JOY_MOVE moves, up past JOY_JUMP jumps.

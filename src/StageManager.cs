@@ -26,10 +26,10 @@ public static class StageManager
 		}
 	}
 
-	// The stage last started with PlayDelayed; before that, and in modes started without one, the latest stage.
+	// The stage last started with PlayDelayed while its scene is on; before that, and in modes of other scenes, the latest stage.
 	public static Stage playedStage
 	{
-		get { return _playedStage ?? latestStage; }
+		get { return _playedStage != null && UnityEngine.Application.loadedLevelName == _playedStage.scene ? _playedStage : latestStage; }
 	}
 
 	// The last unlocked story stage.

@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Reflection;
+using Fentaza.Framework;
+using Soomla.Store;
 using UnityEngine;
 using Xunit;
 
@@ -18,10 +21,20 @@ public abstract class GameTest : IDisposable
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", saveDir);
 		Debug.echo = false;
 		PlayerLoop.Reset();
+		Unhook();
 	}
 
 	public virtual void Dispose()
 	{
 		PlayerLoop.Reset();
+		Unhook();
+	}
+
+	// The game boots once a process; tests boot many times, so what a boot subscribed to static events goes with it.
+	static void Unhook()
+	{
+		foreach (var t in new[] { typeof(StoreEvents), typeof(FentazaSDK.InAppPurchase), typeof(FentazaSDK.Advertisement), typeof(Ads), typeof(CharacterManager) })
+			foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
+				if (f.GetValue(null) is Delegate d) f.SetValue(null, t == typeof(StoreEvents) ? d.GetInvocationList()[0] : null);
 	}
 }

@@ -119,7 +119,7 @@ namespace Soomla.Store
 			StoreEvents.OnMarketPurchaseStarted(AssociatedItem);
 			if (!SoomlaStore.TestMarketPaysNext) { StoreEvents.OnMarketPurchaseCancelled(AssociatedItem); return; }
 			SoomlaStore.TestMarketPaysNext = false;
-			StoreEvents.OnMarketPurchase(AssociatedItem, payload, new Dictionary<string, string> { { "orderId", "TEST." + Guid.NewGuid().ToString("N") }, { "signature", "" } });
+			StoreEvents.OnMarketPurchase(AssociatedItem, payload, new Dictionary<string, string> { { "orderId", "{\"orders\":{\"orderId\":\"TEST." + Guid.NewGuid().ToString("N") + "\"}}" }, { "signature", "" } });
 			AssociatedItem.Give(1);
 			StoreEvents.OnItemPurchased(AssociatedItem, payload);
 		}

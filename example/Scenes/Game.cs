@@ -1,0 +1,82 @@
+// The host's part for play: the game scenes (MainMenu.StartEndless/StartOtherMode load them by name; the level stages play in
+// MainScene, where StageGenerator spawns the stage's mode), each holding ground, stage and camera and its mode from Resources/Game.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	public const string Endless = "EndlessScene", Defend = "DefendScene", Timed = "TimedScene", Trial = "TrialScene";
+
+	static partial void RegisterGame()
+	{
+		Mode(Endless, "Game/EndlessMode");
+		Mode(Defend, "Game/DefendMode");
+		Mode(Timed, "Game/TimedAttackMode");
+		Mode(Trial, "Game/DummyGame");
+	}
+
+	static void Mode(string scene, string mode)
+	{
+		SceneBuilder.Register(scene, () => { BuildMain(); Spawn(mode); });
+	}
+
+	// Ground (layer Terrain), the floor the coins bounce on, and the backdrop following the player.
+	static partial void AddPlayParts()
+	{
+		var ground = new GameObject("Ground");
+		Box(ground, new Vector2(0f, -2f), new Vector2(40f, 2f));
+		var floor = new GameObject("Floor").transform;
+		floor.position = new Vector3(0f, -1f, 0f);
+		var stage = Object.FindObjectOfType<StageDisplayManager>();
+		stage.name = "MovingStage";
+		stage.tag = "FollowPlayer";
+		stage.gameObject.AddComponent<Follow>();
+		stage.particlePlanes = new[] { floor };
+		new GameObject("CharacterAnimation").AddComponent<CharacterAnimation>();
+	}
+
+	static void Box(GameObject go, Vector2 pos, Vector2 size)
+	{
+		go.layer = LayerMask.NameToLayer("Terrain");
+		go.transform.position = pos;
+		go.AddComponent<BoxCollider2D>().size = size;
+	}
+}
+
+// The animator controllers of the characters (art left blank): idle/walk from the parameters, the attack trigger, and the
+// clip events: ConfirmAttack mid-attack, ConfirmSkill mid-skill, DestroyParent when a zombie's death clip ends.
+public class CharacterAnimation : MonoBehaviour
+{
+	readonly Dictionary<Animator, float> last = new Dictionary<Animator, float>();
+
+	void LateUpdate()
+	{
+		foreach (var b in FindObjectsOfType<DefaultBehavior>())
+			if (b.animator != null) Drive(b.animator, b is Zombie);
+	}
+
+	void Drive(Animator a, bool zombie)
+	{
+		a.stateLength = 0.5f;
+		a.ResetTrigger("hurted");
+		var s = a.GetCurrentAnimatorStateInfo(0);
+		float t = s.normalizedTime, t0;
+		if (!last.TryGetValue(a, out t0) || t0 > t) t0 = -1f;
+		last[a] = t;
+		if (a.GetBool("dead")) {
+			if (!s.IsName("dead")) a.Play("dead");
+			else if (zombie && t0 < 1f && t >= 1f) a.FireEvent("DestroyParent");
+			return;
+		}
+		if (a.GetBool("attack")) {
+			a.ResetTrigger("attack");
+			a.Play("attack");
+		} else if (s.IsName("attack") || s.IsName("skill")) {
+			if (t0 < 0.5f && t >= 0.5f) a.FireEvent(s.IsName("attack") ? "ConfirmAttack" : "ConfirmSkill");
+			if (t >= 1f) a.Play("idle");
+		} else if (s.IsName("idle") || s.IsName("walk") || s.IsName("dead") || a.playedStates.Count == 0) {
+			string next = a.GetFloat("vX") > 0.1f ? "walk" : "idle";
+			if (!s.IsName(next)) a.Play(next);
+		}
+	}
+}
