@@ -34,9 +34,12 @@ public static partial class Program
 	static partial void PlayGame()
 	{
 		var app = ApplicationController.Instance;
-		app.StartGame();
-		Step("first play: the control option dialog", () => Showing("OptionDialog"));
-		ControlScheme.SetControl(ControlScheme.VBUTTON_CONTROL);
+		if ((int)SecurePrefs.GetInt("had_chosen_control", 0) == 0)
+		{
+			app.StartGame();
+			Step("first play: the control option dialog", () => Showing("OptionDialog"));
+			ControlScheme.SetControl(ControlScheme.VBUTTON_CONTROL);
+		}
 		app.StartGame();
 		Step("endless game in " + Scenes.Endless, () => GameController.Instance != null && GameController.Instance.state == GameController.GameState.Run);
 		var hero = GameController.Instance.player.GetComponent<PlayerBehavior>();
@@ -60,8 +63,9 @@ public static partial class Program
 		Report("after the fever");
 		Input.SetKey(KeyCode.X, false);
 		Step("the hero falls to the zombies", () => hero.target.IsDead, 6000);
+		int score = RecordMonitor.score;
 		Step("game over", () => GameController.Instance.state == GameController.GameState.GameOver, 1000);
 		var last = PlayerDataManager.Instance.lastRecord;
-		Console.WriteLine($"Recorded game: score {last.score}, kills {last.totalZombiesKilled}, coins {last.coinCollected}, exp {last.expGained}, highest combo {last.highestCombo}, fevers {last.totalFever}, jumps {last.totalJump}, play time {last.playTime:0.0}s; games played in total {PlayerDataManager.Instance.totalRecord.totalGamesPlayed}, coins now {Store.coin}");
+		Console.WriteLine($"Recorded game: score {last.score} (run score {score}; a lost game keeps none), kills {last.totalZombiesKilled}, coins {last.coinCollected}, exp {last.expGained}, highest combo {last.highestCombo}, fevers {last.totalFever}, jumps {last.totalJump}, play time {last.playTime:0.0}s; games played in total {PlayerDataManager.Instance.totalRecord.totalGamesPlayed}, coins now {Store.coin}");
 	}
 }

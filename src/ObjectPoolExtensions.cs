@@ -1,28 +1,10 @@
-using System.Collections.Generic;
 using UnityEngine;
 
-// Object pool: Spawn reuses a recycled instance of the prefab (or instantiates one) and
-// activates it; Recycle deactivates a spawned instance for reuse and destroys anything else.
+// Spawn instantiates the prefab and activates the copy; Recycle destroys it. Each spawn thus runs Awake and each recycle
+// OnDestroy, where the game's objects set themselves up and clean up (Zombie, Targetable, GroundRiser).
 public static class ObjectPoolExtensions {
-	static readonly Dictionary<GameObject, Stack<GameObject>> pools = new Dictionary<GameObject, Stack<GameObject>>();
-	static readonly Dictionary<GameObject, GameObject> prefabOf = new Dictionary<GameObject, GameObject>();
-	static readonly HashSet<GameObject> pooled = new HashSet<GameObject>();
-
 	public static GameObject Spawn(this GameObject prefab, Vector3 position, Quaternion rotation) {
-		GameObject obj = null;
-		Stack<GameObject> pool;
-		if (pools.TryGetValue(prefab, out pool))
-			while (obj == null && pool.Count > 0) {
-				obj = pool.Pop();
-				pooled.Remove(obj);
-			}
-		if (obj == null) {
-			obj = (GameObject)Object.Instantiate(prefab, position, rotation);
-			prefabOf[obj] = prefab;
-		} else {
-			obj.transform.position = position;
-			obj.transform.rotation = rotation;
-		}
+		GameObject obj = (GameObject)Object.Instantiate(prefab, position, rotation);
 		obj.SetActive(true);
 		return obj;
 	}
@@ -55,16 +37,7 @@ public static class ObjectPoolExtensions {
 	}
 
 	public static void Recycle(this GameObject obj) {
-		GameObject prefab;
-		if (!prefabOf.TryGetValue(obj, out prefab)) {
-			Object.Destroy(obj);
-			return;
-		}
-		if (!pooled.Add(obj)) return;
-		obj.SetActive(false);
-		Stack<GameObject> pool;
-		if (!pools.TryGetValue(prefab, out pool)) pools[prefab] = pool = new Stack<GameObject>();
-		pool.Push(obj);
+		Object.Destroy(obj);
 	}
 
 	public static void Recycle(this Component component) {

@@ -12,7 +12,7 @@ public class TutorialModule : MonoBehaviour
 	AbstractTutorial[] steps;
 	int current;
 
-	public bool IsDone { get { return (int)SecurePrefs.GetInt("tutorial_" + name, 0) == 1; } }
+	public bool IsDone { get { return (int)SecurePrefs.GetInt(name + "_tutorial", 0) == 1; } }
 	public bool isStarted { get { return running.Contains(name); } }
 
 	public void StartModule(TutorialManager controller)
@@ -36,7 +36,7 @@ public class TutorialModule : MonoBehaviour
 			return;
 		}
 		running.Remove(name);
-		SecurePrefs.SetInt("tutorial_" + name, 1);
+		SecurePrefs.SetInt(name + "_tutorial", 1);
 		SecurePrefs.Save();
 	}
 }

@@ -60,7 +60,7 @@ public class EffectsTests : PlayTest
 		Assert.Equal(0, RecordMonitor.gemCollected);
 		PlayerLoop.RunSeconds(0.6f);
 		Assert.Equal(3, RecordMonitor.gemCollected);
-		Assert.All(gems, g => Assert.False(g.gameObject.activeSelf));
+		Assert.All(gems, g => Assert.True(g == null));
 		NoErrors();
 	}
 
@@ -211,7 +211,7 @@ public class EffectsTests : PlayTest
 		Assert.True(bm.UseZeus());
 		Assert.False(bm.UseZeus());
 		PlayerLoop.RunSeconds(1);
-		Assert.True(struck.target.IsDead || !struck.gameObject.activeSelf);
+		Assert.True(struck == null || struck.target.IsDead);
 		Assert.True(RecordMonitor.record.totalZombiesKilled >= 1);
 		// Before the revive tutorial is done, Hades brings the hero back for free.
 		p.target.Hurt(1000, p.transform.position, struck);
@@ -232,7 +232,7 @@ public class EffectsTests : PlayTest
 		var washed = Zombie.zombies.Where(z => !z.target.IsDead).ToList();
 		Assert.True(bm.UsePoseidon());
 		PlayerLoop.RunSeconds(0.5f);
-		Assert.All(washed, z => Assert.False(z.gameObject.activeSelf));
+		Assert.All(washed, z => Assert.True(z == null));
 		Assert.Equal(0, bm.zeusCount + bm.poseidonCount);
 		NoErrors();
 	}
@@ -252,7 +252,7 @@ public class EffectsTests : PlayTest
 		Assert.InRange(bm.PaidRoll().Count, 1, 3);
 		Assert.Equal(0, Store.gem);
 		// Once the revive tutorial is done, the third revive needs 2^2 tokens; short of them, time stops for the gem offer.
-		SecurePrefs.SetInt("tutorial_Revive", 1);
+		SecurePrefs.SetInt("revive_tutorial", 1);
 		Store.Replace(BlessingType.blessing_hades.ToString(), 3);
 		Assert.False(bm.UseHades(2));
 		Assert.Equal(0f, Time.timeScale);

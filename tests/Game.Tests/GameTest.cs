@@ -30,11 +30,12 @@ public abstract class GameTest : IDisposable
 		Unhook();
 	}
 
-	// The game boots once a process; tests boot many times, so what a boot subscribed to static events goes with it.
+	// The game boots once a process; tests boot many times, so what a boot subscribed to static events, and the zombies it listed, go with it.
 	static void Unhook()
 	{
 		foreach (var t in new[] { typeof(StoreEvents), typeof(FentazaSDK.InAppPurchase), typeof(FentazaSDK.Advertisement), typeof(Ads), typeof(CharacterManager) })
 			foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
 				if (f.GetValue(null) is Delegate d) f.SetValue(null, t == typeof(StoreEvents) ? d.GetInvocationList()[0] : null);
+		Zombie.zombies.Clear();
 	}
 }

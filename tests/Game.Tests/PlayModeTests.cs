@@ -13,7 +13,6 @@ public class PlayModeTests : GameTest
 	// A returning player (intro seen, control chosen) on the main menu starts a mode; runs until it plays.
 	static T Play<T>(Action start) where T : GameController
 	{
-		Zombie.zombies.Clear();
 		Pausable.ResumeObject();
 		Scenes.StartApp();
 		SecurePrefs.SetInt("intro_viewed", 1);
