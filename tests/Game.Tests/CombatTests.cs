@@ -13,13 +13,7 @@ public abstract class PlayTest : GameTest
 	protected static GameObject World()
 	{
 		var go = new GameObject("Game");
-		var backend = go.AddComponent<DummyBackendService>();
-		backend.dummyLoadDuration = 0.1f;
-		backend.dummyProgressDelta = 0.5f;
-		bool received = false;
-		backend.GetFile(PlayerDataManager.BASE_DB_NAME, null, ok => received = ok);
-		Assert.True(PlayerLoop.RunUntil(() => received, 100));
-		go.AddComponent<PlayerDataManager>().Load();
+		LoadSave(go);
 		go.SetActive(false);
 		typeof(ResourceManager).GetField("resources", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
 			.SetValue(go.AddComponent<ResourceManager>(), new Dictionary<string, UnityEngine.Object>());

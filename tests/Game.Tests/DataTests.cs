@@ -6,16 +6,7 @@ public class DataTests : GameTest
 {
 	static PlayerDataManager Boot()
 	{
-		var go = new GameObject("Data");
-		var backend = go.AddComponent<DummyBackendService>();
-		backend.dummyLoadDuration = 0.1f;
-		backend.dummyProgressDelta = 0.5f;
-		bool received = false;
-		backend.GetFile(PlayerDataManager.BASE_DB_NAME, null, ok => received = ok);
-		Assert.True(PlayerLoop.RunUntil(() => received, 100));
-		var manager = go.AddComponent<PlayerDataManager>();
-		manager.Load();
-		return manager;
+		return LoadSave(new GameObject("Data"));
 	}
 
 	[Fact]
@@ -35,14 +26,10 @@ public class DataTests : GameTest
 		SQLite.ExecuteQuery("UPDATE unlockables SET progress = 7, status = 1 WHERE id = 1", false);
 		PlayerLoop.Reset();
 		// The next download brings a base of a higher version: Load copies it and carries the progress over.
-		var go = new GameObject("Data");
-		var backend = go.AddComponent<DummyBackendService>();
-		backend.dummyLoadDuration = 0.1f;
-		backend.dummyProgressDelta = 0.5f;
 		SQLite.OpenAtPersistent(PlayerDataManager.BASE_DB_NAME);
 		SQLite.ExecuteQuery("PRAGMA user_version = 9", false);
 		SQLite.Close();
-		go.AddComponent<PlayerDataManager>().Load();
+		new GameObject("Data").AddComponent<PlayerDataManager>().Load();
 		Assert.Equal(9, (int)SQLite.ExecuteQuery("PRAGMA user_version")[0]["user_version"]);
 		var row = SQLite.ExecuteQuery("SELECT progress, status FROM unlockables WHERE id = ?", true, 1)[0];
 		Assert.Equal(7f, System.Convert.ToSingle(row["progress"]));

@@ -30,6 +30,20 @@ public abstract class GameTest : IDisposable
 		Unhook();
 	}
 
+	// Copies the base data as the backend does at start-up, then loads the save.
+	protected static PlayerDataManager LoadSave(GameObject go)
+	{
+		var backend = go.AddComponent<DummyBackendService>();
+		backend.dummyLoadDuration = 0.1f;
+		backend.dummyProgressDelta = 0.5f;
+		bool received = false;
+		backend.GetFile(PlayerDataManager.BASE_DB_NAME, null, ok => received = ok);
+		Assert.True(PlayerLoop.RunUntil(() => received, 100));
+		var manager = go.AddComponent<PlayerDataManager>();
+		manager.Load();
+		return manager;
+	}
+
 	// The game boots once a process; tests boot many times, so what a boot subscribed to static events, and the zombies it listed, go with it.
 	static void Unhook()
 	{

@@ -83,6 +83,24 @@ public class PlayModeTests : GameTest
 	}
 
 	[Fact]
+	public void LostFocusPausesAndResumeGivesBackTheControlAsItWas()
+	{
+		var game = Play<EndlessMode>(() => ApplicationController.Instance.StartGame());
+		Game.player.GetComponent<PlayerControl>().activeJump = false;
+		PlayerLoop.Focus(false);
+		PlayerLoop.Step();
+		Assert.Equal(GameController.GameState.Pause, game.state);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Null(Game.player.GetComponent<PlayerControl>());
+		Assert.NotNull(GameObject.Find("PauseMenu"));
+		game.ResumeGame();
+		PlayerLoop.Step();
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(Game.player.GetComponent<PlayerControl>().activeJump);
+		Assert.True(Game.player.GetComponent<PlayerControl>().activeAttack);
+	}
+
+	[Fact]
 	public void BossStageWinsAfterTheBossKillAndTheFeverLanding()
 	{
 		var game = Play<BossMode>(() => Assert.True(StageManager.PlayDelayed(StageManager.GetStage(StageManager.GetWorld(0), 9), 0f)));
