@@ -84,7 +84,7 @@ INSERT INTO stage VALUES (0, 0, 'stage.1_1', 0, -1, -1, 1, 100, 20, 'MainScene')
 	(9, 0, 'stage.1_boss', 0, -1, -1, 2, 300, 60, 'MainScene'), (10, 1, 'stage.2_1', 0, 1, 2, 1, 200, 40, 'MainScene'),
 	(19, 1, 'stage.2_boss', 0, -1, -1, 2, 500, 100, 'MainScene'), (9990, 999, 'stage.event_1', 1, -1, -1, 1, 300, 50, 'MainScene');
 CREATE TABLE stage_data (stage_id INTEGER PRIMARY KEY, boss_id INTEGER, display INTEGER, game TEXT);
-INSERT INTO stage_data VALUES (0, 2, 0, 'NormalMode'), (1, 2, 0, 'NormalMode'), (9, 2, 0, 'BossMode'), (10, 4, 1, 'NormalMode'), (19, 4, 1, 'BossMode'), (9990, 4, 2, 'NormalMode');
+INSERT INTO stage_data VALUES (0, 2, 0, 'NormalMode'), (1, 2, 0, 'NormalMode'), (9, 2, 0, 'BossMode'), (10, 4, 1, 'NormalMode'), (19, 4, 1, 'LichKingMode'), (9990, 4, 2, 'NormalMode');
 
 -- Missions (MissionManager): one per unlockables row still locked; goal, progress and text come from that row.
 CREATE TABLE mission (id INTEGER PRIMARY KEY, topic TEXT, only_greater INTEGER, save_progress INTEGER);

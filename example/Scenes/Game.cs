@@ -44,7 +44,8 @@ public static partial class Scenes
 }
 
 // The animator controllers of the characters (art left blank): idle/walk from the parameters, the attack trigger, and the
-// clip events: ConfirmAttack mid-attack, ConfirmSkill mid-skill, DestroyParent when a zombie's death clip ends.
+// clip events: ConfirmAttack mid-attack, ConfirmSkill mid-skill (the Lich King's death carpet too), DestroyParent when a zombie's
+// death clip ends, ConfirmDead when the Lich King's fake death or revival ends.
 public class CharacterAnimation : MonoBehaviour
 {
 	readonly Dictionary<Animator, float> last = new Dictionary<Animator, float>();
@@ -68,10 +69,15 @@ public class CharacterAnimation : MonoBehaviour
 			else if (zombie && t0 < 1f && t >= 1f) a.FireEvent("DestroyParent");
 			return;
 		}
+		if (s.IsName("fake_dead") || s.IsName("revive")) {
+			if (t0 < 1f && t >= 1f) a.FireEvent("ConfirmDead");
+			if (t >= 1f && s.IsName("revive")) a.Play("idle");
+			return;
+		}
 		if (a.GetBool("attack")) {
 			a.ResetTrigger("attack");
 			a.Play("attack");
-		} else if (s.IsName("attack") || s.IsName("skill")) {
+		} else if (s.IsName("attack") || s.IsName("skill") || s.IsName("attack_death_carpet")) {
 			if (t0 < 0.5f && t >= 0.5f) a.FireEvent(s.IsName("attack") ? "ConfirmAttack" : "ConfirmSkill");
 			if (t >= 1f) a.Play("idle");
 		} else if (s.IsName("idle") || s.IsName("walk") || s.IsName("dead") || a.playedStates.Count == 0) {

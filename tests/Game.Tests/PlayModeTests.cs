@@ -115,6 +115,26 @@ public class PlayModeTests : GameTest
 		Assert.False(Hero.target.IsDead);
 	}
 
+	// J6: the Lich King of world 2's boss stage fakes death at zero health; hits then drain its phylactery to the next milestone,
+	// where it revives, until the last death is real.
+	[Fact]
+	public void LichKingFakesDeathAndRevivesUntilItsPhylacteryIsDrained()
+	{
+		var game = Play<BossMode>(() => Assert.True(StageManager.PlayDelayed(StageManager.GetStage(StageManager.GetWorld(1), 19), 0f)));
+		Zombie boss = null;
+		BossNotifier.onBossSpawn += z => boss = z;
+		Slay(() => boss != null);
+		var lich = Assert.IsType<LichKingTarget>(boss.target);
+		var control = boss.GetComponent<LichKingControl>();
+		Assert.True(PlayerLoop.RunUntil(() => ((InstancedZombieSpawner)control.spawner).waveCounter > 0));
+		Slay(() => Over);
+		Assert.True(game.isWin);
+		Assert.Equal(lich.maxDeath, lich.deathCounter);
+		Assert.Equal(lich.maxDeath, boss.animator.playedStates.Count(s => s == "fake_dead"));
+		Assert.Equal(lich.maxDeath - 1, boss.animator.playedStates.Count(s => s == "revive"));
+		Assert.Equal(0.5f, control.reactTime);
+	}
+
 	[Fact]
 	public void DefendIsLostWhenTheCompanionsFall()
 	{
@@ -197,5 +217,26 @@ public class PlayModeTests : GameTest
 		PlayerLoop.RunSeconds(2f);
 		Assert.Equal(2.9f, hero.transform.position.y, 1);
 		Assert.True(hero.motion.onGround);
+	}
+
+	// J10: the Touch scheme's JoyPad, pressed and dragged on the main input as NGUI sends it: sideways moves, up jumps.
+	[Fact]
+	public void JoyPadDraggedSidewaysMovesTheHeroAndUpJumps()
+	{
+		Play<EndlessMode>(() => ApplicationController.Instance.StartGame());
+		var hero = Hero;
+		var input = GameObject.FindGameObjectWithTag("MainInput");
+		float x = hero.transform.position.x;
+		UICamera.currentTouch.pos = new Vector2(200f, 200f);
+		UICamera.Notify(input, "OnPress", true);
+		UICamera.Notify(input, "OnDrag", new Vector2(-80f, 0f));
+		PlayerLoop.RunSeconds(0.5f);
+		Assert.True(hero.transform.position.x < x - 1f);
+		Assert.Equal(Motion.Direction.Left, hero.motion.direction);
+		UICamera.Notify(input, "OnDrag", new Vector2(80f, 100f));
+		Assert.True(PlayerLoop.RunUntil(() => hero.transform.position.y > 1f, 60));
+		Assert.Equal(Motion.State.Stand, hero.motion.state);
+		UICamera.Notify(input, "OnPress", false);
+		Assert.Equal(0f, UIController.Instance.GetComponentInChildren<JoyPad>().x);
 	}
 }
