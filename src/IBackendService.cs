@@ -5,32 +5,18 @@ using System.Collections.Generic;
 // daily rewards and event progress. DummyBackendService answers offline.
 public interface IBackendService {
 	event Action onConnected;
-	event Action onDisconnected;
 	bool IsConnected { get; }
 	DateTime ServerTime { get; }
 
 	void Connect();
-	void Disconnect();
-	void SyncTime();
-	void SyncNews();
-	void SyncEventQuests();
-	void SyncPromotions();
-	void SyncEventStages();
-	void SyncEventStageDatas();
-	void SyncEventProgress();
-	void SyncRemoteData();
 	void SyncAll(Action onComplete);
 	void GetFile(string path, Action<float> onProgress, Action<bool> onComplete);
-	IEnumerable<News> GetNews();
 	News PopNews();
-	void MarkNews(News news);
 	List<EventQuest> GetEventQuests();
 	List<Promotion> GetPromotions();
-	List<Dictionary<string, object>> GetWheelData();
 	List<Dictionary<string, object>> GetChestTable(int chestId);
 	void CheckDailyRewards(Action<int> onComplete);
 	void ConfirmDailyRewards(Action onComplete);
 	int GetEventProgress(int eventId);
 	void SaveEventProgress(int eventId, int addProgress, Action<int, int, int[]> onComplete);
-	void ForceReset();
 }

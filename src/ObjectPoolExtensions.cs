@@ -39,8 +39,4 @@ public static class ObjectPoolExtensions {
 	public static void Recycle(this GameObject obj) {
 		Object.Destroy(obj);
 	}
-
-	public static void Recycle(this Component component) {
-		component.gameObject.Recycle();
-	}
 }

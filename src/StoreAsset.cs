@@ -6,11 +6,6 @@ using Soomla.Store;
 
 public class StoreAsset : IStoreAssets
 {
-	public int GetVersion()
-	{
-		return 1;
-	}
-
 	public VirtualCurrency[] GetCurrencies()
 	{
 		return new VirtualCurrency[] {
@@ -39,10 +34,5 @@ public class StoreAsset : IStoreAssets
 			goods.Add((int)row["lifetime"] != 0 ? (VirtualGood)new LifetimeVG(name, string.Empty, id, price) : new SingleUseVG(name, string.Empty, id, price));
 		}
 		return goods.ToArray();
-	}
-
-	public VirtualCategory[] GetCategories()
-	{
-		return new VirtualCategory[0];
 	}
 }

@@ -19,11 +19,5 @@ namespace Fentaza.Framework
 		public void RemoveItem(TTNotificationItemModel itemModel) { items.Remove(itemModel); }
 
 		public void ClearItems() { items.Clear(); }
-
-		// Host API: a sub-button of an item pressed.
-		public void Click(TTNotificationItemModel itemModel, SubButtonAction action)
-		{
-			if (OnSubbuttonActionClick != null) OnSubbuttonActionClick(itemModel, action);
-		}
 	}
 }

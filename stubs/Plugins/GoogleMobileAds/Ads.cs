@@ -3,13 +3,12 @@ using System;
 
 namespace GoogleMobileAds.Api
 {
-	public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight }
+	public enum AdPosition { Top, Bottom }
 
 	public class AdSize
 	{
-		public int Width, Height;
-		public AdSize(int width, int height) { Width = width; Height = height; }
-		public static readonly AdSize Banner = new AdSize(320, 50), SmartBanner = new AdSize(-1, -2);
+		public AdSize(int width, int height) { }
+		public static readonly AdSize Banner = new AdSize(320, 50);
 	}
 
 	public class AdRequest
@@ -19,24 +18,21 @@ namespace GoogleMobileAds.Api
 
 	public class BannerView
 	{
-		public string AdUnitId;
 		public AdSize Size;
-		public AdPosition Position;
-		public bool IsLoaded, IsShown;
+		public bool IsLoaded;
 		public event EventHandler<EventArgs> AdClosed;
-		public BannerView(string adUnitId, AdSize adSize, AdPosition position) { AdUnitId = adUnitId; Size = adSize; Position = position; }
-		public void LoadAd(AdRequest request) { IsLoaded = IsShown = true; }
-		public void Show() { IsShown = IsLoaded; }
-		public void Hide() { IsShown = false; }
+		public BannerView(string adUnitId, AdSize adSize, AdPosition position) { Size = adSize; }
+		public void LoadAd(AdRequest request) { IsLoaded = true; }
+		public void Show() { }
+		public void Hide() { }
 	}
 
 	public class InterstitialAd
 	{
 		public static int ShownCount { get; private set; }
-		public string AdUnitId;
 		bool loaded;
 		public event EventHandler<EventArgs> AdClosed;
-		public InterstitialAd(string adUnitId) { AdUnitId = adUnitId; }
+		public InterstitialAd(string adUnitId) { }
 		public void LoadAd(AdRequest request) { loaded = true; }
 		public bool IsLoaded() { return loaded; }
 		public void Destroy() { loaded = false; AdClosed = null; }

@@ -1,4 +1,4 @@
-// Stand-in for NGUI: input and controls (UICamera, UIEventListener, UIButtonColor, UIButton, UIToggle, UIProgressBar, UISlider, UIScrollBar) (see README.md).
+// Stand-in for NGUI: input and controls (UICamera, UIEventListener, UIButtonColor, UIButton, UIToggle, UIProgressBar, UISlider) (see README.md).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -29,7 +29,6 @@ public class UIEventListener : MonoBehaviour {
 	public delegate void VectorDelegate(GameObject go, Vector2 delta);
 	public delegate void ObjectDelegate(GameObject go, GameObject obj);
 
-	public object parameter;
 	public VoidDelegate onClick, onDoubleClick, onDragStart, onDragEnd;
 	public BoolDelegate onHover, onPress, onSelect;
 	public VectorDelegate onDrag;
@@ -58,14 +57,10 @@ public class UIButtonColor : MonoBehaviour {
 	public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
 	public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
 	public Color disabledColor = Color.grey;
-	State mState;
 	Color mDefault;
 	bool mInit;
 
-	public State state { get { return mState; } set { SetState(value, false); } }
-
 	public virtual void SetState(State state, bool instant) {
-		mState = state;
 		UIWidget w = (tweenTarget != null ? tweenTarget : gameObject).GetComponent<UIWidget>();
 		if (w == null) return;
 		if (!mInit) { mInit = true; mDefault = w.color; }
@@ -165,7 +160,3 @@ public class UIProgressBar : MonoBehaviour {
 
 public class UISlider : UIProgressBar { }
 
-public class UIScrollBar : UISlider {
-	[SerializeField] float mSize = 1f;
-	public float barSize { get { return mSize; } set { mSize = Mathf.Clamp01(value); } }
-}

@@ -1,10 +1,9 @@
-// Stand-in for NGUI: layout (UIGrid, UITable, UIScrollView, UICenterOnChild, UICenterOnClick) (see README.md).
-using System;
+// Stand-in for NGUI: layout (UIGrid, UIScrollView, UICenterOnChild, UICenterOnClick) (see README.md).
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour {
-	public enum Arrangement { Horizontal, Vertical }
+	public enum Arrangement { Horizontal }
 	public enum Sorting { None, Alphabetic }
 	public delegate void OnReposition();
 
@@ -41,45 +40,9 @@ public class UIGrid : MonoBehaviour {
 	}
 }
 
-// Rows of `columns` cells sized by each child's UIWidget, cells padded on every side.
-public class UITable : MonoBehaviour {
-	public enum Sorting { None, Alphabetic }
-	public Sorting sorting;
-	public int columns;
-	public Vector2 padding;
-	public bool hideInactive = true, repositionNow;
-
-	void Start() { Reposition(); }
-	void Update() { if (repositionNow) Reposition(); }
-
-	public void Reposition() {
-		repositionNow = false;
-		List<Transform> l = new List<Transform>();
-		for (int i = 0; i < transform.childCount; i++)
-			if (!hideInactive || transform.GetChild(i).gameObject.activeSelf) l.Add(transform.GetChild(i));
-		if (sorting == Sorting.Alphabetic) l.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-		int cols = columns > 0 ? columns : Math.Max(1, l.Count);
-		float[] cw = new float[cols], rh = new float[(l.Count + cols - 1) / cols];
-		for (int i = 0; i < l.Count; i++) {
-			UIWidget w = l[i].GetComponent<UIWidget>();
-			if (w == null) continue;
-			cw[i % cols] = Mathf.Max(cw[i % cols], w.width);
-			rh[i / cols] = Mathf.Max(rh[i / cols], w.height);
-		}
-		float y = 0f;
-		for (int r = 0; r < rh.Length; y += rh[r++] + 2f * padding.y) {
-			float x = 0f;
-			for (int c = 0; c < cols && r * cols + c < l.Count; x += cw[c++] + 2f * padding.x) {
-				Transform t = l[r * cols + c];
-				t.localPosition = new Vector3(x + padding.x + cw[c] / 2f, -(y + padding.y + rh[r] / 2f), t.localPosition.z);
-			}
-		}
-	}
-}
-
 // The view's centre is where the scroll view first stood; dragging moves the scroll view.
 public class UIScrollView : MonoBehaviour {
-	public enum Movement { Horizontal, Vertical, Unrestricted }
+	public enum Movement { Horizontal, Vertical }
 	public Movement movement;
 	Vector3 mStart;
 	bool mInit;
@@ -87,8 +50,6 @@ public class UIScrollView : MonoBehaviour {
 	public Vector3 restPosition {
 		get { if (!mInit) { mInit = true; mStart = transform.localPosition; } return mStart; }
 	}
-
-	public void ResetPosition() { transform.localPosition = restPosition; }
 
 	public void MoveRelative(Vector3 relative) {
 		_ = restPosition;

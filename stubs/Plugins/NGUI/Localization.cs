@@ -10,8 +10,6 @@ public static class Localization {
 	static string mLanguage;
 	static int mIndex = -1;
 
-	public static string[] knownLanguages { get { Init(); return mLanguages; } }
-
 	public static string language {
 		get { Init(); return mLanguage; }
 		set {
@@ -66,8 +64,6 @@ public static class Localization {
 		}
 		return rows;
 	}
-
-	public static bool Exists(string key) { Init(); return mDict.ContainsKey(key); }
 
 	public static string Get(string key) {
 		if (key == null) return null;

@@ -1,4 +1,4 @@
-// Stand-in for NGUI: UITweener and TweenPosition, TweenScale, TweenAlpha, TweenColor, TweenRotation, run by Update (see README.md).
+// Stand-in for NGUI: UITweener, run by Update (see README.md).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,7 +11,6 @@ public abstract class UITweener : MonoBehaviour {
 	public Style style;
 	public bool ignoreTimeScale = true;
 	public float delay, duration = 1f;
-	public int tweenGroup;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 	bool mStarted;
 	float mStartTime, mDuration, mAmountPerDelta = 1000f, mFactor;
@@ -25,8 +24,6 @@ public abstract class UITweener : MonoBehaviour {
 			return mAmountPerDelta;
 		}
 	}
-
-	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
 
 	protected void Start() { Update(); }
 
@@ -70,9 +67,7 @@ public abstract class UITweener : MonoBehaviour {
 		return 7.5625f * v * v + 0.984375f;
 	}
 
-	public void Play() { Play(true); }
 	public void PlayForward() { Play(true); }
-	public void PlayReverse() { Play(false); }
 
 	public void Play(bool forward) {
 		mAmountPerDelta = Mathf.Abs(amountPerDelta);
@@ -87,116 +82,6 @@ public abstract class UITweener : MonoBehaviour {
 		Sample(mFactor, false);
 	}
 
-	public void Toggle() {
-		mAmountPerDelta = mFactor > 0f ? -amountPerDelta : Mathf.Abs(amountPerDelta);
-		enabled = true;
-	}
-
 	protected abstract void OnUpdate(float factor, bool isFinished);
-
-	public static T Begin<T>(GameObject go, float duration) where T : UITweener {
-		T c = go.GetComponent<T>();
-		if (c == null) c = go.AddComponent<T>();
-		c.mStarted = false;
-		c.duration = duration;
-		c.mFactor = 0f;
-		c.mAmountPerDelta = Mathf.Abs(c.amountPerDelta);
-		c.style = Style.Once;
-		c.enabled = true;
-		return c;
-	}
-
-	protected static T End<T>(T c, float duration) where T : UITweener {
-		if (duration <= 0f) { c.Sample(1f, true); c.enabled = false; }
-		return c;
-	}
 }
 
-public class TweenPosition : UITweener {
-	public Vector3 from, to;
-	public bool worldSpace;
-
-	public Vector3 value {
-		get { return worldSpace ? transform.position : transform.localPosition; }
-		set { if (worldSpace) transform.position = value; else transform.localPosition = value; }
-	}
-
-	protected override void OnUpdate(float f, bool isFinished) { value = from * (1f - f) + to * f; }
-
-	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos) {
-		TweenPosition c = Begin<TweenPosition>(go, duration);
-		c.from = c.value;
-		c.to = pos;
-		return End(c, duration);
-	}
-}
-
-public class TweenScale : UITweener {
-	public Vector3 from = Vector3.one, to = Vector3.one;
-
-	public Vector3 value { get { return transform.localScale; } set { transform.localScale = value; } }
-
-	protected override void OnUpdate(float f, bool isFinished) { value = from * (1f - f) + to * f; }
-
-	public static TweenScale Begin(GameObject go, float duration, Vector3 scale) {
-		TweenScale c = Begin<TweenScale>(go, duration);
-		c.from = c.value;
-		c.to = scale;
-		return End(c, duration);
-	}
-}
-
-public class TweenRotation : UITweener {
-	public Vector3 from, to;
-	public bool quaternionLerp;
-
-	public Quaternion value { get { return transform.localRotation; } set { transform.localRotation = value; } }
-
-	protected override void OnUpdate(float f, bool isFinished) {
-		value = quaternionLerp ? Quaternion.Slerp(Quaternion.Euler(from), Quaternion.Euler(to), f) : Quaternion.Euler(from * (1f - f) + to * f);
-	}
-
-	public static TweenRotation Begin(GameObject go, float duration, Quaternion rot) {
-		TweenRotation c = Begin<TweenRotation>(go, duration);
-		c.from = c.value.eulerAngles;
-		c.to = rot.eulerAngles;
-		return End(c, duration);
-	}
-}
-
-// Alpha and colour act on the UIRect/UIWidget of the same object.
-public class TweenAlpha : UITweener {
-	public float from = 1f, to = 1f;
-
-	public float value {
-		get { UIRect r = GetComponent<UIRect>(); return r != null ? r.alpha : 1f; }
-		set { UIRect r = GetComponent<UIRect>(); if (r != null) r.alpha = value; }
-	}
-
-	protected override void OnUpdate(float f, bool isFinished) { value = Mathf.Lerp(from, to, f); }
-
-	public static TweenAlpha Begin(GameObject go, float duration, float alpha) {
-		TweenAlpha c = Begin<TweenAlpha>(go, duration);
-		c.from = c.value;
-		c.to = alpha;
-		return End(c, duration);
-	}
-}
-
-public class TweenColor : UITweener {
-	public Color from = Color.white, to = Color.white;
-
-	public Color value {
-		get { UIWidget w = GetComponent<UIWidget>(); return w != null ? w.color : Color.white; }
-		set { UIWidget w = GetComponent<UIWidget>(); if (w != null) w.color = value; }
-	}
-
-	protected override void OnUpdate(float f, bool isFinished) { value = Color.Lerp(from, to, f); }
-
-	public static TweenColor Begin(GameObject go, float duration, Color color) {
-		TweenColor c = Begin<TweenColor>(go, duration);
-		c.from = c.value;
-		c.to = color;
-		return End(c, duration);
-	}
-}

@@ -1,17 +1,16 @@
-// Stand-in for NGUI: widgets (UIRect, UIWidget, UILabel, UISprite, UI2DSprite, UITexture), UIPanel, UIRoot, UIAtlas, UISpriteAnimation (see README.md).
+// Stand-in for NGUI: widgets (UIRect, UIWidget, UILabel, UISprite, UI2DSprite, UITexture), UIRoot, UIAtlas, UISpriteAnimation (see README.md).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour {
 	public Transform cachedTransform { get { return transform; } }
-	public GameObject cachedGameObject { get { return gameObject; } }
 	public abstract float alpha { get; set; }
 }
 
 public class UIWidget : UIRect {
 	public Color color = Color.white;
-	public int width = 100, height = 100, depth;
+	public int width = 100, height = 100;
 	public override float alpha { get { return color.a; } set { color.a = Mathf.Clamp01(value); } }
 
 	public virtual void MakePixelPerfect() {
@@ -51,17 +50,8 @@ public class UITexture : UIWidget {
 	public Texture mainTexture;
 }
 
-public class UIPanel : UIRect {
-	[SerializeField] float mAlpha = 1f;
-	public int depth;
-	public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
-}
-
 public class UIRoot : MonoBehaviour {
 	public static List<UIRoot> list = new List<UIRoot>();
-	public int manualHeight = 720;
-	public int activeHeight { get { return manualHeight; } }
-	public float pixelSizeAdjustment { get { return (float)activeHeight / Screen.height; } }
 	void OnEnable() { list.Add(this); }
 	void OnDisable() { list.Remove(this); }
 }
@@ -87,9 +77,6 @@ public class UISpriteAnimation : MonoBehaviour {
 	int mIndex;
 	bool mActive = true;
 
-	public bool isPlaying { get { return mActive; } }
-	public int frames { get { return mNames.Count; } }
-
 	void Start() { RebuildSpriteList(); }
 
 	void Update() {
@@ -112,11 +99,4 @@ public class UISpriteAnimation : MonoBehaviour {
 	}
 
 	public void Play() { mActive = true; }
-	public void Pause() { mActive = false; }
-
-	public void ResetToBeginning() {
-		mActive = true;
-		mIndex = 0;
-		if (mSprite != null && mNames.Count > 0) mSprite.spriteName = mNames[0];
-	}
 }

@@ -83,13 +83,6 @@ namespace Soomla.Store
 		public override int Give(int amount) { return GetBalance() > 0 ? 1 : base.Give(1); }
 	}
 
-	public class VirtualCategory
-	{
-		public string Name;
-		public List<string> GoodItemIds;
-		public VirtualCategory(string name, List<string> goodItemIds) { Name = name; GoodItemIds = goodItemIds; }
-	}
-
 	public class MarketItem
 	{
 		public string ProductId, MarketPriceAndCurrency, MarketCurrencyCode = "USD";

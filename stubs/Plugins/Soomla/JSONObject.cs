@@ -6,7 +6,6 @@ public class JSONObject
 {
 	public List<JSONObject> list = new List<JSONObject>();
 	public List<string> keys = new List<string>();
-	public string str;
 	public float f;
 	public bool b;
 
@@ -21,7 +20,6 @@ public class JSONObject
 		case JsonValueKind.Object: foreach (var p in e.EnumerateObject()) { keys.Add(p.Name); list.Add(new JSONObject(p.Value)); } break;
 		case JsonValueKind.Array: foreach (var v in e.EnumerateArray()) list.Add(new JSONObject(v)); break;
 		case JsonValueKind.Number: f = e.GetSingle(); break;
-		case JsonValueKind.String: str = e.GetString(); break;
 		case JsonValueKind.True: b = true; break;
 		}
 	}

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Soomla.Store;
 
 namespace Soomla
 {
@@ -35,7 +34,6 @@ namespace Soomla
 		internal static int Get(string key, int def) { return PlayerPrefs.GetInt("soomla.reward." + key, def); }
 		internal static void Set(string key, int v) { PlayerPrefs.SetInt("soomla.reward." + key, v); PlayerPrefs.Save(); }
 		public int TimesGiven { get { return Get(ID + ".times", 0); } }
-		public bool Owned { get { return TimesGiven > 0; } }
 		public bool CanGive() { return Schedule.Approve(TimesGiven); }
 
 		public bool Give()
@@ -43,13 +41,6 @@ namespace Soomla
 			if (!CanGive() || !giveInner()) return false;
 			Set(ID + ".times", TimesGiven + 1);
 			if (CoreEvents.OnRewardGiven != null) CoreEvents.OnRewardGiven(this);
-			return true;
-		}
-
-		public bool Take()
-		{
-			if (!Owned || !takeInner()) return false;
-			Set(ID + ".times", TimesGiven - 1);
 			return true;
 		}
 

@@ -6,11 +6,9 @@ namespace Soomla.Store
 {
 	public interface IStoreAssets
 	{
-		int GetVersion();
 		VirtualCurrency[] GetCurrencies();
 		VirtualGood[] GetGoods();
 		VirtualCurrencyPack[] GetCurrencyPacks();
-		VirtualCategory[] GetCategories();
 	}
 
 	public static class StoreEvents
@@ -78,12 +76,10 @@ namespace Soomla.Store
 	public static class SoomlaStore
 	{
 		public static bool TestMarketPaysNext;
-		public static bool Initialized { get; private set; }
 
 		public static bool Initialize(IStoreAssets storeAssets)
 		{
 			StoreInfo.SetStoreAssets(storeAssets);
-			Initialized = true;
 			StoreEvents.OnSoomlaStoreInitialized();
 			return true;
 		}

@@ -18,8 +18,6 @@ namespace strange.extensions.injector.impl {
 		internal bool hasValue, singleton, injected;
 		internal InjectionBinding(Type type) { this.type = concrete = type; }
 		public InjectionBinding To<T>() { concrete = typeof(T); return this; }
-		public InjectionBinding To(object o) => o is Type t ? ToType(t) : ToValue(o);
-		InjectionBinding ToType(Type t) { concrete = t; return this; }
 		public InjectionBinding ToValue(object o) { value = o; hasValue = true; injected = false; return this; }
 		public InjectionBinding ToSingleton() { singleton = true; return this; }
 		public InjectionBinding ToName(object n) { name = n; return this; }

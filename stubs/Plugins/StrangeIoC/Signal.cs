@@ -10,10 +10,6 @@ namespace strange.extensions.signal.impl {
 
 	public abstract class BaseSignal<D> : BaseSignal where D : Delegate {
 		protected D listener, once;
-		static D Add(D list, D d) => list != null && Array.IndexOf(list.GetInvocationList(), d) >= 0 ? list : (D)Delegate.Combine(list, d);
-		public void AddListener(D d) => listener = Add(listener, d);
-		public void AddOnce(D d) => once = Add(once, d);
-		public void RemoveListener(D d) { listener = (D)Delegate.Remove(listener, d); once = (D)Delegate.Remove(once, d); }
 		protected D TakeOnce() { var o = once; once = null; return o; }
 	}
 

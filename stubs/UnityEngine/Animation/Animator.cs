@@ -7,18 +7,14 @@ namespace UnityEngine
 	public class RuntimeAnimatorController : Object { }
 	public sealed class AnimatorOverrideController : RuntimeAnimatorController
 	{
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 	}
 
 	public struct AnimatorStateInfo
 	{
 		internal string fullName, shortName;
 		internal float time, len;
-		internal bool looping;
 		public bool IsName(string name) { return name == fullName || name == shortName; }
 		public float normalizedTime { get { return len > 0f ? time / len : 0f; } }
-		public float length { get { return len; } }
-		public bool loop { get { return looping; } }
 	}
 
 	public sealed class Animator : Behaviour
@@ -39,13 +35,11 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public float GetFloat(string name) { return Get<float>(name); }
 		public void SetInteger(string name, int value) { parameters[name] = value; }
-		public int GetInteger(string name) { return Get<int>(name); }
 		// A trigger stays set until ResetTrigger (there is no state machine to consume it); GetBool reads it.
 		public void SetTrigger(string name) { parameters[name] = true; }
 		public void ResetTrigger(string name) { parameters.Remove(name); }
 
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
-		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
 			string shortName = stateName;
@@ -75,8 +69,6 @@ namespace UnityEngine
 	public struct Keyframe
 	{
 		public float time, value, inTangent, outTangent;
-		public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
 	}
 
 	[Serializable]

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: AudioSource, AudioClip and AudioListener; they report what was played (see README.md).
+// Stand-in for the Unity engine: AudioSource and AudioClip; they report what was played (see README.md).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -14,10 +14,8 @@ namespace UnityEngine
 		// Every clip this source started, in order (Play and PlayOneShot).
 		public readonly List<AudioClip> played = new List<AudioClip>();
 		public AudioClip clip { get; set; }
-		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public bool isPlaying
 		{
@@ -25,20 +23,12 @@ namespace UnityEngine
 		}
 		public void Play() { if (clip == null) return; started = Time.ut; played.Add(clip); }
 		public void PlayOneShot(AudioClip clip) { if (clip != null) played.Add(clip); }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { PlayOneShot(clip); }
 		public void Stop() { started = double.NegativeInfinity; }
 		internal override void LiveChanged() { if (live && playOnAwake) Play(); }
-	}
-
-	public sealed class AudioListener : Behaviour
-	{
-		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
 	}
 }
 
 namespace UnityEngine.Audio
 {
 	public class AudioMixer : Object { }
-	public class AudioMixerGroup : Object { }
 }

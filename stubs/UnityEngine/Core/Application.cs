@@ -4,8 +4,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+	public enum RuntimePlatform { WindowsEditor = 7, Android = 11 }
 
 	public static class Application
 	{
@@ -24,24 +23,16 @@ namespace UnityEngine
 			}
 		}
 		public static string streamingAssetsPath { get { return Env("UNITY_STREAMING_ASSETS_PATH", Path.Combine(AppContext.BaseDirectory, "StreamingAssets")); } }
-		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static string version { get; set; } = "1.0";
-		// The host may set this to test offline behaviour.
-		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		public static string loadedLevelName { get { return SceneBuilder.loadedName; } }
 		public static int loadedLevel { get { return SceneBuilder.loadedIndex; } }
 		public static void LoadLevel(string name) { SceneBuilder.Request(name); }
-		public static void LoadLevel(int index) { SceneBuilder.Request(SceneBuilder.NameOf(index)); }
 		public static AsyncOperation LoadLevelAsync(string levelName) { return SceneBuilder.RequestAsync(levelName); }
-		public static AsyncOperation LoadLevelAsync(int index) { return SceneBuilder.RequestAsync(SceneBuilder.NameOf(index)); }
 
-		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
-		public static void Quit() { Debug.Log("Application.Quit"); PlayerLoop.quitRequested = true; }
-		public static void CaptureScreenshot(string filename) { Debug.Log("Application.CaptureScreenshot: " + filename); }
+		public static void Quit() { Debug.Log("Application.Quit"); }
 	}
 }

@@ -116,10 +116,6 @@ namespace UnityEngine
 		{
 			foreach (var i in items) if (i.owner == (object)owner && (method == null || i.method == method)) i.cancelled = true;
 		}
-		internal static bool Has(MonoBehaviour owner, string method)
-		{
-			return items.Exists(i => !i.cancelled && i.owner == (object)owner && (method == null || i.method == method));
-		}
 		internal static void Run()
 		{
 			foreach (var i in items.ToArray())

@@ -99,23 +99,16 @@ namespace UnityEngine
 		}
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
-		public Component GetComponentInChildren(Type type) { return GetComponentsInChildren(type, false).FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Tree(includeInactive).SelectMany(g => g.Live.OfType<T>()).ToArray(); }
 		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return Tree(includeInactive).SelectMany(g => g.Live.Where(type.IsInstanceOfType)).ToArray(); }
 		IEnumerable<GameObject> Up(bool includeInactive) { for (var t = tr; t != null; t = t.parentT) if (includeInactive || t.gameObject.activeInHierarchy) yield return t.gameObject; }
 		public T GetComponentInParent<T>() { return GetComponentsInParent<T>(false).FirstOrDefault(); }
-		public Component GetComponentInParent(Type type) { return GetComponentsInParent(type, false).FirstOrDefault(); }
 		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return Up(includeInactive).SelectMany(g => g.Live.OfType<T>()).ToArray(); }
-		public Component[] GetComponentsInParent(Type type, bool includeInactive = false) { return Up(includeInactive).SelectMany(g => g.Live.Where(type.IsInstanceOfType)).ToArray(); }
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { Messages.Send(new[] { this }, methodName, value, options); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Messages.Send(Up(false), methodName, value, options); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Messages.Send(Tree(false), methodName, parameter, options); }
 
@@ -134,7 +127,6 @@ namespace UnityEngine
 			}
 			return Active.FirstOrDefault(g => g.name == name);
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag) { return Active.FirstOrDefault(g => g.tagF == tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return Active.Where(g => g.tagF == tag).ToArray(); }
 	}

@@ -12,8 +12,6 @@ namespace UnityEngine
 		internal static bool buildingTemplate, inFrame;
 		static readonly List<(Object obj, double at)> doomed = new List<(Object, double)>();
 
-		public static bool quitRequested { get; internal set; }
-
 		// One frame: Start, FixedUpdate + physics step(s), Update, Invoke, coroutines, LateUpdate, end-of-frame coroutines, destroys, scene loads.
 		public static void Step()
 		{
@@ -63,9 +61,7 @@ namespace UnityEngine
 			for (int i = 0; i < maxFrames; i++) { if (condition()) return true; Step(); }
 			return condition();
 		}
-		public static void Pause(bool paused) { Broadcast("OnApplicationPause", paused); }
 		public static void Focus(bool focused) { Broadcast("OnApplicationFocus", focused); }
-		public static void Quit() { Broadcast("OnApplicationQuit", null); }
 
 		// Destroys every object and clears time, input, coroutines, invokes and the log (scene builders stay registered).
 		public static void Reset()
@@ -78,7 +74,6 @@ namespace UnityEngine
 			Invocations.Clear();
 			suspend = 0;
 			buildingTemplate = false;
-			quitRequested = false;
 			Time.Reset();
 			Physics2D.Reset();
 			ParticleSystem.playing.Clear();

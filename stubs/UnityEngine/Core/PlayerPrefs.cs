@@ -28,14 +28,10 @@ namespace UnityEngine
 		}
 		static void Remove(string key) { S.ints.Remove(key); store.floats.Remove(key); store.strings.Remove(key); }
 		public static void SetInt(string key, int value) { Remove(key); store.ints[key] = value; Save(); }
-		public static void SetFloat(string key, float value) { Remove(key); store.floats[key] = value; Save(); }
 		public static void SetString(string key, string value) { Remove(key); store.strings[key] = value ?? ""; Save(); }
 		public static int GetInt(string key, int defaultValue = 0) { return S.ints.TryGetValue(key, out var v) ? v : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { return S.floats.TryGetValue(key, out var v) ? v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { return S.strings.TryGetValue(key, out var v) ? v : defaultValue; }
 		public static bool HasKey(string key) { return S.ints.ContainsKey(key) || store.floats.ContainsKey(key) || store.strings.ContainsKey(key); }
-		public static void DeleteKey(string key) { Remove(key); Save(); }
-		public static void DeleteAll() { store = new Store(); Save(); }
 		public static void Save() { var s = S; File.WriteAllText(loadedFrom, JsonSerializer.Serialize(s, opts)); }
 	}
 }

@@ -25,14 +25,10 @@ namespace UnityEngine
 	{
 		byte[] data = new byte[0];
 		public TextAsset() { }
-		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text); }
 		internal TextAsset(byte[] bytes) { data = bytes; }
 		public string text { get { return new UTF8Encoding(false).GetString(data).TrimStart('\uFEFF'); } }
-		public byte[] bytes { get { return data; } }
 		public override string ToString() { return text; }
 	}
-
-	public sealed class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
 
 	public static class Resources
 	{
@@ -106,27 +102,10 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-		public static Object[] LoadAll(string path, Type systemTypeInstance)
-		{
-			var dir = Path.Combine(Root, path);
-			if (!Directory.Exists(dir)) return new Object[0];
-			return Directory.GetFiles(dir, "*", SearchOption.AllDirectories).Where(f => textExt.Contains(Path.GetExtension(f).ToLowerInvariant()))
-				.OrderBy(f => f, StringComparer.Ordinal)
-				.Select(f => Path.GetRelativePath(Root, f).Replace('\\', '/'))
-				.Select(f => f.Substring(0, f.Length - Path.GetExtension(f).Length)).Distinct()
-				.Select(p => Load(p, systemTypeInstance)).Where(o => o != null && systemTypeInstance.IsInstanceOfType(o)).ToArray();
-		}
-		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-		public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { asset = Load(path, type), done = true, prog = 1f }; }
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { done = true, prog = 1f }; }
-		public static void UnloadAsset(Object assetToUnload) { }
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { done = true }; }
 
 		// ---- building assets from their descriptions ----
 		class Ctx { public GameObject root; public readonly List<Action> late = new List<Action>(); }
-		static readonly HashSet<string> goKeys = new HashSet<string> { "type", "prefab", "name", "tag", "layer", "active", "position", "rotation", "scale", "components", "children" };
 
 		static Object Build(JsonElement e, string name, Action<Object> made)
 		{

@@ -18,7 +18,6 @@ namespace UnityEngine
 			if (!builders.ContainsKey(name)) names.Add(name);
 			builders[name] = build;
 		}
-		public static IList<string> scenes { get { return names.AsReadOnly(); } }
 
 		// Runs the action with Awake/OnEnable held back until it is done, as when Unity loads a scene.
 		public static void Build(Action build)
@@ -30,7 +29,6 @@ namespace UnityEngine
 			foreach (var g in GameObject.all.ToArray()) if (g.transform.parentT == null) PlayerLoop.Refresh(g);
 		}
 
-		internal static string NameOf(int index) { return index >= 0 && index < names.Count ? names[index] : null; }
 		internal static void Request(string name)
 		{
 			if (PlayerLoop.inFrame) pending.Add((null, name, Time.frameCount));
@@ -47,12 +45,10 @@ namespace UnityEngine
 			foreach (var p in pending.ToArray())
 			{
 				if (p.op == null) { pending.Remove(p); Load(p.name); continue; }
-				if (p.frame == Time.frameCount) { p.op.prog = 0.5f; continue; }
-				p.op.prog = 0.9f;
+				if (p.frame == Time.frameCount) continue;
 				if (!p.op.allowSceneActivation) continue;
 				pending.Remove(p);
 				Load(p.name);
-				p.op.prog = 1f;
 				p.op.done = true;
 			}
 		}

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
 	public class ScriptableObject : Object
 	{
-		public static ScriptableObject CreateInstance(string className) { return CreateInstance(GameObject.FindType(className)); }
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			var so = (ScriptableObject)Activator.CreateInstance(type, true);

@@ -7,7 +7,6 @@ namespace UnityEngine
 		static float scale = 1f;
 		public static float time { get { return (float)t; } }
 		public static float unscaledTime { get { return (float)ut; } }
-		public static float realtimeSinceStartup { get { return (float)ut; } }
 		public static float deltaTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;

@@ -23,7 +23,6 @@ namespace UnityEngine
 				error = e.Message;
 			}
 			done = true;
-			prog = 1;
 		}
 
 		public Texture2D texture { get { return error == null ? new Texture2D(0, 0) { name = Path.GetFileNameWithoutExtension(url) } : null; } }

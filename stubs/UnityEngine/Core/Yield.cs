@@ -9,9 +9,7 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool done;
-		internal float prog;
 		public bool isDone { get { return done; } }
-		public float progress { get { return prog; } }
 		public bool allowSceneActivation { get; set; } = true;
 	}
 }

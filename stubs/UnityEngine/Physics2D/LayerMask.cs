@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine: LayerMask and the layer name table (see README.md).
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
 	public struct LayerMask
@@ -16,12 +14,5 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask m) { return m.mask; }
 		public static implicit operator LayerMask(int i) { return new LayerMask { mask = i }; }
 		public static int NameToLayer(string layerName) { return System.Array.IndexOf(names, layerName); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
-		public static int GetMask(params string[] layerNames)
-		{
-			int m = 0;
-			foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-			return m;
-		}
 	}
 }

@@ -7,29 +7,20 @@ namespace UnityEngine
 {
 	public static partial class Physics2D
 	{
-		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
+		public const int DefaultRaycastLayers = -5, AllLayers = -1;
 		const float Skin = 0.01f;
 		public static Vector2 gravity = new Vector2(0f, -9.81f);
 		static readonly int[] layerIgnore = new int[32];
 		static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
 		static Dictionary<(int, int), Pair> contacts = new Dictionary<(int, int), Pair>();
-		class Pair { public Collider2D a, b; public bool trigger; public Vector2 n, p; }
+		class Pair { public Collider2D a, b; public bool trigger; }
 
 		static (int, int) Key(Collider2D a, Collider2D b) { int x = a.GetInstanceID(), y = b.GetInstanceID(); return x < y ? (x, y) : (y, x); }
-		public static void IgnoreCollision(Collider2D a, Collider2D b) { IgnoreCollision(a, b, true); }
 		public static void IgnoreCollision(Collider2D a, Collider2D b, bool ignore)
 		{
 			if (a == null || b == null) return;
 			if (ignore) ignored.Add(Key(a, b)); else ignored.Remove(Key(a, b));
 		}
-		public static bool GetIgnoreCollision(Collider2D a, Collider2D b) { return ignored.Contains(Key(a, b)); }
-		public static void IgnoreLayerCollision(int l1, int l2) { IgnoreLayerCollision(l1, l2, true); }
-		public static void IgnoreLayerCollision(int l1, int l2, bool ignore)
-		{
-			if (ignore) { layerIgnore[l1] |= 1 << l2; layerIgnore[l2] |= 1 << l1; }
-			else { layerIgnore[l1] &= ~(1 << l2); layerIgnore[l2] &= ~(1 << l1); }
-		}
-		public static bool GetIgnoreLayerCollision(int l1, int l2) { return (layerIgnore[l1] & (1 << l2)) != 0; }
 
 		// Enabled colliders of active objects in the scene, in creation order.
 		static List<Collider2D> Live(int mask)
@@ -63,13 +54,8 @@ namespace UnityEngine
 		}
 		static int Fill<T>(T[] found, T[] results) { int n = Math.Min(found.Length, results.Length); Array.Copy(found, results, n); return n; }
 
-		public static Collider2D OverlapPoint(Vector2 p, int layerMask = DefaultRaycastLayers) { return OverlapAll(p, p, 0f, layerMask).FirstOrDefault(); }
-		public static Collider2D[] OverlapPointAll(Vector2 p, int layerMask = DefaultRaycastLayers) { return OverlapAll(p, p, 0f, layerMask); }
-		public static int OverlapPointNonAlloc(Vector2 p, Collider2D[] results, int layerMask = DefaultRaycastLayers) { return Fill(OverlapAll(p, p, 0f, layerMask), results); }
-		public static Collider2D OverlapCircle(Vector2 p, float radius, int layerMask = DefaultRaycastLayers) { return OverlapAll(p, p, radius, layerMask).FirstOrDefault(); }
 		public static Collider2D[] OverlapCircleAll(Vector2 p, float radius, int layerMask = DefaultRaycastLayers) { return OverlapAll(p, p, radius, layerMask); }
 		public static int OverlapCircleNonAlloc(Vector2 p, float radius, Collider2D[] results, int layerMask = DefaultRaycastLayers) { return Fill(OverlapAll(p, p, radius, layerMask), results); }
-		public static Collider2D OverlapArea(Vector2 a, Vector2 b, int layerMask = DefaultRaycastLayers) { return OverlapAll(a, b, 0f, layerMask).FirstOrDefault(); }
 		public static Collider2D[] OverlapAreaAll(Vector2 a, Vector2 b, int layerMask = DefaultRaycastLayers) { return OverlapAll(a, b, 0f, layerMask); }
 		public static int OverlapAreaNonAlloc(Vector2 a, Vector2 b, Collider2D[] results, int layerMask = DefaultRaycastLayers) { return Fill(OverlapAll(a, b, 0f, layerMask), results); }
 
@@ -112,11 +98,7 @@ namespace UnityEngine
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
 
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return Cast(origin, direction, distance, layerMask).FirstOrDefault(); }
-		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return Cast(origin, direction, distance, layerMask); }
 		public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return Fill(Cast(origin, direction, distance, layerMask), results); }
-		public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers) { return Cast(start, end - start, (end - start).magnitude, layerMask).FirstOrDefault(); }
-		public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers) { return Cast(start, end - start, (end - start).magnitude, layerMask); }
 		public static int LinecastNonAlloc(Vector2 start, Vector2 end, RaycastHit2D[] results, int layerMask = DefaultRaycastLayers) { return Fill(Cast(start, end - start, (end - start).magnitude, layerMask), results); }
 
 		// Contact of a with b: normal n from b to a, depth (< 0: apart), point p; da/db = how far each moved this step.
@@ -176,14 +158,14 @@ namespace UnityEngine
 					if (!trigger && !(ra != null && ra.Dynamic) && !(rb != null && rb.Dynamic)) continue;
 					if ((layerIgnore[a.gameObject.layer & 31] & (1 << b.gameObject.layer)) != 0 || ignored.Contains(Key(a, b))) continue;
 					Vector2 da = ra != null && moved.TryGetValue(ra, out var x) ? x : Vector2.zero, db = rb != null && moved.TryGetValue(rb, out var y) ? y : Vector2.zero;
-					if (!Touch(a, b, da, db, trigger ? 0f : Skin, out Vector2 n, out float depth, out Vector2 p)) continue;
+					if (!Touch(a, b, da, db, trigger ? 0f : Skin, out Vector2 n, out float depth, out _)) continue;
 					if (!trigger && depth > 0f)
 					{
 						bool ad = ra != null && ra.Dynamic, bd = rb != null && rb.Dynamic;
 						if (ad && !bd) Push(ra, n, depth);
 						else if (bd && !ad) Push(rb, -n, depth);
 					}
-					now[Key(a, b)] = new Pair { a = a, b = b, trigger = trigger, n = n, p = p };
+					now[Key(a, b)] = new Pair { a = a, b = b, trigger = trigger };
 				}
 			var old = contacts;
 			contacts = now;
@@ -200,23 +182,14 @@ namespace UnityEngine
 		}
 		static void Send(Pair pr, string what)
 		{
-			Send(pr.a, pr.b, pr.n, pr, what);
-			Send(pr.b, pr.a, Vector2.zero - pr.n, pr, what);
+			Send(pr.a, pr.b, pr, what);
+			Send(pr.b, pr.a, pr, what);
 		}
-		static void Send(Collider2D self, Collider2D other, Vector2 n, Pair pr, string what)
+		static void Send(Collider2D self, Collider2D other, Pair pr, string what)
 		{
 			if (!self || !self.gameObject.activeInHierarchy) return;
 			object arg = other;
-			if (!pr.trigger)
-			{
-				Rigidbody2D rs = self.attachedRigidbody, ro = other ? other.attachedRigidbody : null;
-				arg = new Collision2D
-				{
-					collider = other, otherCollider = self,
-					contacts = new[] { new ContactPoint2D { point = pr.p, normal = n, collider = other, otherCollider = self } },
-					relativeVelocity = (ro != null ? ro.velocity : Vector2.zero) - (rs != null ? rs.velocity : Vector2.zero)
-				};
-			}
+			if (!pr.trigger) arg = new Collision2D { collider = other };
 			string name = (pr.trigger ? "OnTrigger" : "OnCollision") + what;
 			var body = self.attachedRigidbody;
 			self.gameObject.SendMessage(name, arg, SendMessageOptions.DontRequireReceiver);

@@ -18,7 +18,6 @@ namespace UnityEngine
 		public bool isKinematic { get; set; }
 		public bool simulated { get; set; } = true;
 		public bool fixedAngle { get; set; }
-		public bool freezeRotation { get { return fixedAngle; } set { fixedAngle = value; } }
 		public Vector2 position
 		{
 			get { return transform.position; }
@@ -26,7 +25,6 @@ namespace UnityEngine
 		}
 		public float rotation { get { return transform.eulerAngles.z; } set { transform.rotation = Quaternion.Euler(0f, 0f, value); } }
 		internal bool Dynamic { get { return simulated && !isKinematic; } }
-		public void AddForce(Vector2 f) { AddForce(f, ForceMode2D.Force); }
 		public void AddForce(Vector2 f, ForceMode2D mode)
 		{
 			if (mode == ForceMode2D.Impulse) velocity += f / massF; else force += f;
@@ -36,7 +34,6 @@ namespace UnityEngine
 		{
 			if (mode == ForceMode2D.Impulse) angularVelocity += t / massF * Mathf.Rad2Deg; else torque += t;
 		}
-		public void MovePosition(Vector2 p) { moveTo = p; moving = true; }
 
 		internal void Integrate(float dt, Vector2 gravity)
 		{

@@ -11,10 +11,7 @@ namespace UnityEngine
 			public Vector3 position { get; set; }
 			public Vector3 velocity { get; set; }
 			public float lifetime { get; set; }
-			public float startLifetime { get; set; }
 			public float size { get; set; }
-			public float rotation { get; set; }
-			public float angularVelocity { get; set; }
 			public Color32 color { get; set; }
 			public uint randomSeed { get; set; }
 		}
@@ -26,7 +23,6 @@ namespace UnityEngine
 		public float startLifetime { get; set; } = 5f;
 		public float startSpeed { get; set; } = 5f;
 		public float startSize { get; set; } = 1f;
-		public Color startColor { get; set; } = Color.white;
 		public float gravityModifier { get; set; }
 		public int maxParticles { get; set; } = 1000;
 		public float emissionRate { get; set; } = 10f;
@@ -35,15 +31,11 @@ namespace UnityEngine
 		public float duration { get; set; } = 5f;
 		public float time { get; set; }
 		public bool isPlaying { get; private set; }
-		public bool isPaused { get; private set; }
 
-		public void Play() { Play(true); }
-		public void Play(bool withChildren) { isPlaying = true; isPaused = false; playing.Add(this); Children(withChildren, p => p.Play(false)); }
+		public void Play(bool withChildren) { isPlaying = true; playing.Add(this); Children(withChildren, p => p.Play(false)); }
 		public void Pause() { Pause(true); }
-		public void Pause(bool withChildren) { if (isPlaying) isPaused = true; isPlaying = false; playing.Remove(this); Children(withChildren, p => p.Pause(false)); }
-		public void Stop() { Stop(true); }
-		public void Stop(bool withChildren) { isPlaying = isPaused = false; time = 0f; Children(withChildren, p => p.Stop(false)); }
-		public void Clear() { Clear(true); }
+		public void Pause(bool withChildren) { isPlaying = false; playing.Remove(this); Children(withChildren, p => p.Pause(false)); }
+		public void Stop(bool withChildren) { isPlaying = false; time = 0f; Children(withChildren, p => p.Stop(false)); }
 		public void Clear(bool withChildren) { particles.Clear(); Children(withChildren, p => p.Clear(false)); }
 		void Children(bool withChildren, System.Action<ParticleSystem> a)
 		{
@@ -58,7 +50,7 @@ namespace UnityEngine
 			{
 				float angle = (float)(rng.NextDouble() * 50.0 - 25.0);
 				var dir = Quaternion.AngleAxis(angle, Vector3.forward) * up;
-				particles.Add(new Particle { position = transform.position, velocity = dir * startSpeed, lifetime = startLifetime, startLifetime = startLifetime, size = startSize, color = startColor, randomSeed = (uint)rng.Next() });
+				particles.Add(new Particle { position = transform.position, velocity = dir * startSpeed, lifetime = startLifetime, size = startSize, randomSeed = (uint)rng.Next() });
 			}
 		}
 		public int GetParticles(Particle[] output)
@@ -74,13 +66,11 @@ namespace UnityEngine
 		}
 
 		// Moves the system on by t seconds (restart: from a cleared start); like Unity, it is paused afterwards.
-		public void Simulate(float t) { Simulate(t, true, true); }
-		public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
 		public void Simulate(float t, bool withChildren, bool restart)
 		{
 			if (restart) { particles.Clear(); time = 0f; emitDebt = 0f; }
 			Advance(t, true);
-			isPlaying = false; isPaused = true; playing.Remove(this);
+			isPlaying = false; playing.Remove(this);
 			Children(withChildren, p => p.Simulate(t, false, restart));
 		}
 		void Advance(float dt, bool emit)

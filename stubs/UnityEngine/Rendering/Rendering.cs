@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: renderers, materials, shaders, sprites, textures and GUIText; they keep their values (see README.md).
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -8,9 +7,6 @@ namespace UnityEngine
 	{
 		Material shared;
 		[System.NonSerialized] Material instance;
-		public bool enabled { get; set; } = true;
-		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
 		internal virtual Material DefaultMaterial() { return null; }
 		public Material sharedMaterial { get { return shared ?? (shared = DefaultMaterial()); } set { shared = value; instance = null; } }
 		// Like Unity, the first read makes this renderer its own copy of the shared material.
@@ -23,7 +19,6 @@ namespace UnityEngine
 			}
 			set { shared = instance = value; }
 		}
-		public Material[] materials { get { return material == null ? new Material[0] : new[] { material }; } set { material = value?.FirstOrDefault(); } }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 
@@ -31,8 +26,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 		internal override Material DefaultMaterial() { return new Material(Shader.Find("Sprites/Default")) { name = "Sprites-Default" }; }
 		public override Bounds bounds
 		{
@@ -73,12 +66,7 @@ namespace UnityEngine
 		internal override Object CloneAsset() { return new Material(this); }
 		public Shader shader { get; set; }
 		public int renderQueue { get { return queue >= 0 ? queue : shader?.renderQueue ?? 2000; } set { queue = value; } }
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		T Get<T>(string n, T def) { return props.TryGetValue(n, out var v) && v is T t ? t : def; }
 		public void SetColor(string propertyName, Color color) { props[propertyName] = color; }
-		public Color GetColor(string propertyName) { return Get(propertyName, Color.white); }
-		public void SetFloat(string propertyName, float value) { props[propertyName] = value; }
-		public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
 	}
 
 	public class Texture : Object
@@ -93,7 +81,6 @@ namespace UnityEngine
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		internal Texture2D() { }
 		Color32[] Pixels { get { return pixels ?? (pixels = new Color32[width * height]); } }
-		public Color GetPixel(int x, int y) { return x < 0 || y < 0 || x >= width || y >= height ? Color.clear : (Color)Pixels[y * width + x]; }
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) Pixels[y * width + x] = color; }
 		// The stand-in has no frame buffer: the screen reads as the background colour of the main camera.
 		public void ReadPixels(Rect source, int destX, int destY)
@@ -108,7 +95,6 @@ namespace UnityEngine
 	public sealed class Sprite : Object
 	{
 		public Rect rect { get; set; }
-		public Texture2D texture { get; set; }
 		public Vector2 pivot { get; set; }
 		public float pixelsPerUnit { get; set; } = 100f;
 		public Bounds bounds

@@ -9,7 +9,6 @@ namespace UnityEngine.Events
 		readonly List<UnityAction> calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) { calls.Add(call); }
 		public void RemoveListener(UnityAction call) { calls.Remove(call); }
-		public void Invoke() { foreach (var c in calls.ToArray()) c(); }
 	}
 }
 
@@ -19,8 +18,5 @@ namespace UnityEngine.UI
 	{
 		public class ButtonClickedEvent : Events.UnityEvent { }
 		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-		public bool interactable { get; set; } = true;
-		// Host API: a click, as the event system would deliver it.
-		public void Click() { if (interactable && isActiveAndEnabled) onClick.Invoke(); }
 	}
 }
