@@ -79,16 +79,22 @@ public abstract class PlayTest : GameTest
 		return w;
 	}
 
-	// The endless game as a returning player (intro seen, control chosen) starts it from the main menu; runs until the hero stands.
-	protected static PlayerBehavior Endless()
+	// A returning player (intro seen, control chosen) on the main menu starts a mode; runs until it plays.
+	protected static T Play<T>(Action start) where T : GameController
 	{
 		Scenes.StartApp();
 		SecurePrefs.SetInt("intro_viewed", 1);
 		SecurePrefs.SetInt("had_chosen_control", 1);
 		Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("MainMenu") != null));
-		ApplicationController.Instance.StartGame();
-		Assert.True(PlayerLoop.RunUntil(() => GameController.Instance != null && GameController.Instance is EndlessMode g && g.state == GameController.GameState.Run));
-		var p = GameController.Instance.player.GetComponent<PlayerBehavior>();
+		start();
+		Assert.True(PlayerLoop.RunUntil(() => GameController.Instance != null && GameController.Instance is T g && g.state == GameController.GameState.Run));
+		return (T)GameController.Instance;
+	}
+
+	// The endless game, started from the main menu; runs until the hero stands.
+	protected static PlayerBehavior Endless()
+	{
+		var p = Play<EndlessMode>(() => ApplicationController.Instance.StartGame()).player.GetComponent<PlayerBehavior>();
 		Assert.True(PlayerLoop.RunUntil(() => p.motion.onGround));
 		return p;
 	}

@@ -13,8 +13,7 @@ public class FentazaTests : GameTest
 	// The SDK as ApplicationController starts it: the base data copied and loaded, then the SDK prefab spawned.
 	static void StartSdk()
 	{
-		Storage.WriteTo(Storage.ReadFromStreamingAssets("base_data.db"), "base_data.db");
-		new GameObject("Data").AddComponent<PlayerDataManager>().Load();
+		LoadSave(new GameObject("Data"));
 		ObjectPoolExtensions.Spawn(Resources.Load<GameObject>("Fentaza/FentazaSDK"));
 	}
 

@@ -44,12 +44,13 @@ public abstract class GameTest : IDisposable
 		return manager;
 	}
 
-	// The game boots once a process; tests boot many times, so what a boot subscribed to static events, and the zombies it listed, go with it.
+	// The game boots once a process; tests boot many times, so what a boot subscribed to static events, the zombies it listed and a pause it left go with it.
 	static void Unhook()
 	{
 		foreach (var t in new[] { typeof(StoreEvents), typeof(FentazaSDK.InAppPurchase), typeof(FentazaSDK.Advertisement), typeof(Ads), typeof(CharacterManager) })
 			foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
 				if (f.GetValue(null) is Delegate d) f.SetValue(null, t == typeof(StoreEvents) ? d.GetInvocationList()[0] : null);
 		Zombie.zombies.Clear();
+		Pausable.ResumeObject();
 	}
 }

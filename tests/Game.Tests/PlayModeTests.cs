@@ -4,24 +4,11 @@ using UnityEngine;
 using Xunit;
 
 // J4-J10: the game modes as the game starts them from the main menu, with the scenes of example/Scenes and Resources/Game.
-public class PlayModeTests : GameTest
+public class PlayModeTests : PlayTest
 {
 	static GameController Game { get { return GameController.Instance; } }
 	static PlayerBehavior Hero { get { return Game.player.GetComponent<PlayerBehavior>(); } }
 	static bool Over { get { return Game.state == GameController.GameState.GameOver; } }
-
-	// A returning player (intro seen, control chosen) on the main menu starts a mode; runs until it plays.
-	static T Play<T>(Action start) where T : GameController
-	{
-		Pausable.ResumeObject();
-		Scenes.StartApp();
-		SecurePrefs.SetInt("intro_viewed", 1);
-		SecurePrefs.SetInt("had_chosen_control", 1);
-		Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("MainMenu") != null));
-		start();
-		Assert.True(PlayerLoop.RunUntil(() => Game != null && Game is T && Game.state == GameController.GameState.Run));
-		return (T)Game;
-	}
 
 	static void OtherMode(string scene) { UnityEngine.Object.FindObjectOfType<MainMenu>().StartOtherMode(scene); }
 
