@@ -25,6 +25,7 @@ public class LevelSelectDialog : BaseMenu
 	public UICenterOnChild stageSelection;
 	public UIGrid stageGrid;
 	public GameObject stageTemplate;
+	public GameObject speedUpDialog;
 
 	public float delay = 0f;
 
@@ -434,6 +435,10 @@ public class LevelSelectDialog : BaseMenu
 					UIController.Instance.UnblockInput();
 					Close();
 				});
+			}
+			else
+			{
+				UIController.Instance.Show(speedUpDialog, characterPanel.activeChar);
 			}
 		}
 	}

@@ -1,0 +1,126 @@
+using UnityEngine;
+using Xunit;
+
+// J5 level select, J20 stamina refill, J2 loading screen, J17 statistics, J21 chest stash: the screens as a player reaches them
+// from the main menu, clicking their buttons.
+public class LevelScreenTests : GameTest
+{
+	static UIController UI { get { return UIController.Instance; } }
+
+	static void ToMainMenu()
+	{
+		SecurePrefs.SetInt("intro_viewed", 1);
+		SecurePrefs.SetInt("had_chosen_control", 1);
+		Scenes.StartApp();
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MainMenu")));
+	}
+
+	static bool Showing(string menu)
+	{
+		var s = UI != null ? UI.currentState : null;
+		var go = GameObject.Find(menu);
+		return s != null && s.menuName == menu && Application.loadedLevelName == s.sceneName && go != null && go.activeInHierarchy;
+	}
+
+	static void Click(GameObject button)
+	{
+		UICamera.Notify(button, "OnClick", null);
+		PlayerLoop.RunFrames(10);
+	}
+
+	static void Click(Component c, string path) { Click(c.transform.Find(path).gameObject); }
+
+	static MenuHub ToHub()
+	{
+		ToMainMenu();
+		Click(GameObject.Find("MainMenu").transform, "TempleBtn");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
+		return GameObject.Find("MenuHub").GetComponent<MenuHub>();
+	}
+
+	// Main menu -> level select -> the first world -> its first stage's play button.
+	static LevelSelectDialog ToFirstStage()
+	{
+		ToMainMenu();
+		Click(GameObject.Find("MainMenu").transform, "LevelSelectBtn");
+		var dialog = Object.FindObjectOfType<LevelSelectDialog>();
+		Click(dialog.worldGrid, "world00000");
+		Assert.True(dialog.stagePanel.activeSelf && !dialog.worldPanel.activeSelf);
+		Assert.Equal("stage.1_1", dialog.stageGrid.transform.Find("stage00000/Title").GetComponent<UILabel>().text);
+		return dialog;
+	}
+
+	[Fact]
+	public void LevelSelectPicksAWorldAndStageAndPlaysItBackReturnsToTheWorlds()
+	{
+		var dialog = ToFirstStage();
+		Click(dialog, "StagePanel/BackBtn");
+		Assert.True(dialog.worldPanel.activeSelf && !dialog.stagePanel.activeSelf);
+		Click(dialog.worldGrid, "world00000");
+		int stamina = CharacterManager.selectedCharacter.GetStamina();
+		Click(dialog.stageGrid, "stage00000/PlayBtn");
+		Assert.True(PlayerLoop.RunUntil(() => GameController.Instance is NormalMode g && g.state == GameController.GameState.Run));
+		Assert.Equal(Scenes.Main, Application.loadedLevelName);
+		Assert.Equal(0, StageManager.playedStage.id);
+		Assert.Equal(stamina - 1, CharacterManager.selectedCharacter.GetStamina());
+		Assert.True(dialog == null);
+	}
+
+	[Fact]
+	public void PlayRefusedForStaminaOpensTheRefillForThatCharacter()
+	{
+		var pc = CharacterManager.GetCharacter(0);
+		var dialog = ToFirstStage();
+		PlayerDataManager.Instance.SetStamina(0, 0);
+		PlayerDataManager.Instance.SetLastAdded(0, ApplicationController.Instance.GetBackendService().ServerTime.ToUnix());
+		Click(dialog.stageGrid, "stage00000/PlayBtn");
+		var refill = Object.FindObjectOfType<SpeedUpDialog>();
+		Assert.NotNull(refill);
+		Assert.True(Showing("MainMenu") && dialog != null);
+		Click(refill, "VideoBtn");
+		Assert.True(PlayerLoop.RunUntil(() => pc.GetStamina() == 1, 1000));
+	}
+
+	[Fact]
+	public void LoadingScreenShowsTheScreenshotTakenAtTheSceneChange()
+	{
+		ToHub();
+		var shot = UI.GetComponentInChildren<ScreenShotSetter>(true);
+		Assert.StartsWith("LoadingScreen", shot.transform.parent.name);
+		Assert.Same(ApplicationController.Instance.screenShot, shot.GetComponent<UITexture>().mainTexture);
+	}
+
+	[Fact]
+	public void StatisticsMenuFromTheHubListsTheRecordsAndBackReturns()
+	{
+		var hub = ToHub();
+		Click(hub, "BtnRecord");
+		Assert.True(Showing("Record"));
+		var records = GameObject.Find("Record").GetComponent<RecordDialog>();
+		Assert.Equal(25, records.grid.transform.childCount);
+		var row = records.grid.transform.GetChild(1);
+		Assert.Equal(Localization.Get("record.game.total"), row.Find("Label").GetComponent<UILabel>().text);
+		Assert.Equal(PlayerDataManager.Instance.totalRecord.totalGamesPlayed.ToString("#,0"), row.Find("Value").GetComponent<UILabel>().text);
+		Click(records, "BackBtn");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
+	}
+
+	[Fact]
+	public void ChestStashListsHeldChestsAndOpensOne()
+	{
+		var hub = ToHub();
+		Store.Give(RelicManager.chests[0].storeId, 1);
+		UI.CheckAvailableStash();
+		int relics = PlayerDataManager.Instance.GetRelicSlotCount();
+		Click(hub, "ChestStashBtn");
+		var stash = Object.FindObjectOfType<ChestStashDialog>();
+		Assert.Equal("1", stash.grid.transform.Find("chest00/Count").GetComponent<UILabel>().text);
+		Click(stash.grid, "chest00");
+		Assert.Equal(relics + 1, PlayerDataManager.Instance.GetRelicSlotCount());
+		Assert.Equal(0, Store.GetBalance(RelicManager.chests[0].storeId));
+		Assert.False(UI.isStashAvailable);
+		Assert.Equal(0, stash.grid.GetChildList().Count);
+		Click(stash, "CloseBtn");
+		Assert.True(stash == null && Showing("MenuHub"));
+	}
+}
