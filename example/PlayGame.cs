@@ -38,9 +38,11 @@ public static partial class Program
 		{
 			app.StartGame();
 			Step("first play: the control option dialog", () => Showing("OptionDialog"));
-			ControlScheme.SetControl(ControlScheme.VBUTTON_CONTROL);
+			var dialog = GameObject.Find("OptionDialog").transform;
+			UICamera.Notify(dialog.Find("Button").gameObject, "OnClick", null);
+			UICamera.Notify(dialog.Find("CloseBtn").gameObject, "OnClick", null);
 		}
-		app.StartGame();
+		else app.StartGame();
 		Step("endless game in " + Scenes.Endless, () => GameController.Instance != null && GameController.Instance.state == GameController.GameState.Run);
 		var hero = GameController.Instance.player.GetComponent<PlayerBehavior>();
 		Hold(KeyCode.RightArrow, 0.5f);

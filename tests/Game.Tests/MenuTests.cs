@@ -57,7 +57,7 @@ public class MenuTests : GameTest
 		PlayerLoop.RunFrames(2);
 		Assert.Equal(1, (int)SecurePrefs.GetInt("had_chosen_control", 0));
 		Assert.Equal(ControlScheme.TOUCH_MANUAL_CONTROL, ControlScheme.GetControlString());
-		ControlScheme.SetControl(ControlScheme.VBUTTON_CONTROL);
+		UICamera.Notify(GameObject.Find("OptionDialog").transform.Find("Button").gameObject, "OnClick", null);
 		var scheme = ControlScheme.GetControl();
 		Assert.Equal("Button", scheme.name);
 		var player = new GameObject("Player");
