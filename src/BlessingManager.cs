@@ -518,6 +518,7 @@ public class BlessingManager : MonoBehaviour {
 	/// </summary>
 	public bool UseHades(int counter = 0) {
 		if (!reviveModule.IsDone) {
+			reviveModule.StartModule(TutorialManager.Instance);
 			return FreeHades();
 		}
 		

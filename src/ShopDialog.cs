@@ -398,6 +398,7 @@ public class ShopDialog : BaseMenu
 		}
 
 		RelicManager.BuyNormal(!module.IsDone);
+		module.StartModule(TutorialManager.Instance);
 	}
 
 	public void BuyPandora()

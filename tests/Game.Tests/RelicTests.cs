@@ -9,7 +9,7 @@ public class RelicTests : GameTest
 	public void ChestBoughtInTheShopOpensIntoTheInventory()
 	{
 		EconomyTests.Boot();
-		SecurePrefs.SetInt("ChestTutorial_tutorial", 1);
+		SecurePrefs.SetInt("Chest_tutorial", 1);
 		Store.AddGem(RelicManager.chests[0].price);
 		var shop = UIController.Instance.OpenShop(false, true).GetComponent<ShopDialog>();
 		EconomyTests.Click(shop, "NormalBtn");
