@@ -1,4 +1,4 @@
-// Own class (issue 6), from its callers: the prizes of the fortune wheel (fortune_wheel table) as Soomla rewards,
+// The prizes of the fortune wheel (fortune_wheel table) as Soomla rewards,
 // by prize id; a prize can be won again and again.
 using System.Collections.Generic;
 using Soomla;

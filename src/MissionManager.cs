@@ -1,4 +1,4 @@
-// Own class (issue 6), from its callers: lazy singleton over the missions (mission table, one per unlockables row not
+// Lazy singleton over the missions (mission table, one per unlockables row not
 // yet unlocked). Game events are published by topic to their missions; a completed mission unlocks its row at once and
 // reports its achievement; the progress of the others is written by Save.
 using System;

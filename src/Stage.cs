@@ -1,4 +1,4 @@
-// Own class (issue 6), from its callers: one row of the stage table.
+// One row of the stage table.
 using System.Collections.Generic;
 
 public class Stage

@@ -1,4 +1,4 @@
-// Own class (issue 6), from its callers: the play set-up of a stage (stage_data row): its boss, its backdrop
+// The play set-up of a stage (stage_data row): its boss, its backdrop
 // (an index into StageDisplayManager.stages) and the game mode prefab StageGenerator spawns to play it.
 using System.Collections.Generic;
 

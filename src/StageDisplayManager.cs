@@ -1,4 +1,4 @@
-// Own class (issue 6), from its callers: the scene's stage backdrop. It shows one of its stages (fading its sprites
+// The scene's stage backdrop. It shows one of its stages (fading its sprites
 // in), hides it for the fever flight, tints the sprites with an ambient colour (the unlitRenderers with their own
 // colour) and shows the level name.
 using System;

@@ -1,4 +1,4 @@
-// Own class (issue 6), from its callers: puts a stage into the main scene: its backdrop on the StageDisplayManager
+// Puts a stage into the main scene: its backdrop on the StageDisplayManager
 // and, to play it, its game mode prefab (StageData.game) in place of the last one.
 using System.Collections;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Own class (issue 6), from its callers: the worlds and stages of the database, which of them the player has
+// The worlds and stages of the database, which of them the player has
 // unlocked and cleared (PlayerDataManager), and starting a stage.
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// Own enum (issue 6), from its callers: story stages and worlds, or the backend's event ones.
+// The kind of a stage or world: a story one, or one of the backend's events.
 public enum StageType
 {
 	Normal,

@@ -1,4 +1,4 @@
-// Own class (issue 6), from its callers: the game's wallet over Soomla's inventory (coins, gems and every virtual
+// The game's wallet over Soomla's inventory (coins, gems and every virtual
 // good, by store id), the gem packs and bundles of the database with their promotions, and market purchases through
 // the SDK's purchase service with their analytics.
 using System;

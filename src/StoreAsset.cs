@@ -1,4 +1,4 @@
-// Own class (issue 6), from its caller SoomlaService: the game's Soomla catalogue, built after Store.Init: coin and
+// The game's Soomla catalogue that SoomlaService installs, built after Store.Init: coin and
 // gem, the gem packs and bundles (bought on the market) and the goods of the virtual_good table (characters, skins,
 // chests, tokens, tickets...; lifetime ones are owned once, the others counted).
 using System.Collections.Generic;

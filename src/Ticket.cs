@@ -1,4 +1,4 @@
-// Own class (issue 6), from its callers: the discount ticket of a promotion's target (a character); its Store
+// The discount ticket of a promotion's target (a character); its Store
 // balance is the number of tickets held, and a used promotion sets it to 0.
 public class Ticket
 {

@@ -1,4 +1,4 @@
-// Own class (issue 6), from its callers: a character's upgrades: the level of each slot (PlayerDataManager) read in
+// A character's upgrades: the level of each slot (PlayerDataManager) read in
 // the character's UpgradeBundle.
 public class Upgrade
 {

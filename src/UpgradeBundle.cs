@@ -1,4 +1,4 @@
-// Own class (issue 6), from its callers: the upgrade asset of a character (loaded by name): per slot the value at each
+// The upgrade asset of a character (loaded by name): per slot the value at each
 // level, an NGUI icon, and a bonus equipped on the character from bonusLevel on.
 using System;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Own class (issue 6), from its callers: one row of the world table; its stages have ids id*10 to id*10+9.
+// One row of the world table; its stages have ids id*10 to id*10+9.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stand-in for the publisher's REST server (issue 9): player addresses, server time, cloud saves, push subscriptions and
+// Stand-in for the publisher's REST server: player addresses, server time, cloud saves, push subscriptions and
 // Cognito ids, kept in memory. FentazaServer.Start() listens on 127.0.0.1 (a free port) and points FENTAZA_API_URL at it.
 // Player calls need "Bearer <token>" (their data is kept by token), app calls "App <id>:<secret>".
 using System;

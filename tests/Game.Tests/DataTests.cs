@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// The save and the base data (issue 4): PlayerDataManager over Storage and SQLite, fed by DummyBackendService.
+/// The save and the base data: PlayerDataManager over Storage and SQLite, fed by DummyBackendService.
 public class DataTests : GameTest
 {
 	static PlayerDataManager Boot()

@@ -1,4 +1,4 @@
-// Own enum of the publisher's SDK (issue 6), from its callers: the kinds of ad a service shows.
+// An enum of the publisher's SDK: the kinds of ad a service shows.
 namespace Fentaza.Framework
 {
 	public enum AdsType

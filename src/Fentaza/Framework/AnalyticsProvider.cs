@@ -1,4 +1,4 @@
-// Own enum of the publisher's SDK (issue 6), from its callers: names of the analytics services.
+// An enum of the publisher's SDK: names of the analytics services.
 namespace Fentaza.Framework
 {
 	public enum AnalyticsProvider

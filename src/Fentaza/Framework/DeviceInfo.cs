@@ -1,4 +1,4 @@
-// Own class of the publisher's SDK (issue 9), from its callers: the device's id.
+// A class of the publisher's SDK: the device's id.
 using UnityEngine;
 
 namespace Fentaza.Framework

@@ -1,4 +1,4 @@
-// Own settings of the publisher's SDK (issue 9), from their callers: the game's ad unit ids and banner layout.
+// Settings of the publisher's SDK: the game's ad unit ids and banner layout.
 using GoogleMobileAds.Api;
 
 namespace Fentaza.Framework

@@ -1,4 +1,4 @@
-// Own settings of the publisher's SDK (issue 9), from their callers: the game's Amazon (Cognito, SNS, Mobile Analytics) ids.
+// Settings of the publisher's SDK: the game's Amazon (Cognito, SNS, Mobile Analytics) ids.
 namespace Fentaza.Framework
 {
 	public static class FentazaAmazonSettings

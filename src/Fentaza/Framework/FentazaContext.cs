@@ -1,4 +1,4 @@
-// Own class of the publisher's SDK (issue 9): the Strange context FentazaSDK starts. It maps each signal to its commands
+// A class of the publisher's SDK: the Strange context FentazaSDK starts. It maps each signal to its commands
 // and binds what they inject; offline, the address signals run the mock commands. Current is the last one started.
 using System;
 using strange.extensions.context.impl;

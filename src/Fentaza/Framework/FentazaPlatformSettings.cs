@@ -1,4 +1,4 @@
-// Own settings of the publisher's SDK (issue 9), from their callers: the game's ids and the base address of the
+// Settings of the publisher's SDK: the game's ids and the base address of the
 // publisher's REST server, FENTAZA_API_URL (the replacement in stubs/FentazaServer on this machine).
 using System;
 

@@ -1,4 +1,4 @@
-// Stand-in for the publisher's SDK facade (issue 6), written from its callers: the component on the SDK prefab that
+// Stand-in for the publisher's SDK facade: the component on the SDK prefab that
 // ApplicationController spawns. It makes the services named in its fields (the game's classes that implement the SDK
 // interfaces, found by name), starts the purchase service and passes its events on; analytics go to the context's service
 // that FentazaAnalyticsSettings.ActiveAnalytics names. No native views or notifications.

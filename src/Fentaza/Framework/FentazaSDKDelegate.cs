@@ -1,4 +1,4 @@
-// Own type of the publisher's SDK (issue 6), from its callers: the handlers of the purchase service's events.
+// A type of the publisher's SDK: the handlers of the purchase service's events.
 namespace Fentaza.Framework
 {
 	public static class FentazaSDKDelegate

@@ -1,4 +1,4 @@
-// Own enum of the publisher's SDK (issue 9), from its callers: cast to UnityEngine.Cloud.Analytics.Gender, so in its order.
+// An enum of the publisher's SDK: cast to UnityEngine.Cloud.Analytics.Gender, so in its order.
 namespace Fentaza.Framework
 {
 	public enum GenderEnum

@@ -1,4 +1,4 @@
-// Own interface of the publisher's SDK (issue 6), from its callers: one ad network behind FentazaSDK.Advertisement.
+// An interface of the publisher's SDK: one ad network behind FentazaSDK.Advertisement.
 using System;
 
 namespace Fentaza.Framework

@@ -1,4 +1,4 @@
-// Own interface of the publisher's SDK (issue 6), from its callers: one analytics service behind FentazaSDK.Analytics.
+// An interface of the publisher's SDK: one analytics service behind FentazaSDK.Analytics.
 using System.Collections.Generic;
 
 namespace Fentaza.Framework

@@ -1,4 +1,4 @@
-// Own interface of the publisher's SDK (issue 9), from its callers: the install attribution service (AppsFlyerService).
+// An interface of the publisher's SDK: the install attribution service (AppsFlyerService).
 namespace Fentaza.Framework
 {
 	public interface IAppTrackingAttributionService

@@ -1,4 +1,4 @@
-// Own interface of the publisher's SDK (issue 9), from its callers: the player's membership token, sent as "Bearer".
+// An interface of the publisher's SDK: the player's membership token, sent as "Bearer".
 namespace Fentaza.Framework
 {
 	public interface IAuthenticationToken

@@ -1,4 +1,4 @@
-// Own interface of the publisher's SDK (issue 6), from its callers: the in-app purchase service FentazaSDK starts (SoomlaService).
+// An interface of the publisher's SDK: the in-app purchase service FentazaSDK starts (SoomlaService).
 namespace Fentaza.Framework
 {
 	public interface IIAPService

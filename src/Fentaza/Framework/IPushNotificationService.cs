@@ -1,4 +1,4 @@
-// Own interface of the publisher's SDK (issue 9), from its callers: the push service; the callback gets null on failure.
+// An interface of the publisher's SDK: the push service; the callback gets null on failure.
 namespace Fentaza.Framework
 {
 	public delegate void DelegateRegisterPushNotificationComplete(PushNotificationModel model);

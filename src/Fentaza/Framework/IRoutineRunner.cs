@@ -1,4 +1,4 @@
-// Own interface of the publisher's SDK (issue 9), from its callers: a component to run coroutines on (injected, not called yet).
+// An interface of the publisher's SDK: a component to run coroutines on (injected, not called yet).
 using UnityEngine;
 
 namespace Fentaza.Framework

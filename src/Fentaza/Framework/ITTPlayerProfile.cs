@@ -1,4 +1,4 @@
-// Own interface of the publisher's SDK (issue 9), from its callers: the signed-in player's profile.
+// An interface of the publisher's SDK: the signed-in player's profile.
 using System.Collections.Generic;
 
 namespace Fentaza.Framework

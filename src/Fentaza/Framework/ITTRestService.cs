@@ -1,4 +1,4 @@
-// Own interface of the publisher's SDK (issue 9), from its callers: a REST request, one instance a request.
+// An interface of the publisher's SDK: a REST request, one instance a request.
 using System;
 using System.Net;
 

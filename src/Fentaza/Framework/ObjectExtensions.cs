@@ -1,4 +1,4 @@
-// Own helper of the publisher's SDK (issue 9), from its callers: whether a boxed value is a number.
+// A helper of the publisher's SDK: whether a boxed value is a number.
 namespace Fentaza.Framework
 {
 	public static class ObjectExtensions

@@ -1,4 +1,4 @@
-// Own class of the publisher's SDK (issue 9), from its callers: a player's address as the server keeps it (JSON).
+// A class of the publisher's SDK: a player's address as the server keeps it (JSON).
 using LitJson;
 
 namespace Fentaza.Framework

@@ -1,4 +1,4 @@
-// Own class of the publisher's SDK (issue 9), from its callers: the device's language and country, sent as request headers.
+// A class of the publisher's SDK: the device's language and country, sent as request headers.
 using System.Globalization;
 
 namespace Fentaza.Framework

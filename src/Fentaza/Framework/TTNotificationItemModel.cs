@@ -1,4 +1,4 @@
-// Own class of the publisher's SDK (issue 9), from its callers: one inbox item.
+// A class of the publisher's SDK: one inbox item.
 namespace Fentaza.Framework
 {
 	public class TTNotificationItemModel

@@ -1,4 +1,4 @@
-// Own class of the publisher's SDK (issue 9): ITTRestService over HTTP; Send waits for the answer, then calls back.
+// A class of the publisher's SDK: ITTRestService over HTTP; Send waits for the answer, then calls back.
 using System;
 using System.IO;
 using System.Net;

@@ -1,4 +1,4 @@
-// Own class of the publisher's SDK (issue 9), from its callers: the base of the SDK's screens.
+// A class of the publisher's SDK: the base of the SDK's screens.
 using UnityEngine;
 
 namespace Fentaza.Framework

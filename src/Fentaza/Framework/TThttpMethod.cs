@@ -1,4 +1,4 @@
-// Own enum of the publisher's SDK (issue 9), from its callers: the HTTP method of a REST request.
+// An enum of the publisher's SDK: the HTTP method of a REST request.
 namespace Fentaza.Framework
 {
 	public enum TThttpMethod

@@ -1,4 +1,4 @@
-// Own class of the publisher's SDK (issue 9), from its callers: a screen header whose back button (a child "Back") reports clicks.
+// A class of the publisher's SDK: a screen header whose back button (a child "Back") reports clicks.
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// Own class of the publisher's SDK (issue 9), from its callers: the inbox list; it keeps the items shown.
+// A class of the publisher's SDK: the inbox list; it keeps the items shown.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Own class of the publisher's SDK (issue 9), from its callers: a toolbar whose child buttons report their name when clicked.
+// A class of the publisher's SDK: a toolbar whose child buttons report their name when clicked.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
