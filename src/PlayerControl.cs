@@ -138,7 +138,11 @@ public class PlayerControl : MonoBehaviour {
 		if (!state.isEnabled || !IsActive(i) || behavior.target.IsDead) return;
 		switch (i) {
 		case JUMP: behavior.motion.Jump(); break;
-		case ATTACK: behavior.weapon.Attack(); break;
+		case ATTACK:
+			// The weapon finds its target before the attack starts, as its AutoAttack does (the fireball aims there).
+			if (behavior.weapon.CanAttack) behavior.weapon.FindTarget();
+			behavior.weapon.Attack();
+			break;
 		case SKILL: if (behavior.powerSkill != null) behavior.powerSkill.Use(); break;
 		case ZEUS: if (BlessingManager.Instance != null) BlessingManager.Instance.UseZeus(); break;
 		case POSEIDON: if (BlessingManager.Instance != null) BlessingManager.Instance.UsePoseidon(); break;

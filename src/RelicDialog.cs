@@ -173,7 +173,7 @@ public class RelicDialog : BaseMenu {
 			}
 			
 			foreach (var btn in btnMap.Values) {
-				if (PlayerDataManager.Instance.GetRelicSlot(slotMap[btn].inventoryId) != null) {
+				if (PlayerDataManager.Instance.GetRelicSlot(slotMap[btn].inventoryId) == null) {
 					NGUITools.SetActive(btn.gameObject, btn == null? false : btn.value);
 				}
 			}

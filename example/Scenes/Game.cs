@@ -45,15 +45,43 @@ public static partial class Scenes
 
 // The animator controllers of the characters (art left blank): idle/walk from the parameters, the attack trigger, and the
 // clip events: ConfirmAttack mid-attack, ConfirmSkill mid-skill (the Lich King's death carpet too), DestroyParent when a zombie's
-// death clip ends, ConfirmDead when the Lich King's fake death or revival ends.
+// death clip ends, ConfirmDead when the Lich King's fake death or revival ends. Hades' clips too (see DriveHades).
 public class CharacterAnimation : MonoBehaviour
 {
 	readonly Dictionary<Animator, float> last = new Dictionary<Animator, float>();
+	readonly Dictionary<Animator, (int plays, float at)> hadesState = new Dictionary<Animator, (int, float)>();
 
 	void LateUpdate()
 	{
 		foreach (var b in FindObjectsOfType<DefaultBehavior>())
 			if (b.animator != null) Drive(b.animator, b is Zombie);
+		foreach (var h in FindObjectsOfType<Hades>())
+			DriveHades(h.GetComponent<Animator>());
+	}
+
+	// Hades plays while the game is paused, so his clips run on unscaled time, 0.5 s each: show_up ends with ShowUpDone
+	// (Hades then plays cast); cast opens with ShowSequence, casts with CastSpell midway and ends with CastingDone; then
+	// out, at whose end he goes (DestroySelf).
+	void DriveHades(Animator a)
+	{
+		if (a.playedStates.Count == 0) a.Play("show_up");
+		(int plays, float at) h;
+		if (!hadesState.TryGetValue(a, out h) || h.plays != a.playedStates.Count)
+			hadesState[a] = h = (a.playedStates.Count, Time.unscaledTime);
+		float t = (Time.unscaledTime - h.at) / 0.5f, t0 = t - Time.unscaledDeltaTime / 0.5f;
+		var s = a.GetCurrentAnimatorStateInfo(0);
+		if (s.IsName("show_up")) {
+			if (t >= 1f) a.FireEvent("ShowUpDone");
+		} else if (s.IsName("cast")) {
+			if (t0 < 0f) a.FireEvent("ShowSequence");
+			if (t0 < 0.5f && t >= 0.5f) a.FireEvent("CastSpell");
+			if (t >= 1f) {
+				a.FireEvent("CastingDone");
+				a.Play("out");
+			}
+		} else if (s.IsName("out") && t >= 1f) {
+			a.FireEvent("DestroySelf");
+		}
 	}
 
 	void Drive(Animator a, bool zombie)

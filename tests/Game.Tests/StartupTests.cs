@@ -23,7 +23,7 @@ public class StartupTests : GameTest
 		Assert.NotEmpty(CharacterManager.GetAllCharacters());
 		Assert.Equal(a.connectingPart + a.updatingPart + a.syncPart, a.initLoadingBar.value, 4);
 		Assert.Contains(bar, v => v > a.connectingPart && v < a.connectingPart + a.updatingPart);
-		Assert.Equal(a.syncLabel, a.initLoadingLabel.text);
+		Assert.Equal(Localization.Get(a.syncLabel), a.initLoadingLabel.text);
 		Assert.Equal("Boot", Application.loadedLevelName);
 	}
 
