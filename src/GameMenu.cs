@@ -1,4 +1,4 @@
-// Buttons of the in-game menus over the running game mode: pause on the InGameMenu, resume on the PauseMenu.
+// Buttons over the running game mode: pause on the control GUI, resume on the PauseMenu.
 using UnityEngine;
 
 public class GameMenu : MonoBehaviour
