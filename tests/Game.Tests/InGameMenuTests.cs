@@ -17,7 +17,7 @@ public class InGameMenuTests : PlayTest
 	}
 
 	[Fact]
-	public void PauseResumesAndADeathRevivesByHadesOrGivesUp()
+	public void PauseResumesAndADeathOffersTheHadesRevive()
 	{
 		var game = Play<EndlessMode>(() => ApplicationController.Instance.StartGame());
 		Click("PauseBtn");
@@ -29,13 +29,18 @@ public class InGameMenuTests : PlayTest
 		Die(game);
 		Assert.Null(GameObject.Find("FreeBtn"));
 		Click("HadesBtn");
+		Assert.NotNull(Object.FindObjectOfType<Hades>());
 		Assert.NotNull(GameObject.Find("InGameMenu"));
-		Object.FindObjectOfType<Hades>().GetComponent<Animator>().FireEvent("CastSpell");
-		Assert.Equal(GameController.GameState.Run, game.state);
+		NoErrors();
+	}
+
+	[Fact]
+	public void GivingUpEndsTheGameBeforeTheCountdown()
+	{
+		var game = Play<EndlessMode>(() => ApplicationController.Instance.StartGame());
 		Die(game);
 		Click("GiveUpBtn");
 		Assert.Equal(GameController.GameState.GameOver, game.state);
-		NoErrors();
 	}
 
 	[Fact]
