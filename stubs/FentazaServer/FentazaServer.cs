@@ -1,5 +1,5 @@
-// Stand-in for the publisher's REST server (issue 9): player addresses, server time, cloud saves, push subscriptions and
-// Cognito ids, kept in memory. FentazaServer.Start() listens on 127.0.0.1 (a free port) and points FENTAZA_API_URL at it.
+// Stand-in for the publisher's REST server (issue 9): player addresses, server time, cloud saves, push subscriptions,
+// Cognito ids and the player's reward items (title, message), kept in memory. FentazaServer.Start() listens on 127.0.0.1 (a free port) and points FENTAZA_API_URL at it.
 // Player calls need "Bearer <token>" (their data is kept by token), app calls "App <id>:<secret>".
 using System;
 using System.Collections.Generic;
@@ -18,6 +18,7 @@ public sealed class FentazaServer : IDisposable
 	public readonly Dictionary<string, Dictionary<string, string>> Saves = new Dictionary<string, Dictionary<string, string>>();
 	public readonly List<JsonObject> Subscriptions = new List<JsonObject>();
 	public readonly List<string> CognitoIds = new List<string>();
+	public readonly Dictionary<string, List<JsonObject>> Items = new Dictionary<string, List<JsonObject>>();
 	readonly HttpListener listener = new HttpListener();
 	int nextId;
 
@@ -83,6 +84,8 @@ public sealed class FentazaServer : IDisposable
 			if (method == "GET") return saves.TryGetValue(fileName, out string save) ? (200, save) : (404, "");
 			if (method == "DELETE") return saves.Remove(fileName) ? (204, "") : (404, "");
 		}
+		if (path == "/api/player/notification" && method == "GET")
+			return (200, new JsonArray((Items.TryGetValue(token, out var items) ? items : new List<JsonObject>()).Select(i => i.DeepClone()).ToArray()).ToJsonString());
 		var addresses = Of(Addresses, token);
 		if (path == "/api/player/address")
 		{

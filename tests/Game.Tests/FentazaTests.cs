@@ -36,7 +36,6 @@ public class FentazaTests : GameTest
 		Notification.ClearNotification();
 		Assert.Empty(FentazaSDK.Notification.Scheduled);
 
-		Get<RegisterPushNotificationSignal>().Dispatch();
 		var sub = Assert.Single(server.Subscriptions);
 		string arn = (string)sub["pushArn"];
 		Assert.Equal(DeviceInfo.GetUniqueID(), AmazonSimpleNotificationServiceClient.Endpoints[arn].CustomUserData);

@@ -1,5 +1,6 @@
 // Own class of the publisher's SDK (issue 9): the Strange context FentazaSDK starts. It maps each signal to its commands
-// and binds what they inject; offline, the address signals run the mock commands. Current is the last one started.
+// and binds what they inject; offline (the SDK prefab's setting), the address signals run the mock commands. Current is the
+// last one started.
 using System;
 using strange.extensions.context.impl;
 using strange.extensions.signal.impl;
@@ -45,9 +46,9 @@ namespace Fentaza.Framework
 			commandBinder.Bind<GetUTCTimeSignal>().To<GetUTCTimeCommand>();
 			commandBinder.Bind<DownloadSaveSignal>().To<DownloadSaveCommand>();
 			commandBinder.Bind<DeleteSaveSignal>().To<DeleteSaveCommand>();
-			// The stand-ins and the REST client answer before they return, so the commands run one after another.
+			// Each command starts when the one before has released; a failed one stops the rest.
 			commandBinder.Bind<RegisterPushNotificationSignal>().To<InitAmazonCognitoCommand>().To<RegisterAmazonCognitoIdToFentazaCommand>()
-				.To<RegisterDeviceToAmazonPushCommand>().To<SubscribeAmazonPushToFentazaCommand>();
+				.To<RegisterDeviceToAmazonPushCommand>().To<SubscribeAmazonPushToFentazaCommand>().InSequence();
 			commandBinder.Bind<UnregisterPushNotificationSignal>().To<UnregisterDeviceFromAmazonPushCommand>();
 			if (offline)
 			{
@@ -65,11 +66,12 @@ namespace Fentaza.Framework
 			}
 		}
 
-		// The context starts the analytics services, attribution and the push service.
+		// The context starts the analytics services, attribution and the push service, and registers the device for push.
 		public override void Launch()
 		{
 			injectionBinder.GetInstance<InitAnalyticsSignal>().Dispatch();
 			injectionBinder.GetInstance<IPushNotificationService>().Init();
+			injectionBinder.GetInstance<RegisterPushNotificationSignal>().Dispatch();
 			injectionBinder.GetInstance<InitAppTrackingAttributionSignal>().Dispatch();
 		}
 	}

@@ -1,7 +1,8 @@
 // Stand-in for the publisher's SDK facade (issue 6), written from its callers: the component on the SDK prefab that
 // ApplicationController spawns. It makes the services named in its fields (the game's classes that implement the SDK
 // interfaces, found by name), starts the purchase service and passes its events on; analytics go to the context's service
-// that FentazaAnalyticsSettings.ActiveAnalytics names. No native views or notifications.
+// that FentazaAnalyticsSettings.ActiveAnalytics names; offline picks the context's mock address commands. The reward view
+// is the prefab Fentaza/TTNotificationView. No native notifications.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,7 +12,8 @@ namespace Fentaza.Framework
 	public class FentazaSDK : MonoBehaviour
 	{
 		public string iapServiceClass = "SoomlaService";
-		// An ad network's service is the class "<provider>Service" of this namespace; Chartboost has none, so it never has ads.
+		public bool offline;
+		// An ad network's service is the class "<provider>Service" of this namespace.
 		static readonly Dictionary<AdsProvider, IAdsService> adsServices = new Dictionary<AdsProvider, IAdsService>();
 
 		public static FentazaSDK Instance { get; private set; }
@@ -21,7 +23,7 @@ namespace Fentaza.Framework
 		{
 			Instance = this;
 			DontDestroyOnLoad(gameObject);
-			new FentazaContext(this);
+			new FentazaContext(this, offline);
 
 			adsServices.Clear();
 			foreach (AdsProvider provider in Enum.GetValues(typeof(AdsProvider)))
@@ -165,7 +167,7 @@ namespace Fentaza.Framework
 		{
 			public static void ShowView()
 			{
-				Debug.Log("[FentazaSDK] The reward view needs the publisher's server; none here.");
+				Instantiate(Resources.Load<GameObject>("Fentaza/TTNotificationView"));
 			}
 		}
 	}

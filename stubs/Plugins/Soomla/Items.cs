@@ -110,8 +110,14 @@ namespace Soomla.Store
 		public override void Buy(string payload)
 		{
 			StoreEvents.OnMarketPurchaseStarted(AssociatedItem);
-			if (!SoomlaStore.TestMarketPaysNext) { StoreEvents.OnMarketPurchaseCancelled(AssociatedItem); return; }
+			bool paid = SoomlaStore.TestMarketPaysNext;
 			SoomlaStore.TestMarketPaysNext = false;
+			StoreAnswers.Later(() => Answer(paid, payload));
+		}
+
+		void Answer(bool paid, string payload)
+		{
+			if (!paid) { StoreEvents.OnMarketPurchaseCancelled(AssociatedItem); return; }
 			StoreEvents.OnMarketPurchase(AssociatedItem, payload, new Dictionary<string, string> { { "orderId", "{\"orders\":{\"orderId\":\"TEST." + Guid.NewGuid().ToString("N") + "\"}}" }, { "signature", "" } });
 			AssociatedItem.Give(1);
 			StoreEvents.OnItemPurchased(AssociatedItem, payload);

@@ -1,6 +1,8 @@
 // Stand-in for Soomla store: SoomlaStore, StoreInfo, StoreInventory, StoreEvents, IStoreAssets (see README.md). No network: answers locally; a market purchase answers unpaid unless a test sets SoomlaStore.TestMarketPaysNext.
+// As the native store does, it answers (store ready, market purchase, restore) on a later frame, through its StoreEvents object.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Soomla.Store
 {
@@ -80,10 +82,30 @@ namespace Soomla.Store
 		public static bool Initialize(IStoreAssets storeAssets)
 		{
 			StoreInfo.SetStoreAssets(storeAssets);
-			StoreEvents.OnSoomlaStoreInitialized();
+			StoreAnswers.Later(() => StoreEvents.OnSoomlaStoreInitialized());
 			return true;
 		}
 
-		public static void RestoreTransactions() { StoreEvents.OnRestoreTransactionsFinished(true); }
+		public static void RestoreTransactions() { StoreAnswers.Later(() => StoreEvents.OnRestoreTransactionsFinished(true)); }
+	}
+
+	// The object the native store's answers reach the game through; each is handed on in the frame after it was asked.
+	class StoreAnswers : MonoBehaviour
+	{
+		static StoreAnswers instance;
+		readonly Queue<Action> answers = new Queue<Action>();
+
+		internal static void Later(Action answer)
+		{
+			if (!instance)
+			{
+				GameObject go = new GameObject("StoreEvents");
+				DontDestroyOnLoad(go);
+				instance = go.AddComponent<StoreAnswers>();
+			}
+			instance.answers.Enqueue(answer);
+		}
+
+		void Update() { for (int n = answers.Count; n > 0; n--) answers.Dequeue()(); }
 	}
 }

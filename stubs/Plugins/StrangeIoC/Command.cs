@@ -1,4 +1,5 @@
-// Stand-in for StrangeIoC: commands and the binder that runs them when a bound signal is dispatched (see README.md).
+// Stand-in for StrangeIoC: commands and the binder that runs them when a bound signal is dispatched (see README.md). A binding
+// InSequence runs its next command when the one before ends (Release, or at once if not retained); Fail ends the sequence.
 using System;
 using System.Collections.Generic;
 using strange.extensions.injector.impl;
@@ -11,13 +12,16 @@ namespace strange.extensions.command.impl {
 		public bool retain { get; private set; }
 		public abstract void Execute();
 		public virtual void Retain() { retain = true; commandBinder?.retained.Add(this); }
-		public virtual void Release() { retain = false; commandBinder?.retained.Remove(this); }
-		public virtual void Fail() { }
+		internal Action next;
+		public virtual void Release() { retain = false; commandBinder?.retained.Remove(this); var n = next; next = null; n?.Invoke(); }
+		public virtual void Fail() { next = null; Release(); }
 	}
 
 	public class CommandBinding {
 		internal readonly List<Type> commands = new List<Type>();
+		internal bool sequence;
 		public CommandBinding To<T>() where T : Command { commands.Add(typeof(T)); return this; }
+		public CommandBinding InSequence() { sequence = true; return this; }
 	}
 
 	public class CommandBinder {
@@ -49,10 +53,19 @@ namespace strange.extensions.command.impl {
 			} finally {
 				foreach (var v in values) injectionBinder.Remove(v);
 			}
-			foreach (var c in commands) {
-				c.Execute();
-				if (!c.retain) c.Release();
-			}
+			if (b.sequence) RunFrom(commands, 0);
+			else foreach (var c in commands) Run(c);
+		}
+
+		void RunFrom(List<Command> commands, int i) {
+			if (i == commands.Count) return;
+			commands[i].next = () => RunFrom(commands, i + 1);
+			Run(commands[i]);
+		}
+
+		static void Run(Command c) {
+			c.Execute();
+			if (!c.retain) c.Release();
 		}
 	}
 }

@@ -10,6 +10,7 @@ namespace strange.extensions.signal.impl {
 
 	public abstract class BaseSignal<D> : BaseSignal where D : Delegate {
 		protected D listener, once;
+		public void AddListener(D callback) { listener = (D)Delegate.Combine(listener, callback); }
 		protected D TakeOnce() { var o = once; once = null; return o; }
 	}
 

@@ -9,6 +9,7 @@ namespace UnityEngine.Events
 		readonly List<UnityAction> calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) { calls.Add(call); }
 		public void RemoveListener(UnityAction call) { calls.Remove(call); }
+		public void Invoke() { foreach (var call in calls.ToArray()) call(); }
 	}
 }
 
@@ -18,5 +19,7 @@ namespace UnityEngine.UI
 	{
 		public class ButtonClickedEvent : Events.UnityEvent { }
 		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+		// The host's click (UICamera.Notify "OnClick") reaches the button as the event system's would.
+		void OnClick() { onClick.Invoke(); }
 	}
 }
