@@ -140,11 +140,11 @@ public class EconomyTests : GameTest
 		Assert.True(PlayerLoop.RunUntil(() => shop.gemGrid.transform.childCount == 3, 100));
 		var buy = shop.gemGrid.transform.GetChild(0).Find("BuyBtn").gameObject;
 		UICamera.Notify(buy, "OnClick", null);
-		PlayerLoop.RunFrames(2);
+		PlayerLoop.RunSeconds(1f);
 		Assert.Equal(0, Store.gem);
 		SoomlaStore.TestMarketPaysNext = true;
 		UICamera.Notify(buy, "OnClick", null);
-		PlayerLoop.RunFrames(2);
+		PlayerLoop.RunSeconds(1f);
 		Assert.Equal(100, Store.gem);
 		Assert.Equal(1, changes);
 	}
@@ -158,7 +158,7 @@ public class EconomyTests : GameTest
 		PlayerLoop.RunFrames(2);
 		SoomlaStore.TestMarketPaysNext = true;
 		UICamera.Notify(shop.bundleGrid.transform.GetChild(0).Find("BuyBtn").gameObject, "OnClick", null);
-		PlayerLoop.RunFrames(2);
+		PlayerLoop.RunSeconds(1f);
 		Assert.Equal(50, Store.gem);
 		Assert.Equal(1000, Store.coin);
 		Assert.Equal(0, PlayerDataManager.Instance.GetAllRelicSlot().Single().relicId);

@@ -62,6 +62,8 @@ namespace AWSSDK.Examples
 	public static class GCM
 	{
 		static string regId;
-		public static void Register(Action<string> onRegistered, string senderId) { onRegistered(regId ?? (regId = "gcm:" + senderId + ":" + Guid.NewGuid().ToString("N"))); }
+		// The host sets unavailable for a device that cannot register (no registration id).
+		public static bool unavailable;
+		public static void Register(Action<string> onRegistered, string senderId) { onRegistered(unavailable ? null : regId ?? (regId = "gcm:" + senderId + ":" + Guid.NewGuid().ToString("N"))); }
 	}
 }

@@ -112,7 +112,7 @@ namespace Soomla.Store
 			StoreEvents.OnMarketPurchaseStarted(AssociatedItem);
 			bool paid = SoomlaStore.TestMarketPaysNext;
 			SoomlaStore.TestMarketPaysNext = false;
-			StoreAnswers.Later(() => Answer(paid, payload));
+			StoreAnswers.Later(() => Answer(paid, payload), 1f);
 		}
 
 		void Answer(bool paid, string payload)

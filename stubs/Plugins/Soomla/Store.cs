@@ -1,5 +1,6 @@
 // Stand-in for Soomla store: SoomlaStore, StoreInfo, StoreInventory, StoreEvents, IStoreAssets (see README.md). No network: answers locally; a market purchase answers unpaid unless a test sets SoomlaStore.TestMarketPaysNext.
-// As the native store does, it answers (store ready, market purchase, restore) on a later frame, through its StoreEvents object.
+// As the native store does, it answers on a later frame, through its StoreEvents object: store ready and restore on the next,
+// a market purchase once its purchase dialog has had a second.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -89,13 +90,14 @@ namespace Soomla.Store
 		public static void RestoreTransactions() { StoreAnswers.Later(() => StoreEvents.OnRestoreTransactionsFinished(true)); }
 	}
 
-	// The object the native store's answers reach the game through; each is handed on in the frame after it was asked.
+	// The object the native store's answers reach the game through: each is handed on in a later frame, once the given
+	// (unscaled) seconds have passed.
 	class StoreAnswers : MonoBehaviour
 	{
 		static StoreAnswers instance;
-		readonly Queue<Action> answers = new Queue<Action>();
+		readonly List<(float at, Action answer)> answers = new List<(float, Action)>();
 
-		internal static void Later(Action answer)
+		internal static void Later(Action answer, float seconds = 0f)
 		{
 			if (!instance)
 			{
@@ -103,9 +105,16 @@ namespace Soomla.Store
 				DontDestroyOnLoad(go);
 				instance = go.AddComponent<StoreAnswers>();
 			}
-			instance.answers.Enqueue(answer);
+			instance.answers.Add((Time.unscaledTime + seconds, answer));
 		}
 
-		void Update() { for (int n = answers.Count; n > 0; n--) answers.Dequeue()(); }
+		void Update()
+		{
+			foreach (var a in answers.FindAll(a => a.at <= Time.unscaledTime))
+			{
+				answers.Remove(a);
+				a.answer();
+			}
+		}
 	}
 }
