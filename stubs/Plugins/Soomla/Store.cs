@@ -95,7 +95,7 @@ namespace Soomla.Store
 	class StoreAnswers : MonoBehaviour
 	{
 		static StoreAnswers instance;
-		readonly List<(float at, Action answer)> answers = new List<(float, Action)>();
+		readonly List<(int frame, float at, Action answer)> answers = new List<(int, float, Action)>();
 
 		internal static void Later(Action answer, float seconds = 0f)
 		{
@@ -105,12 +105,12 @@ namespace Soomla.Store
 				DontDestroyOnLoad(go);
 				instance = go.AddComponent<StoreAnswers>();
 			}
-			instance.answers.Add((Time.unscaledTime + seconds, answer));
+			instance.answers.Add((Time.frameCount, Time.unscaledTime + seconds, answer));
 		}
 
 		void Update()
 		{
-			foreach (var a in answers.FindAll(a => a.at <= Time.unscaledTime))
+			foreach (var a in answers.FindAll(a => a.frame < Time.frameCount && a.at <= Time.unscaledTime))
 			{
 				answers.Remove(a);
 				a.answer();
