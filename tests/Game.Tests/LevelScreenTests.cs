@@ -46,7 +46,7 @@ public class LevelScreenTests : GameTest
 		var dialog = Object.FindObjectOfType<LevelSelectDialog>();
 		Click(dialog.worldGrid, "world00000");
 		Assert.True(dialog.stagePanel.activeSelf && !dialog.worldPanel.activeSelf);
-		Assert.Equal("stage.1_1", dialog.stageGrid.transform.Find("stage00000/Title").GetComponent<UILabel>().text);
+		Assert.Equal("Graveyard 1", dialog.stageGrid.transform.Find("stage00000/Title").GetComponent<UILabel>().text);
 		return dialog;
 	}
 

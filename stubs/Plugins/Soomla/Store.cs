@@ -1,6 +1,9 @@
 // Stand-in for Soomla store: SoomlaStore, StoreInfo, StoreInventory, StoreEvents, IStoreAssets (see README.md). No network: answers locally; a market purchase answers unpaid unless a test sets SoomlaStore.TestMarketPaysNext.
+// As the native store does, it answers on a later frame, through its StoreEvents object: store ready and restore on the next,
+// a market purchase once its purchase dialog has had a second.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Soomla.Store
 {
@@ -80,10 +83,38 @@ namespace Soomla.Store
 		public static bool Initialize(IStoreAssets storeAssets)
 		{
 			StoreInfo.SetStoreAssets(storeAssets);
-			StoreEvents.OnSoomlaStoreInitialized();
+			StoreAnswers.Later(() => StoreEvents.OnSoomlaStoreInitialized());
 			return true;
 		}
 
-		public static void RestoreTransactions() { StoreEvents.OnRestoreTransactionsFinished(true); }
+		public static void RestoreTransactions() { StoreAnswers.Later(() => StoreEvents.OnRestoreTransactionsFinished(true)); }
+	}
+
+	// The object the native store's answers reach the game through: each is handed on in a later frame, once the given
+	// (unscaled) seconds have passed.
+	class StoreAnswers : MonoBehaviour
+	{
+		static StoreAnswers instance;
+		readonly List<(int frame, float at, Action answer)> answers = new List<(int, float, Action)>();
+
+		internal static void Later(Action answer, float seconds = 0f)
+		{
+			if (!instance)
+			{
+				GameObject go = new GameObject("StoreEvents");
+				DontDestroyOnLoad(go);
+				instance = go.AddComponent<StoreAnswers>();
+			}
+			instance.answers.Add((Time.frameCount, Time.unscaledTime + seconds, answer));
+		}
+
+		void Update()
+		{
+			foreach (var a in answers.FindAll(a => a.frame < Time.frameCount && a.at <= Time.unscaledTime))
+			{
+				answers.Remove(a);
+				a.answer();
+			}
+		}
 	}
 }
