@@ -1,4 +1,5 @@
-// The host's part in play: from the main menu an endless game, the input of a short play, the hero's death, the record.
+// The host's part in play: from the main menu an endless game, the input of a short play, pause, the hero's death, the
+// Hades revive, the second death and the record.
 using System;
 using UnityEngine;
 
@@ -11,18 +12,33 @@ public static partial class Program
 		Input.SetKey(key, false);
 	}
 
+	static Zombie Nearest(PlayerBehavior hero)
+	{
+		Zombie near = null;
+		foreach (var z in Zombie.zombies)
+			if (z.ready && (near == null || Mathf.Abs(z.transform.position.x - hero.transform.position.x) < Mathf.Abs(near.transform.position.x - hero.transform.position.x))) near = z;
+		return near;
+	}
+
 	// Like a player: turns to the nearest zombie up, then plays on with the attack button held.
 	static bool Fight(PlayerBehavior hero, Func<bool> done)
 	{
-		return PlayerLoop.RunUntil(() => {
-			Zombie near = null;
-			foreach (var z in Zombie.zombies)
-				if (z.ready && (near == null || Mathf.Abs(z.transform.position.x - hero.transform.position.x) < Mathf.Abs(near.transform.position.x - hero.transform.position.x))) near = z;
+		bool ok = PlayerLoop.RunUntil(() => {
+			var near = Nearest(hero);
 			var key = near != null && near.transform.position.x < hero.transform.position.x ? KeyCode.LeftArrow : KeyCode.RightArrow;
 			bool turn = near != null && (key == KeyCode.LeftArrow) != (hero.motion.direction == Motion.Direction.Left);
 			Input.SetKey(key, turn);
 			return done();
 		}, 3000);
+		Input.SetKey(KeyCode.LeftArrow, false);
+		Input.SetKey(KeyCode.RightArrow, false);
+		return ok;
+	}
+
+	// The hero, idle, falls to the zombies; the revive menu shows.
+	static bool Fall(BasicGame game, string what)
+	{
+		return Step(what, () => game.state == GameController.GameState.Dead && GameObject.Find("ReviveMenu") != null, 6000);
 	}
 
 	static void Report(string what)
@@ -33,18 +49,14 @@ public static partial class Program
 
 	static partial void PlayGame()
 	{
-		var app = ApplicationController.Instance;
-		if ((int)SecurePrefs.GetInt("had_chosen_control", 0) == 0)
-		{
-			app.StartGame();
-			Step("first play: the control option dialog", () => Showing("OptionDialog"));
-			var dialog = GameObject.Find("OptionDialog").transform;
-			UICamera.Notify(dialog.Find("Button").gameObject, "OnClick", null);
-			UICamera.Notify(dialog.Find("CloseBtn").gameObject, "OnClick", null);
-		}
-		else app.StartGame();
-		Step("endless game in " + Scenes.Endless, () => GameController.Instance != null && GameController.Instance.state == GameController.GameState.Run);
-		var hero = GameController.Instance.player.GetComponent<PlayerBehavior>();
+		Play("MainMenu/PlayBtn");
+		Step("endless game in " + Scenes.Endless, () => GameController.Instance is EndlessMode g && g.state == GameController.GameState.Run);
+		var game = (BasicGame)GameController.Instance;
+		var hero = game.player.GetComponent<PlayerBehavior>();
+		Click("PauseBtn");
+		Step("paused: the pause menu", () => game.state == GameController.GameState.Pause && GameObject.Find("PauseMenu") != null, 10);
+		Click("PauseMenu/ResumeBtn");
+		Step("resumed", () => game.state == GameController.GameState.Run && Time.timeScale == 1f, 10);
 		Hold(KeyCode.RightArrow, 0.5f);
 		Report("moved right to x " + hero.transform.position.x.ToString("0.0"));
 		Input.PressKey(KeyCode.Space);
@@ -64,9 +76,29 @@ public static partial class Program
 		Step("more kills, a golden zombie's fever", () => Fight(hero, () => RecordMonitor.record.totalFever > 0 && GameController.Instance.player.GetComponent<PlayerControl>().pcState.isEnabled));
 		Report("after the fever");
 		Input.SetKey(KeyCode.X, false);
-		Step("the hero falls to the zombies", () => hero.target.IsDead, 6000);
+		Fall(game, "the hero falls to the zombies: the revive menu");
+		Click("ReviveMenu/HadesBtn");
+		var confirm = UnityEngine.Object.FindObjectOfType<ConfirmationDialog>();
+		if (confirm != null)
+		{
+			// After the first (free) revive Hades costs tokens; the dialog that sells them has no buttons to click.
+			Step("Hades asks for tokens: " + Texts(confirm) + "; the dialog has no buttons, the host answers no", () => true);
+			confirm.No();
+		}
+		else
+		{
+			Step("Hades revive played to its end, the game resumes", () => UnityEngine.Object.FindObjectOfType<Hades>() == null && game.state == GameController.GameState.Run && !hero.target.IsDead, 600);
+			// The death throws the body up and aside; revived there, he may land beside the ground and fall without end.
+			if (PlayerLoop.RunUntil(() => hero.target.IsDead || hero.transform.position.y < -10f, 6000) && !hero.target.IsDead)
+			{
+				Console.WriteLine($"  the revived hero is at x {hero.transform.position.x:0.0}, beside the ground (40 wide), and falls without end: the host fells him");
+				PlayerLoop.RunUntil(() => Nearest(hero) != null);
+				hero.target.Hurt(100000f, hero.transform.position, Nearest(hero));
+			}
+			Fall(game, "the hero falls again: the revive menu");
+		}
 		int score = RecordMonitor.score;
-		Step("game over", () => GameController.Instance.state == GameController.GameState.GameOver, 1000);
+		Step("the revive menu times out: game over", () => GameController.Instance.state == GameController.GameState.GameOver, 1000);
 		var last = PlayerDataManager.Instance.lastRecord;
 		Console.WriteLine($"Recorded game: score {last.score} (run score {score}; a lost game keeps none), kills {last.totalZombiesKilled}, coins {last.coinCollected}, exp {last.expGained}, highest combo {last.highestCombo}, fevers {last.totalFever}, jumps {last.totalJump}, play time {last.playTime:0.0}s; games played in total {PlayerDataManager.Instance.totalRecord.totalGamesPlayed}, coins now {Store.coin}");
 	}

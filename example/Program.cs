@@ -1,4 +1,4 @@
-// The start: does the host's part (see README.md): boots the game, shows the menus, then plays (PlayGame, if present).
+// The start: does the host's part (see README.md): boots the game, walks the menus and screens (Screens.cs), then plays (PlayGame, if present).
 using System;
 using UnityEngine;
 
@@ -25,15 +25,15 @@ public static partial class Program
 			Step(d.name + " shows: " + string.Join(" / ", Array.ConvertAll(d.GetComponentsInChildren<UILabel>(), l => l.text)) + "; closing it", () => true);
 			d.Close();
 		}
-		ApplicationController.Instance.GoToMenu("MenuHub");
-		Step("detail menu MenuHub in " + Scenes.Menu, () => Showing("MenuHub"));
-		ApplicationController.Instance.Back();
-		Step("back to the main menu", () => Showing("MainMenu"));
+		Options();
+		Reward(server);
+		Temple();
 		UIController.Instance.ShowMessage("Hello", "A message");
 		var dialog = (MessageDialog)Dialog();
 		Step("message dialog: " + dialog.title.text + " / " + dialog.message.text, () => true);
 		dialog.Close();
 		Step("message dialog closed", () => Dialog() == null);
+		Level();
 		PlayGame();
 		return failed ? 1 : 0;
 	}
