@@ -81,9 +81,9 @@ public static partial class Program
 		var confirm = UnityEngine.Object.FindObjectOfType<ConfirmationDialog>();
 		if (confirm != null)
 		{
-			// After the first (free) revive Hades costs tokens; the dialog that sells them has no buttons to click.
-			Step("Hades asks for tokens: " + Texts(confirm) + "; the dialog has no buttons, the host answers no", () => true);
-			confirm.No();
+			// After the first (free) revive Hades costs tokens; the player declines to buy them.
+			Step("Hades asks for tokens: " + Texts(confirm) + "; answered no", () => true);
+			UICamera.Notify(confirm.transform.Find("NoBtn").gameObject, "OnClick", null);
 		}
 		else
 		{

@@ -113,8 +113,7 @@ public static partial class Program
 		Click("ReviveMenu/GiveUpBtn");
 		var result = UnityEngine.Object.FindObjectOfType<GameOverDialog>();
 		Step("given up: game over shows " + (result == null ? "nothing" : $"score {result.scoreLabel.text}, coins {result.coinLabel.text}, exp {result.expLabel.text}"), () => game.state == GameController.GameState.GameOver && result != null, 10);
-		Console.WriteLine("  no button (nor the back key) leads from the game over to the main menu: the host goes there");
-		ApplicationController.Instance.MainMenu();
+		Click("GameOverDialog/HomeBtn");
 		Step("main menu", () => Showing("MainMenu"));
 	}
 }

@@ -1,4 +1,5 @@
-// Win or lose dialog: shows the run's record, submits it (score to the leaderboard), then calls onDone after resultDelay (unscaled seconds).
+// Win or lose dialog: shows the run's record, submits it (score to the leaderboard), then calls onDone after resultDelay (unscaled seconds);
+// its home button leaves the game for the main menu.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -22,6 +23,12 @@ public class GameOverDialog : MonoBehaviour
 			RecordMonitor.Instance.SubmitRecord();
 		}
 		StartCoroutine(Done(onDone));
+	}
+
+	public void Home()
+	{
+		Destroy(gameObject);
+		ApplicationController.Instance.MainMenu();
 	}
 
 	IEnumerator Done(Action onDone)

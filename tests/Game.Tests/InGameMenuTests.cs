@@ -35,12 +35,16 @@ public class InGameMenuTests : PlayTest
 	}
 
 	[Fact]
-	public void GivingUpEndsTheGameBeforeTheCountdown()
+	public void GivingUpEndsTheGameAndTheHomeButtonLeavesForTheMainMenu()
 	{
 		var game = Play<EndlessMode>(() => ApplicationController.Instance.StartGame());
 		Die(game);
 		Click("GiveUpBtn");
 		Assert.Equal(GameController.GameState.GameOver, game.state);
+		// The game over's home button leaves for the main menu.
+		Click("HomeBtn");
+		Assert.True(PlayerLoop.RunUntil(() => UIController.Instance.currentState.menuName == "MainMenu" && GameObject.Find("MainMenu") != null));
+		Assert.Null(Object.FindObjectOfType<GameOverDialog>());
 	}
 
 	[Fact]

@@ -29,6 +29,10 @@ public class TutorialTests : PlayTest
 		Assert.Equal(GameController.GameState.Dead, game.state);
 		var offer = GameObject.Find("GemConfirmDialog(Clone)").GetComponent<ConfirmationDialog>();
 		Assert.Equal((2 * bm.revivePrice).ToString(), offer.price.text);
+		// Declined, the frozen game runs on.
+		UICamera.Notify(offer.transform.Find("NoBtn").gameObject, "OnClick", null);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(PlayerLoop.RunUntil(() => offer == null, 100));
 		NoErrors();
 	}
 
