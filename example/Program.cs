@@ -16,14 +16,14 @@ public static partial class Program
 		if (FindIntro() is StoryDialog intro)
 		{
 			Console.WriteLine("[ok] intro (first run); closing it");
-			intro.Close();
+			UICamera.Notify(intro.transform.Find("CloseBtn").gameObject, "OnClick", null);
 		}
 		Step("main menu", () => Showing("MainMenu"));
 		PlayerLoop.RunSeconds(2f);
 		for (BaseMenu d; (d = Dialog()) != null; PlayerLoop.RunSeconds(1f))
 		{
 			Step(d.name + " shows: " + string.Join(" / ", Array.ConvertAll(d.GetComponentsInChildren<UILabel>(), l => l.text)) + "; closing it", () => true);
-			d.Close();
+			UICamera.Notify(d.transform.Find("OkBtn").gameObject, "OnClick", null);
 		}
 		Options();
 		Reward(server);
@@ -31,7 +31,7 @@ public static partial class Program
 		UIController.Instance.ShowMessage("Hello", "A message");
 		var dialog = (MessageDialog)Dialog();
 		Step("message dialog: " + dialog.title.text + " / " + dialog.message.text, () => true);
-		dialog.Close();
+		UICamera.Notify(dialog.transform.Find("OkBtn").gameObject, "OnClick", null);
 		Step("message dialog closed", () => Dialog() == null);
 		Level();
 		PlayGame();
