@@ -44,16 +44,19 @@ CREATE TABLE promotions (id INTEGER PRIMARY KEY, promotion_type INTEGER, target_
 INSERT INTO promotions VALUES (1, 3, 1, 0.2, 0, 4102444800), (2, 6, -1, 0.5, 0, 1000);
 
 CREATE TABLE zombie (id INTEGER PRIMARY KEY, name TEXT, prefab TEXT);
-INSERT INTO zombie VALUES (0, 'Walker', 'ZombieWalker'), (1, 'Runner', 'ZombieRunner'), (2, 'Knight', 'ZombieKnight'), (3, 'Golden', 'ZombieGolden'), (4, 'Lich King', 'ZombieLichKing');
+INSERT INTO zombie VALUES (0, 'Walker', 'ZombieWalker'), (1, 'Runner', 'ZombieRunner'), (2, 'Knight', 'ZombieKnight'), (3, 'Golden', 'ZombieGolden'), (4, 'Lich King', 'ZombieLichKing'),
+	(5, 'Bomber', 'ZombieBomber'), (6, 'Mortar', 'ZombieMortar'), (7, 'Spitter', 'ZombieSpitter');
 
 CREATE TABLE zombie_skin (id INTEGER PRIMARY KEY, zombie_id INTEGER, name TEXT, desc TEXT, animator TEXT, x REAL, y REAL, scale REAL, icon TEXT, condition INTEGER, weight REAL);
 INSERT INTO zombie_skin VALUES
 	(0, 0, 'Walker', 'zombie.walker', 'WalkerDefault', 0, 0, 1, 'icon_walker', 0, 10), (1, 0, 'Pale Walker', 'zombie.walker.pale', 'WalkerPale', 0, 0, 1, 'icon_walker_pale', 20, 2),
-	(2, 1, 'Runner', 'zombie.runner', 'RunnerDefault', 0, 0, 1, 'icon_runner', 0, 10), (3, 2, 'Knight', 'zombie.knight', 'KnightDefault', 0, 0.1, 1.1, 'icon_knight', 0, 10),
-	(4, 3, 'Golden', 'zombie.golden', 'GoldenDefault', 0, 0, 1, 'icon_golden', 0, 10), (5, 4, 'Lich King', 'zombie.lich', 'LichDefault', 0, 0.5, 2, 'icon_lich', 0, 10);
+	(2, 1, 'Runner', 'zombie.runner', 'RunnerDefault', 0, 0, 1, 'icon_runner', 0, 10), (20, 2, 'Knight', 'zombie.knight', 'KnightDefault', 0, 0.1, 1.1, 'icon_knight', 0, 10),
+	(4, 3, 'Golden', 'zombie.golden', 'GoldenDefault', 0, 0, 1, 'icon_golden', 0, 10), (40, 4, 'Lich King', 'zombie.lich', 'LichDefault', 0, 0.5, 2, 'icon_lich', 0, 10),
+	(50, 5, 'Bomber', 'zombie.bomber', 'BomberDefault', 0, 0, 1, 'icon_bomber', 0, 10), (60, 6, 'Mortar', 'zombie.mortar', 'MortarDefault', 0, 0, 1, 'icon_mortar', 0, 10),
+	(70, 7, 'Spitter', 'zombie.spitter', 'SpitterDefault', 0, 0, 1, 'icon_spitter', 0, 10);
 
 CREATE TABLE almanac_reward (id INTEGER PRIMARY KEY, skin_id INTEGER, reward INTEGER, unlock_id INTEGER);
-INSERT INTO almanac_reward VALUES (0, 0, 5, 100), (1, 0, 10, 101), (2, 2, 5, 102), (3, 3, 5, 103);
+INSERT INTO almanac_reward VALUES (0, 0, 5, 100), (1, 0, 10, 101), (2, 2, 5, 102), (3, 20, 5, 103);
 CREATE VIEW almanac_reward_with_unlockables AS SELECT a.*, u.progress, u.status, u.mission_desc, u.goal FROM almanac_reward a JOIN unlockables u ON u.id = a.unlock_id;
 
 CREATE TABLE achievement (id TEXT PRIMARY KEY, google_id TEXT);
@@ -82,13 +85,14 @@ INSERT INTO world VALUES (0, 'world.graveyard', 0, 'map_graveyard', 'boss_gravey
 CREATE TABLE stage (id INTEGER PRIMARY KEY, world_id INTEGER, name TEXT, type INTEGER, req_char INTEGER, req_level INTEGER, cost INTEGER, coin INTEGER, exp INTEGER, scene TEXT);
 INSERT INTO stage VALUES (0, 0, 'stage.1_1', 0, -1, -1, 1, 100, 20, 'MainScene'), (1, 0, 'stage.1_2', 0, -1, -1, 1, 150, 30, 'MainScene'),
 	(9, 0, 'stage.1_boss', 0, -1, -1, 2, 300, 60, 'MainScene'), (10, 1, 'stage.2_1', 0, 1, 2, 1, 200, 40, 'MainScene'),
-	(19, 1, 'stage.2_boss', 0, -1, -1, 2, 500, 100, 'MainScene'), (9990, 999, 'stage.event_1', 1, -1, -1, 1, 300, 50, 'MainScene');
+	(19, 1, 'stage.2_boss', 0, -1, -1, 2, 500, 100, 'MainScene'), (9990, 999, 'stage.event_1', 1, -1, -1, 1, 300, 50, 'MainScene'),
+	(9991, 999, 'stage.defend', 1, -1, -1, 1, 200, 40, 'DefendScene'), (9992, 999, 'stage.timed', 1, -1, -1, 1, 200, 40, 'TimedScene');
 CREATE TABLE stage_data (stage_id INTEGER PRIMARY KEY, boss_id INTEGER, display INTEGER, game TEXT);
 INSERT INTO stage_data VALUES (0, 2, 0, 'NormalMode'), (1, 2, 0, 'NormalMode'), (9, 2, 0, 'BossMode'), (10, 4, 1, 'NormalMode'), (19, 4, 1, 'LichKingMode'), (9990, 4, 2, 'NormalMode');
 
 -- Missions (MissionManager): one per unlockables row still locked; goal, progress and text come from that row.
 CREATE TABLE mission (id INTEGER PRIMARY KEY, topic TEXT, only_greater INTEGER, save_progress INTEGER);
-INSERT INTO mission VALUES (1, 'Kill', 0, 1), (11, 'Bounce', 0, 1), (21, 'Combo', 1, 0), (100, 'KillSkin0', 0, 1), (101, 'KillSkin0', 0, 1), (102, 'KillSkin2', 0, 1), (103, 'KillSkin3', 0, 1);
+INSERT INTO mission VALUES (1, 'Kill', 0, 1), (11, 'Bounce', 0, 1), (21, 'Combo', 1, 0), (100, 'KillSkin0', 0, 1), (101, 'KillSkin0', 0, 1), (102, 'KillSkin2', 0, 1), (103, 'KillSkin20', 0, 1);
 CREATE VIEW mission_with_unlockables AS SELECT m.*, u.goal, u.progress, u.status, u.mission_desc AS description FROM mission m JOIN unlockables u ON u.id = m.id;
 
 -- Store: gem packs and bundles on the market, and the Soomla goods (StoreAsset): characters, skins, chests and the goods of store_good.

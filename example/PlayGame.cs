@@ -11,10 +11,10 @@ public static partial class Program
 		Input.SetKey(key, false);
 	}
 
-	// Like a player: turns to the nearest zombie up, then plays on with the attack button held.
+	// Like a player: turns to the nearest zombie up, then plays on with the attack button held; at the end lets go of the arrows.
 	static bool Fight(PlayerBehavior hero, Func<bool> done)
 	{
-		return PlayerLoop.RunUntil(() => {
+		bool ok = PlayerLoop.RunUntil(() => {
 			Zombie near = null;
 			foreach (var z in Zombie.zombies)
 				if (z.ready && (near == null || Mathf.Abs(z.transform.position.x - hero.transform.position.x) < Mathf.Abs(near.transform.position.x - hero.transform.position.x))) near = z;
@@ -23,6 +23,9 @@ public static partial class Program
 			Input.SetKey(key, turn);
 			return done();
 		}, 3000);
+		Input.SetKey(KeyCode.LeftArrow, false);
+		Input.SetKey(KeyCode.RightArrow, false);
+		return ok;
 	}
 
 	static void Report(string what)

@@ -93,13 +93,15 @@ public class EndlessZombieDecorator : SpawnDecorator {
 				healthData = new TweenData() {
 					type = finalGrowth.healthData.type,
 					start = finalGrowth.healthData.start*counter,
-					end = finalGrowth.healthData.end*counter
+					end = finalGrowth.healthData.end*counter,
+					duration = finalGrowth.healthData.duration
 				},
 
 				damageData = new TweenData() {
 					type = finalGrowth.damageData.type,
 					start = finalGrowth.damageData.start*counter,
-					end = finalGrowth.damageData.end*counter
+					end = finalGrowth.damageData.end*counter,
+					duration = finalGrowth.damageData.duration
 				}
 			};
 		}

@@ -17,6 +17,7 @@ public class GooProjectile : BasicProjectile {
             // seconds.
             Rootable root = o.AddComponent<Rootable>();
             root.duration = 2;
+            root.effect = gooPool;
         }
     }
 }

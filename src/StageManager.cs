@@ -26,10 +26,18 @@ public static class StageManager
 		}
 	}
 
-	// The stage last started with PlayDelayed while its scene is on; before that, and in modes of other scenes, the latest stage.
+	// The stage last started with PlayDelayed while its scene is on; else the stage of the scene on (a mode of its own scene);
+	// else the latest stage.
 	public static Stage playedStage
 	{
-		get { return _playedStage != null && UnityEngine.Application.loadedLevelName == _playedStage.scene ? _playedStage : latestStage; }
+		get
+		{
+			string scene = UnityEngine.Application.loadedLevelName;
+			if (_playedStage != null && scene == _playedStage.scene) return _playedStage;
+			foreach (Stage stage in AllStages(StageType.Event))
+				if (stage.scene == scene) return stage;
+			return latestStage;
+		}
 	}
 
 	// The last unlocked story stage.

@@ -20,7 +20,7 @@ public static partial class Scenes
 		SceneBuilder.Register(scene, () => { BuildMain(); Spawn(mode); });
 	}
 
-	// Ground (layer Terrain), the floor the coins bounce on, and the backdrop following the player.
+	// Ground (layer Terrain), the floor the coins bounce on, and the backdrop following the player with the camera.
 	static partial void AddPlayParts()
 	{
 		var ground = new GameObject("Ground");
@@ -30,9 +30,17 @@ public static partial class Scenes
 		var stage = Object.FindObjectOfType<StageDisplayManager>();
 		stage.name = "MovingStage";
 		stage.tag = "FollowPlayer";
-		stage.gameObject.AddComponent<Follow>();
+		// The stage carries the camera; it follows the hero along the ground (the modes follow y for a moment at the start,
+		// the fever all the way up its flight), kept over the ground.
+		var follow = stage.gameObject.AddComponent<Follow>();
+		follow.xAxis = follow.yAxis = follow.smoothing = true;
+		follow.threshold = new Vector2(0.5f, 0f);
+		follow.min = new Vector2(-13.6f, 0f);
+		follow.max = new Vector2(13.6f, 40f);
+		Camera.main.transform.SetParent(stage.transform, false);
 		stage.particlePlanes = new[] { floor };
 		new GameObject("CharacterAnimation").AddComponent<CharacterAnimation>();
+		new GameObject("ShieldClips").AddComponent<ShieldClips>();
 	}
 
 	static void Box(GameObject go, Vector2 pos, Vector2 size)

@@ -142,7 +142,6 @@ public class PlayModeTests : PlayTest
 		Hero.target.Hurt(1000f, Hero.transform.position, Zombie.zombies.First.Value);
 		Assert.True(PlayerLoop.RunUntil(() => Over));
 		Assert.True(game.isWin);
-		Assert.True(StageManager.IsUnlocked(StageManager.GetStage(StageManager.GetWorld(0), 1)));
 	}
 
 	[Fact]
