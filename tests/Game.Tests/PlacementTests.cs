@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The parts placed in the heroes', zombies' and modes' assets (J4, J7, J8, J10, J11, J13, J31), reached in the game as it is played.
+// The parts placed in the heroes', zombies' and modes' assets (J4-J8, J10-J13, J16, J31), reached in the game as it is played.
 public class PlacementTests : PlayTest
 {
 	static PlayerBehavior Hero { get { return GameController.Instance.player.GetComponent<PlayerBehavior>(); } }
@@ -30,6 +30,35 @@ public class PlacementTests : PlayTest
 	}
 
 	// J6 and J5: the knight boss shields itself but while it pulls its sword out of the ground, drops power as it weakens,
+
+	// J6 and J5: the knight boss shields itself but while it pulls its sword out of the ground, drops power as it weakens,
+	// cannot be thrown; its kill wins the stage and shows its world complete.
+	[Fact]
+	public void KnightBlocksButWhilePullingItsSwordAndItsKillCompletesTheWorld()
+	{
+		var game = Play<BossMode>(() => Assert.True(StageManager.PlayDelayed(StageManager.GetStage(StageManager.GetWorld(0), 9), 0f)));
+		Zombie boss = null;
+		BossNotifier.onBossSpawn += z => boss = z;
+		Assert.True(PlayerLoop.RunUntil(() => {
+			foreach (var z in Zombie.zombies.ToArray())
+				if (z.ready && !z.target.IsDead && z.characterType != CharacterType.Boss) z.target.Hurt(1000f, z.transform.position, Hero);
+			return boss != null && boss.ready;
+		}));
+		Assert.IsType<BossMotion>(boss.motion);
+		float health = boss.target.CurrentHealth;
+		Assert.False(boss.target.Hurt(50f, boss.transform.position, Hero));
+		Assert.Equal(health, boss.target.CurrentHealth);
+		Assert.True(PlayerLoop.RunUntil(() => boss.CheckAnimation("pull_sword")));
+		Assert.True(boss.target.Hurt(60f, boss.transform.position, Hero));
+		PlayerLoop.RunSeconds(0.2f);
+		Assert.NotNull(Object.FindObjectOfType<Power>());
+		Assert.True(boss.target.Hurt(1000f, boss.transform.position, Hero));
+		Assert.True(PlayerLoop.RunUntil(() => boss.target.IsDead, 10));
+		Assert.True(PlayerLoop.RunUntil(() => game.state == GameController.GameState.GameOver));
+		Assert.True(game.isWin);
+		var data = StageManager.GetStageData(StageManager.GetStage(StageManager.GetWorld(0), 9));
+		Assert.True(PlayerDataManager.Instance.IsZombieUnlocked(data.bossId * 10));
+	}
 
 	// J10 and J13: the Hoplite lunges forward with each thrust of its spear; its shield halves a blow from the front less the
 	// upgrade's flat reduction, and a blow from behind lands whole.
@@ -75,6 +104,24 @@ public class PlacementTests : PlayTest
 	}
 
 
+	// J12: walkers frenzy after a while (the red eye), runners rage at night.
+	[Fact]
+	public void WalkersFrenzyAndRunnersRageAtNight()
+	{
+		Endless();
+		BasicZombieSpawner.Instance.StopSpawn();
+		((SpartanTarget)Hero.target).counterChance = 0f;
+		Hero.gameObject.AddComponent<Invulnerable>();
+		var walker = Spawn(0, 8f);
+		var runner = Spawn(1, -8f);
+		float walkSpeed = walker.stat.modified.speed, runSpeed = runner.stat.modified.speed;
+		Assert.True(PlayerLoop.RunUntil(() => walker.sprite.Find("eye").GetComponent<SpriteRenderer>().color == Color.red, 1000));
+		Assert.True(walker.stat.modified.speed > walkSpeed);
+		Assert.True(PlayerLoop.RunUntil(() => DayTimeController.Instance.State == DayTimeController.DayState.Night, 3000));
+		PlayerLoop.Step();
+		Assert.Equal(runSpeed * 1.3f, runner.stat.modified.speed, 3);
+	}
+
 	// J7, J8: a mode of its own scene plays its own stage: a timed win pays that stage and unlocks no story stage.
 	[Fact]
 	public void TimedWinPaysItsOwnStage()
@@ -89,6 +136,25 @@ public class PlacementTests : PlayTest
 		Assert.False(StageManager.IsUnlocked(StageManager.GetStage(StageManager.GetWorld(0), 1)));
 	}
 
+
+	// J16: tilting toward the fever zombies that rise to the hero in the fall catches them before the landing's coin rain.
+	[Fact]
+	public void FeverFallCatchesZombiesBeforeTheLanding()
+	{
+		var hero = Endless();
+		BasicZombieSpawner.Instance.StopSpawn();
+		bool landed = false;
+		FeverManager.Instance.onLand += d => landed = true;
+		Spawn(3, 3f).target.Hurt(1000f, hero.transform.position, hero);
+		Assert.True(PlayerLoop.RunUntil(() => {
+			var near = Object.FindObjectsOfType<ZombiePickup>().Where(z => z.transform.position.y < hero.transform.position.y)
+				.OrderBy(z => hero.transform.position.y - z.transform.position.y).FirstOrDefault();
+			float dx = near != null ? near.transform.position.x - hero.transform.position.x : 0f;
+			Input.acceleration = new Vector3(-0.5f, Mathf.Clamp(dx, -1f, 1f), -1f);
+			return landed;
+		}, 3000));
+		Assert.True(FeverManager.Instance.coinRain.count > 0);
+	}
 
 	// J31: the stage carries the camera after the hero along the ground.
 	[Fact]
