@@ -61,7 +61,7 @@ public class PlacementTests : PlayTest
 	}
 
 	// J10 and J13: the Hoplite lunges forward with each thrust of its spear; its shield halves a blow from the front less the
-	// upgrade's flat reduction, and a blow from behind lands whole.
+	// upgrade's flat reduction (a blow from behind lands whole) and sends the spitter's goo back.
 	[Fact]
 	public void HopliteLungesWithItsSpearAndBlocksBlowsFromTheFront()
 	{
@@ -84,23 +84,32 @@ public class PlacementTests : PlayTest
 		PlayerLoop.RunSeconds(0.6f);
 		hero.target.Hurt(20f, hero.transform.position - Vector3.right);
 		Assert.Equal(health - 26f, hero.target.CurrentHealth, 3);
+		BasicZombieSpawner.Instance.StopSpawn();
+		Spawn(7, hero.transform.position.x + 4f);
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<GooProjectile>().Any(g => g.rigidbody2D.velocity.x > 0f), 600));
+		Assert.Null(hero.GetComponent<Rootable>());
 	}
 
-	// J11: the bomber blows up on the hero and itself, the spitter's goo rebounds from the Hoplite's shield, the mortar's goo
-	// roots the Archer, whose equipped relic holds.
+	// J11: the Archer's equipped relic holds in play; the bomber blows up on the hero and itself, the mortar's goo roots her.
 	[Fact]
-	public void BomberExplodesAndGooRootsAllButTheShieldBearer()
+	public void BomberExplodesAndMortarGooRootsTheArcher()
 	{
-		var hero = Endless();
+		Play<DummyGame>(() => {
+			RelicManager.GetRelic(6).Add(2).Equip(1);
+			CharacterManager.trialCharacter = CharacterManager.GetCharacter(1);
+			CharacterManager.trialSkin = CharacterManager.GetSkin(10);
+			Object.FindObjectOfType<MainMenu>().StartOtherMode(Scenes.Trial);
+		});
+		var hero = Hero;
+		Assert.True(PlayerLoop.RunUntil(() => hero.motion.onGround));
 		BasicZombieSpawner.Instance.StopSpawn();
+		Assert.Equal(hero.stat.speed * 1.1f, hero.stat.modified.speed, 3);
 		float health = hero.target.CurrentHealth;
 		var bomber = Spawn(5, hero.transform.position.x + 1f);
 		Assert.True(PlayerLoop.RunUntil(() => bomber.target.IsDead, 600));
 		Assert.True(hero.target.CurrentHealth < health);
-		var spitter = Spawn(7, hero.transform.position.x + 4f);
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<GooProjectile>().Any(g => g.rigidbody2D.velocity.x > 0f), 600));
-		Assert.Null(hero.GetComponent<Rootable>());
-		Assert.NotNull(Resources.Load<GameObject>("Archer").GetComponent<EquipRelic>());
+		Spawn(6, hero.transform.position.x + 5f);
+		Assert.True(PlayerLoop.RunUntil(() => hero.GetComponent<Rootable>() != null, 900));
 	}
 
 
