@@ -26,17 +26,20 @@ public static class StageManager
 		}
 	}
 
-	// The stage last started with PlayDelayed while its scene is on; else the stage of the scene on (a mode of its own scene);
-	// else the latest stage.
+	// The stage last started with PlayDelayed while its scene is on; before that the latest stage, unless the scene on is
+	// another one that has a stage of its own (a mode of its own scene); in modes of scenes without stages the latest stage.
 	public static Stage playedStage
 	{
 		get
 		{
 			string scene = UnityEngine.Application.loadedLevelName;
 			if (_playedStage != null && scene == _playedStage.scene) return _playedStage;
-			foreach (Stage stage in AllStages(StageType.Event))
-				if (stage.scene == scene) return stage;
-			return latestStage;
+			Stage latest = latestStage;
+			if (latest.scene != scene)
+				foreach (World world in GetAllWorld().Values)
+					foreach (Stage stage in stages[world.id].Values)
+						if (stage.scene == scene) return stage;
+			return latest;
 		}
 	}
 

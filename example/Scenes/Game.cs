@@ -23,6 +23,11 @@ public static partial class Scenes
 	// Ground (layer Terrain), the floor the coins bounce on, and the backdrop following the player with the camera.
 	static partial void AddPlayParts()
 	{
+		// The layer collision matrix: heroes pass through zombies, rising or sleeping ones (layer Empty) too, so a fever fall
+		// ends on the ground, not on a zombie paused under it.
+		int player = LayerMask.NameToLayer("Player");
+		Physics2D.IgnoreLayerCollision(player, 11);
+		Physics2D.IgnoreLayerCollision(player, LayerMask.NameToLayer("Empty"));
 		var ground = new GameObject("Ground");
 		Box(ground, new Vector2(0f, -2f), new Vector2(40f, 2f));
 		var floor = new GameObject("Floor").transform;

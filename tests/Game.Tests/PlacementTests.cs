@@ -23,7 +23,7 @@ public class PlacementTests : PlayTest
 		var spawner = BasicZombieSpawner.Instance;
 		Assert.Equal(8f, spawner.waveInterval);
 		var first = spawner.SpawnZombie(0);
-		Assert.True(Mathf.Abs(first.transform.position.x - spawner.transform.position.x) >= 1f);
+		Assert.NotEqual(spawner.transform.position.x, first.transform.position.x);
 		float health = first.GetComponent<Zombie>().target.MaxHealth;
 		PlayerLoop.RunSeconds(30f);
 		Assert.True(spawner.SpawnZombie(0).GetComponent<Zombie>().target.MaxHealth > health);

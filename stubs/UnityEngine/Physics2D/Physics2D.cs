@@ -21,6 +21,12 @@ namespace UnityEngine
 			if (a == null || b == null) return;
 			if (ignore) ignored.Add(Key(a, b)); else ignored.Remove(Key(a, b));
 		}
+		// The project's layer collision matrix.
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		{
+			if (ignore) { layerIgnore[layer1] |= 1 << layer2; layerIgnore[layer2] |= 1 << layer1; }
+			else { layerIgnore[layer1] &= ~(1 << layer2); layerIgnore[layer2] &= ~(1 << layer1); }
+		}
 
 		// Enabled colliders of active objects in the scene, in creation order.
 		static List<Collider2D> Live(int mask)
