@@ -30,9 +30,7 @@ public class PlacementTests : PlayTest
 	}
 
 	// J6 and J5: the knight boss shields itself but while it pulls its sword out of the ground, drops power as it weakens,
-
-	// J6 and J5: the knight boss shields itself but while it pulls its sword out of the ground, drops power as it weakens,
-	// cannot be thrown; its kill wins the stage and shows its world complete.
+	// moves as a boss; its kill wins the stage and shows its world complete.
 	[Fact]
 	public void KnightBlocksButWhilePullingItsSwordAndItsKillCompletesTheWorld()
 	{
@@ -112,7 +110,6 @@ public class PlacementTests : PlayTest
 		Assert.True(PlayerLoop.RunUntil(() => hero.GetComponent<Rootable>() != null, 900));
 	}
 
-
 	// J12: walkers frenzy after a while (the red eye), runners rage at night.
 	[Fact]
 	public void WalkersFrenzyAndRunnersRageAtNight()
@@ -144,7 +141,6 @@ public class PlacementTests : PlayTest
 		Assert.True(RecordMonitor.coinCollected >= stage.coin && RecordMonitor.expGained >= stage.exp);
 		Assert.False(StageManager.IsUnlocked(StageManager.GetStage(StageManager.GetWorld(0), 1)));
 	}
-
 
 	// J16: tilting toward the fever zombies that rise to the hero in the fall catches them before the landing's coin rain.
 	[Fact]
