@@ -26,10 +26,21 @@ public static class StageManager
 		}
 	}
 
-	// The stage last started with PlayDelayed while its scene is on; before that, and in modes of other scenes, the latest stage.
+	// The stage last started with PlayDelayed while its scene is on; before that the latest stage, unless the scene on is
+	// another one that has a stage of its own (a mode of its own scene); in modes of scenes without stages the latest stage.
 	public static Stage playedStage
 	{
-		get { return _playedStage != null && UnityEngine.Application.loadedLevelName == _playedStage.scene ? _playedStage : latestStage; }
+		get
+		{
+			string scene = UnityEngine.Application.loadedLevelName;
+			if (_playedStage != null && scene == _playedStage.scene) return _playedStage;
+			Stage latest = latestStage;
+			if (latest.scene != scene)
+				foreach (World world in GetAllWorld().Values)
+					foreach (Stage stage in stages[world.id].Values)
+						if (stage.scene == scene) return stage;
+			return latest;
+		}
 	}
 
 	// The last unlocked story stage.
