@@ -79,6 +79,8 @@ public class InGameMenuTests : PlayTest
 		PlayerLoop.Step();
 		Assert.True(bar.panel.activeInHierarchy);
 		Assert.Equal(1f, bar.bar.value);
+		// The knight's shield blocks but while it pulls its sword.
+		boss.animator.Play("pull_sword");
 		boss.target.Hurt(30f, boss.transform.position);
 		PlayerLoop.Step();
 		Assert.Equal(boss.target.CurrentHealth / boss.target.MaxHealth, bar.bar.value);
