@@ -114,3 +114,10 @@ INSERT INTO chest_table VALUES (1, 6, 20);
 INSERT INTO achievement VALUES ('Kill_1', 'ach_kill_500'), ('Combo_21', 'ach_combo_50');
 -- Oracle on promotion: each ticket_2 held takes a third off its price.
 INSERT INTO promotions VALUES (4, 0, 2, 0, 0, 4102444800);
+-- Relics of status effects, auras, pickups, day and night, score and fever (Resources/Relics), in both chests.
+INSERT INTO relic VALUES (7, 'relic.venom', 'relic.venom.desc', 'icon_venom', 'Relics/Venom'), (8, 'relic.frost', 'relic.frost.desc', 'icon_frost', 'Relics/Frost'), (9, 'relic.phoenix', 'relic.phoenix.desc', 'icon_phoenix', 'Relics/Phoenix'),
+	(10, 'relic.volley', 'relic.volley.desc', 'icon_volley', 'Relics/Volley'), (11, 'relic.magnet', 'relic.magnet.desc', 'icon_magnet', 'Relics/Magnet'), (12, 'relic.eclipse', 'relic.eclipse.desc', 'icon_eclipse', 'Relics/Eclipse'),
+	(13, 'relic.moon', 'relic.moon.desc', 'icon_moon', 'Relics/Moon'), (14, 'relic.fortune', 'relic.fortune.desc', 'icon_fortune', 'Relics/Fortune'), (15, 'relic.frenzy', 'relic.frenzy.desc', 'icon_frenzy', 'Relics/Frenzy'),
+	(16, 'relic.plague', 'relic.plague.desc', 'icon_plague', 'Relics/Plague'), (17, 'relic.owl', 'relic.owl.desc', 'icon_owl', 'Relics/Owl');
+INSERT INTO chest_table VALUES (0, 7, 10), (0, 8, 10), (0, 10, 10), (0, 11, 10), (0, 12, 5), (0, 14, 5), (0, 15, 5),
+	(1, 7, 10), (1, 8, 10), (1, 9, 10), (1, 10, 10), (1, 11, 10), (1, 12, 10), (1, 13, 10), (1, 14, 10), (1, 15, 10), (1, 16, 10), (1, 17, 10);

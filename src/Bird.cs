@@ -35,7 +35,7 @@ public class Bird : MonoBehaviour
         transform.TweenPosition()
             .SetEndValue(new Vector3(moveBy, 0))
             .SetEndRelative(true)
-            .SetDuration(moveBy / speed)
+            .SetDuration(Mathf.Abs(moveBy) / speed)
             .SetAutoCleanup(true)
             .OnCompleted(RemoveSelf)
             .Play();
@@ -58,9 +58,11 @@ public class Bird : MonoBehaviour
 
     void RemoveSelf(TweenBase sender) {
         // altitudeChanger is null if the crossing ends before the first dive wait has finished.
-        altitudeChanger.Stop();
-        altitudeChanger.Release();
-        altitudeChanger = null;
+        if (altitudeChanger != null) {
+            altitudeChanger.Stop();
+            altitudeChanger.Release();
+            altitudeChanger = null;
+        }
 
         gameObject.Recycle();
     }
