@@ -213,7 +213,7 @@ public class PartsTests : PlayTest
 	public void DebugOverlaysOnTheUIRootShowFramesGameTimeAndMessages()
 	{
 		Endless();
-		var overlay = UIController.Instance.transform.Find("DebugOverlay(Clone)") ?? UIController.Instance.transform.Find("DebugOverlay");
+		var overlay = UIController.Instance.transform.Find("DebugOverlay");
 		PlayerLoop.RunSeconds(2.1f);
 		Assert.Equal("50.00 FPS", overlay.Find("FPS").guiText.text);
 		Assert.StartsWith("00:00:0", overlay.Find("GameTimer").guiText.text);
