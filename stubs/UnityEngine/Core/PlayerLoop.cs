@@ -66,7 +66,9 @@ namespace UnityEngine
 		// Destroys every object and clears time, input, coroutines, invokes and the log (scene builders stay registered).
 		public static void Reset()
 		{
-			foreach (var g in GameObject.all.ToArray()) if (g.transform.parentT == null) DestroyNow(g);
+			// What an OnDestroy creates on the way (a lazy singleton) goes too.
+			for (int i = 0; i < 3; i++)
+				foreach (var g in GameObject.all.ToArray()) if (g.transform.parentT == null) DestroyNow(g);
 			GameObject.all.Clear();
 			behaviours.Clear();
 			doomed.Clear();
