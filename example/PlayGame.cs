@@ -88,13 +88,6 @@ public static partial class Program
 		else
 		{
 			Step("Hades revive played to its end, the game resumes", () => UnityEngine.Object.FindObjectOfType<Hades>() == null && game.state == GameController.GameState.Run && !hero.target.IsDead, 600);
-			// The death throws the body up and aside; revived there, he may land beside the ground and fall without end.
-			if (PlayerLoop.RunUntil(() => hero.target.IsDead || hero.transform.position.y < -10f, 6000) && !hero.target.IsDead)
-			{
-				Console.WriteLine($"  the revived hero is at x {hero.transform.position.x:0.0}, beside the ground (40 wide), and falls without end: the host fells him");
-				PlayerLoop.RunUntil(() => Nearest(hero) != null);
-				hero.target.Hurt(100000f, hero.transform.position, Nearest(hero));
-			}
 			Fall(game, "the hero falls again: the revive menu");
 		}
 		int score = RecordMonitor.score;

@@ -20,7 +20,7 @@ public static partial class Scenes
 		SceneBuilder.Register(scene, () => { BuildMain(); Spawn(mode); });
 	}
 
-	// Ground (layer Terrain), the floor the coins bounce on, and the backdrop following the player with the camera.
+	// Ground (layer Terrain, wide enough for a body thrown aside at death), the floor the coins bounce on, and the backdrop following the player with the camera.
 	static partial void AddPlayParts()
 	{
 		// The layer collision matrix: heroes pass through zombies, rising or sleeping ones (layer Empty) too, so a fever fall
@@ -29,7 +29,7 @@ public static partial class Scenes
 		Physics2D.IgnoreLayerCollision(player, 11);
 		Physics2D.IgnoreLayerCollision(player, LayerMask.NameToLayer("Empty"));
 		var ground = new GameObject("Ground");
-		Box(ground, new Vector2(0f, -2f), new Vector2(40f, 2f));
+		Box(ground, new Vector2(0f, -2f), new Vector2(200f, 2f));
 		var floor = new GameObject("Floor").transform;
 		floor.position = new Vector3(0f, -1f, 0f);
 		var stage = Object.FindObjectOfType<StageDisplayManager>();
