@@ -56,6 +56,9 @@ public class SlipTests : PlayTest
 		PlayerLoop.Step();
 		Assert.True(oracle.animator.GetBool("isMelee"));
 		Assert.True(PlayerLoop.RunUntil(() => z == null || z.target.IsDead || z.target.CurrentHealth < z.target.MaxHealth, 100));
+		// Her aura sets a zombie behind her, that she does not strike, on fire.
+		var behind = ZombieManager.GetZombie(0, oracle.transform.position - new Vector3(0.5f * (int)oracle.motion.direction, 0, 0)).GetComponent<Zombie>();
+		Assert.True(PlayerLoop.RunUntil(() => behind.ready && behind.GetComponent<Burning>() != null, 300));
 	}
 
 	[Fact]
