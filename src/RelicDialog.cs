@@ -161,7 +161,7 @@ public class RelicDialog : BaseMenu {
 		case DialogMode.Normal:
 			// Normal mode first clears the button state left over from Fuse mode.
 			foreach (var btn in btnMap.Values) {
-				btn.value = (btn == null)? false : btn.value;
+				btn.value = false;
 			}
 			
 			yield return null;

@@ -31,6 +31,12 @@ public class SlipTests : PlayTest
 		PlayerLoop.RunFrames(3);
 		Assert.Equal("Swiftness", menu.relicName.text);
 		Assert.Equal("Move 10% faster.", menu.relicDesc.text);
+		// Discarded (confirmed by its yes button), the relic's button goes; the other stays.
+		UICamera.Notify(menu.discardBtn, "OnClick", null);
+		UICamera.Notify(Object.FindObjectOfType<ConfirmationDialog>().transform.Find("YesBtn").gameObject, "OnClick", null);
+		PlayerLoop.RunFrames(5);
+		Assert.False(buttons[1].activeSelf);
+		Assert.True(buttons[0].activeSelf);
 	}
 
 	[Fact]
