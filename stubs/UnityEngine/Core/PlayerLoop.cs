@@ -77,6 +77,7 @@ namespace UnityEngine
 			suspend = 0;
 			buildingTemplate = false;
 			Time.Reset();
+			Random.InitState(0);
 			Physics2D.Reset();
 			ParticleSystem.playing.Clear();
 			Input.Reset();
