@@ -1,0 +1,54 @@
+using UnityEngine;
+using Xunit;
+
+// J25 almanac: the screen as a player reaches it from the hub, its skins and the claim of their rewards.
+public class AlmanacMenuTests : GameTest
+{
+	static bool Showing(string menu)
+	{
+		var s = UIController.Instance != null ? UIController.Instance.currentState : null;
+		var go = GameObject.Find(menu);
+		return s != null && s.menuName == menu && Application.loadedLevelName == s.sceneName && go != null && go.activeInHierarchy;
+	}
+
+	static void Click(Component c, string path)
+	{
+		UICamera.Notify(c.transform.Find(path).gameObject, "OnClick", null);
+		PlayerLoop.RunFrames(10);
+	}
+
+	[Fact]
+	public void KilledZombieShowsUnlockedAndItsRewardIsClaimedOnceFromTheHub()
+	{
+		SecurePrefs.SetInt("intro_viewed", 1);
+		SecurePrefs.SetInt("had_chosen_control", 1);
+		Scenes.StartApp();
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MainMenu")));
+		// A walker killed: its skin unlocked and its almanac mission (10 kills) done, seen at the next start.
+		PlayerDataManager.Instance.UnlockZombie(0);
+		MissionManager.Instance.Publish("KillSkin0", 10);
+		UIController.Instance.CheckAll();
+		Click(GameObject.Find("MainMenu").transform, "TempleBtn");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
+		var hub = GameObject.Find("MenuHub").GetComponent<MenuHub>();
+		Assert.True(hub.almanacMarker.activeSelf);
+		Click(hub, "BtnAlmanac");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("Almanac")));
+		var menu = GameObject.Find("Almanac").GetComponent<AlmanacMenu>();
+		Assert.True(PlayerLoop.RunUntil(() => menu.grid.transform.Find("skin0") != null));
+		Assert.Equal(Localization.Get("general.title.Almanac"), TopPanel.title);
+		var walker = menu.grid.transform.Find("skin0");
+		Assert.False(walker.Find("Locked").gameObject.activeSelf);
+		Assert.True(menu.grid.transform.Find("skin2/Locked").gameObject.activeSelf);
+		Assert.Equal("Kill 10 of these zombies", walker.Find("Reward/Mission").GetComponent<UILabel>().text);
+		var claim = walker.Find("Reward/ClaimBtn").gameObject;
+		UICamera.Notify(claim, "OnClick", null);
+		UICamera.Notify(claim, "OnClick", null);
+		PlayerLoop.RunFrames(10);
+		Assert.Equal(5, Store.gem);
+		Assert.Equal("Kill 50 of these zombies", menu.grid.transform.Find("skin0/Reward/Mission").GetComponent<UILabel>().text);
+		Click(menu, "BackBtn");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
+		Assert.False(hub.almanacMarker.activeSelf);
+	}
+}
