@@ -84,6 +84,23 @@ public static partial class Program
 			Click("Record/BackBtn");
 			Step("back to the hub", () => Showing("MenuHub"));
 		}
+		Click("MenuHub/BtnBlessing");
+		if (Step("blessing menu", () => Showing("Blessing")))
+		{
+			Click("Blessing/FreeRollBtn");
+			var b = GameObject.Find("Blessing").GetComponent<BlessingMenu>();
+			Console.WriteLine("  free roll: " + b.resultLabel.text + "; tokens (Zeus / Poseidon / Hades): " + b.zeusLabel.text + " / " + b.poseidonLabel.text + " / " + b.hadesLabel.text);
+			Click("Blessing/BackBtn");
+			Step("back to the hub", () => Showing("MenuHub"));
+		}
+		Click("MenuHub/BtnAlmanac");
+		if (Step("almanac", () => Showing("Almanac")))
+		{
+			var grid = GameObject.Find("Almanac").GetComponent<AlmanacMenu>().grid.transform;
+			Console.WriteLine("  " + string.Join(", ", Enumerable.Range(0, grid.childCount).Select(i => Texts(grid.GetChild(i)).Split(" / ")[0])));
+			Click("Almanac/BackBtn");
+			Step("back to the hub", () => Showing("MenuHub"));
+		}
 		Click("MenuHub/ChestStashBtn");
 		var stash = UnityEngine.Object.FindObjectOfType<ChestStashDialog>();
 		if (Step("chest stash: " + (stash == null ? "none" : stash.grid.transform.childCount + " kinds of chest"), () => stash != null, 10))
