@@ -4,13 +4,6 @@ using Xunit;
 // J25 almanac: the screen as a player reaches it from the hub, its skins and the claim of their rewards.
 public class AlmanacMenuTests : GameTest
 {
-	static bool Showing(string menu)
-	{
-		var s = UIController.Instance != null ? UIController.Instance.currentState : null;
-		var go = GameObject.Find(menu);
-		return s != null && s.menuName == menu && Application.loadedLevelName == s.sceneName && go != null && go.activeInHierarchy;
-	}
-
 	static void Click(Component c, string path)
 	{
 		UICamera.Notify(c.transform.Find(path).gameObject, "OnClick", null);
@@ -20,10 +13,7 @@ public class AlmanacMenuTests : GameTest
 	[Fact]
 	public void KilledZombieShowsUnlockedAndItsRewardIsClaimedOnceFromTheHub()
 	{
-		SecurePrefs.SetInt("intro_viewed", 1);
-		SecurePrefs.SetInt("had_chosen_control", 1);
-		Scenes.StartApp();
-		Assert.True(PlayerLoop.RunUntil(() => Showing("MainMenu")));
+		ToMainMenu();
 		// A walker killed: its skin unlocked and its almanac mission (10 kills) done, seen at the next start.
 		PlayerDataManager.Instance.UnlockZombie(0);
 		MissionManager.Instance.Publish("KillSkin0", 10);

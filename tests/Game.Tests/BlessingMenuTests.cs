@@ -4,13 +4,6 @@ using Xunit;
 // J15 blessing roll: the blessing screen as a player reaches it from the menu hub, clicking its buttons.
 public class BlessingMenuTests : GameTest
 {
-	static bool Showing(string menu)
-	{
-		var s = UIController.Instance != null ? UIController.Instance.currentState : null;
-		var go = GameObject.Find(menu);
-		return s != null && s.menuName == menu && Application.loadedLevelName == s.sceneName && go != null && go.activeInHierarchy;
-	}
-
 	static void Click(Component c, string path)
 	{
 		UICamera.Notify(c.transform.Find(path).gameObject, "OnClick", null);
@@ -22,10 +15,7 @@ public class BlessingMenuTests : GameTest
 	[Fact]
 	public void FreeRollFromTheHubGivesTokensUntilTheRegenThenPaidRollWantsGems()
 	{
-		SecurePrefs.SetInt("intro_viewed", 1);
-		SecurePrefs.SetInt("had_chosen_control", 1);
-		Scenes.StartApp();
-		Assert.True(PlayerLoop.RunUntil(() => Showing("MainMenu")));
+		ToMainMenu();
 		Click(GameObject.Find("MainMenu").transform, "TempleBtn");
 		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
 		var hub = GameObject.Find("MenuHub").GetComponent<MenuHub>();

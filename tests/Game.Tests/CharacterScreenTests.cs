@@ -12,13 +12,6 @@ public class CharacterScreenTests : GameTest
 		base.Dispose();
 	}
 
-	static bool Showing(string menu)
-	{
-		var s = UIController.Instance.currentState;
-		var go = GameObject.Find(menu);
-		return s != null && s.menuName == menu && Application.loadedLevelName == s.sceneName && go != null;
-	}
-
 	static void Click(string menu, string button)
 	{
 		EconomyTests.Click(GameObject.Find(menu).transform, button);

@@ -44,6 +44,23 @@ public abstract class GameTest : IDisposable
 		return manager;
 	}
 
+	// The menu shows: the current state's, in its scene, and active.
+	protected static bool Showing(string menu)
+	{
+		var s = UIController.Instance != null ? UIController.Instance.currentState : null;
+		var go = GameObject.Find(menu);
+		return s != null && s.menuName == menu && Application.loadedLevelName == s.sceneName && go != null && go.activeInHierarchy;
+	}
+
+	// Boots to the main menu with the intro seen (and the control chosen, unless the test asks for the first play).
+	protected static void ToMainMenu(bool controlChosen = true)
+	{
+		SecurePrefs.SetInt("intro_viewed", 1);
+		if (controlChosen) SecurePrefs.SetInt("had_chosen_control", 1);
+		Scenes.StartApp();
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MainMenu")));
+	}
+
 	// The game boots once a process; tests boot many times, so what a boot subscribed to static events, the zombies it listed and a pause it left go with it.
 	static void Unhook()
 	{

@@ -7,21 +7,6 @@ public class LevelScreenTests : GameTest
 {
 	static UIController UI { get { return UIController.Instance; } }
 
-	static void ToMainMenu()
-	{
-		SecurePrefs.SetInt("intro_viewed", 1);
-		SecurePrefs.SetInt("had_chosen_control", 1);
-		Scenes.StartApp();
-		Assert.True(PlayerLoop.RunUntil(() => Showing("MainMenu")));
-	}
-
-	static bool Showing(string menu)
-	{
-		var s = UI != null ? UI.currentState : null;
-		var go = GameObject.Find(menu);
-		return s != null && s.menuName == menu && Application.loadedLevelName == s.sceneName && go != null && go.activeInHierarchy;
-	}
-
 	static void Click(GameObject button)
 	{
 		UICamera.Notify(button, "OnClick", null);

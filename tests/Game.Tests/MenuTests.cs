@@ -7,24 +7,10 @@ public class MenuTests : GameTest
 	static UIController UI { get { return UIController.Instance; } }
 	static ApplicationController App { get { return ApplicationController.Instance; } }
 
-	static bool Showing(string menu)
-	{
-		var s = UI != null ? UI.currentState : null;
-		var go = GameObject.Find(menu);
-		return s != null && s.menuName == menu && Application.loadedLevelName == s.sceneName && go != null && go.activeInHierarchy;
-	}
-
-	static void ToMainMenu()
-	{
-		SecurePrefs.SetInt("intro_viewed", 1);
-		Scenes.StartApp();
-		Assert.True(PlayerLoop.RunUntil(() => Showing("MainMenu")));
-	}
-
 	[Fact]
 	public void DetailMenuOpensAndBackReturnsThenADialogClosesOnBack()
 	{
-		ToMainMenu();
+		ToMainMenu(false);
 		GameObject.Find("MainMenu").GetComponent<SidePanel>().GoToTemple();
 		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
 		Assert.Equal("MenuScene", Application.loadedLevelName);
@@ -51,7 +37,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void FirstPlayAsksForTheControlThenTheChosenSchemeInstalls()
 	{
-		ToMainMenu();
+		ToMainMenu(false);
 		GameObject.Find("MainMenu").GetComponent<MainMenu>().StartOtherMode("MainScene");
 		Assert.True(PlayerLoop.RunUntil(() => Showing("OptionDialog")));
 		PlayerLoop.RunFrames(2);
@@ -73,19 +59,19 @@ public class MenuTests : GameTest
 	public void SavedGraphicsQualityAndParallaxApplyAtStartAndParallaxDefaultsOn()
 	{
 		SecurePrefs.SetInt("graphic_settings", 1);
-		ToMainMenu();
+		ToMainMenu(false);
 		Assert.Equal(1, QualitySettings.GetQualityLevel());
 		Assert.Equal(1, (int)SecurePrefs.GetInt("parallax_settings", -1));
 		SecurePrefs.SetInt("parallax_settings", 0);
 		PlayerLoop.Reset();
-		ToMainMenu();
+		ToMainMenu(false);
 		Assert.Equal(0, (int)SecurePrefs.GetInt("parallax_settings", -1));
 	}
 
 	[Fact]
 	public void TutorialWaitsForAnotherModuleAndWaitingObjectsShowWhenDone()
 	{
-		ToMainMenu();
+		ToMainMenu(false);
 		var modules = TutorialManager.Instance.GetComponentsInChildren<TutorialModule>(true);
 		var temple = System.Array.Find(modules, m => m.name == "Temple");
 		Assert.True(System.Array.Find(modules, m => m.name == "FirstRun").IsDone);
@@ -106,7 +92,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void StoryDialogShowsItsTextAndClearsWhatIsMissing()
 	{
-		ToMainMenu();
+		ToMainMenu(false);
 		var prefab = Resources.Load<GameObject>(App.intro);
 		var story = UI.Show(prefab, "Once", "upon").GetComponent<StoryDialog>();
 		Assert.Equal("upon", story.descLabel.text);
