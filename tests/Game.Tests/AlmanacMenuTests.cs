@@ -4,12 +4,6 @@ using Xunit;
 // J25 almanac: the screen as a player reaches it from the hub, its skins and the claim of their rewards.
 public class AlmanacMenuTests : GameTest
 {
-	static void Click(Component c, string path)
-	{
-		UICamera.Notify(c.transform.Find(path).gameObject, "OnClick", null);
-		PlayerLoop.RunFrames(10);
-	}
-
 	[Fact]
 	public void KilledZombieShowsUnlockedAndItsRewardIsClaimedOnceFromTheHub()
 	{

@@ -4,12 +4,6 @@ using Xunit;
 // J15 blessing roll: the blessing screen as a player reaches it from the menu hub, clicking its buttons.
 public class BlessingMenuTests : GameTest
 {
-	static void Click(Component c, string path)
-	{
-		UICamera.Notify(c.transform.Find(path).gameObject, "OnClick", null);
-		PlayerLoop.RunFrames(10);
-	}
-
 	static string Text(Component c, string path) { return c.transform.Find(path).GetComponent<UILabel>().text; }
 
 	[Fact]

@@ -52,6 +52,13 @@ public abstract class GameTest : IDisposable
 		return s != null && s.menuName == menu && Application.loadedLevelName == s.sceneName && go != null && go.activeInHierarchy;
 	}
 
+	// Clicks the button at path under c, as a player taps it, and lets the screen answer.
+	protected static void Click(Component c, string path)
+	{
+		UICamera.Notify(c.transform.Find(path).gameObject, "OnClick", null);
+		PlayerLoop.RunFrames(10);
+	}
+
 	// Boots to the main menu with the intro seen (and the control chosen, unless the test asks for the first play).
 	protected static void ToMainMenu(bool controlChosen = true)
 	{
