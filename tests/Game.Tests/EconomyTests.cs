@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Fentaza.Framework;
 using GooglePlayGames;
 using Soomla.Store;
@@ -15,8 +14,6 @@ public class EconomyTests : GameTest
 	{
 		SecurePrefs.SetInt("intro_viewed", 1);
 		SoomlaStore.TestMarketPaysNext = false;
-		foreach (var n in new[] { "_selectedCharacter", "_selectedSkin" })
-			typeof(CharacterManager).GetField(n, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Scenes.StartApp();
 		Assert.True(PlayerLoop.RunUntil(() => UIController.Instance != null && UIController.Instance.currentState != null
 			&& UIController.Instance.currentState.menuName == "MainMenu" && Application.loadedLevelName == Scenes.Main, 3000));
@@ -25,12 +22,6 @@ public class EconomyTests : GameTest
 	internal static T Open<T>(string path, params object[] args) where T : Component
 	{
 		return UIController.Instance.Show(Resources.Load<GameObject>(path), args).GetComponent<T>();
-	}
-
-	internal static void Click(Component c, string path)
-	{
-		UICamera.Notify(c.transform.Find(path).gameObject, "OnClick", null);
-		PlayerLoop.RunFrames(3);
 	}
 
 	[Fact]

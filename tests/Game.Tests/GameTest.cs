@@ -52,12 +52,14 @@ public abstract class GameTest : IDisposable
 		return s != null && s.menuName == menu && Application.loadedLevelName == s.sceneName && go != null && go.activeInHierarchy;
 	}
 
-	// Clicks the button at path under c, as a player taps it, and lets the screen answer.
-	protected static void Click(Component c, string path)
+	// Clicks the button as a player taps it, and lets the screen answer.
+	protected static void Click(GameObject button)
 	{
-		UICamera.Notify(c.transform.Find(path).gameObject, "OnClick", null);
+		UICamera.Notify(button, "OnClick", null);
 		PlayerLoop.RunFrames(10);
 	}
+
+	protected static void Click(Component c, string path) { Click(c.transform.Find(path).gameObject); }
 
 	// Boots to the main menu with the intro seen (and the control chosen, unless the test asks for the first play).
 	protected static void ToMainMenu(bool controlChosen = true)
@@ -68,12 +70,14 @@ public abstract class GameTest : IDisposable
 		Assert.True(PlayerLoop.RunUntil(() => Showing("MainMenu")));
 	}
 
-	// The game boots once a process; tests boot many times, so what a boot subscribed to static events, the zombies it listed and a pause it left go with it.
+	// The game boots once a process; tests boot many times, so what a boot subscribed to static events, the hero and skin it cached, the zombies it listed and a pause it left go with it.
 	static void Unhook()
 	{
 		foreach (var t in new[] { typeof(StoreEvents), typeof(FentazaSDK.InAppPurchase), typeof(FentazaSDK.Advertisement), typeof(Ads), typeof(CharacterManager) })
 			foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
 				if (f.GetValue(null) is Delegate d) f.SetValue(null, t == typeof(StoreEvents) ? d.GetInvocationList()[0] : null);
+		foreach (var n in new[] { "_selectedCharacter", "_selectedSkin" })
+			typeof(CharacterManager).GetField(n, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Zombie.zombies.Clear();
 		Pausable.ResumeObject();
 	}

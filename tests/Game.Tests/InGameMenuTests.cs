@@ -5,8 +5,6 @@ using Xunit;
 /// The in-game menus of a game started from the main menu (J6, J14-J16): the pause and revive buttons, the boss bar, the fever label.
 public class InGameMenuTests : PlayTest
 {
-	static void Click(string button) { UICamera.Notify(GameObject.Find(button), "OnClick", null); }
-
 	// The hero falls to a zombie's blow; after the slow-down the revive menu shows.
 	static void Die(BasicGame game)
 	{
@@ -20,15 +18,15 @@ public class InGameMenuTests : PlayTest
 	public void PauseResumesAndADeathOffersTheHadesRevive()
 	{
 		var game = Play<EndlessMode>(() => ApplicationController.Instance.StartGame());
-		Click("PauseBtn");
+		Click(GameObject.Find("PauseBtn"));
 		Assert.True(game.state == GameController.GameState.Pause && Time.timeScale == 0f && GameObject.Find("InGameMenu") == null);
-		Click("ResumeBtn");
+		Click(GameObject.Find("ResumeBtn"));
 		Assert.True(game.state == GameController.GameState.Run && Time.timeScale == 1f && GameObject.Find("PauseMenu") == null);
 		Assert.NotNull(game.player.GetComponent<PlayerControl>());
 		// Before the revive tutorial is done no free revive is offered and Hades comes for free.
 		Die(game);
 		Assert.Null(GameObject.Find("FreeBtn"));
-		Click("HadesBtn");
+		Click(GameObject.Find("HadesBtn"));
 		Assert.NotNull(Object.FindObjectOfType<Hades>());
 		Assert.NotNull(GameObject.Find("InGameMenu"));
 		NoErrors();
@@ -39,10 +37,10 @@ public class InGameMenuTests : PlayTest
 	{
 		var game = Play<EndlessMode>(() => ApplicationController.Instance.StartGame());
 		Die(game);
-		Click("GiveUpBtn");
+		Click(GameObject.Find("GiveUpBtn"));
 		Assert.Equal(GameController.GameState.GameOver, game.state);
 		// The game over's home button leaves for the main menu.
-		Click("HomeBtn");
+		Click(GameObject.Find("HomeBtn"));
 		Assert.True(PlayerLoop.RunUntil(() => UIController.Instance.currentState.menuName == "MainMenu" && GameObject.Find("MainMenu") != null));
 		Assert.Null(Object.FindObjectOfType<GameOverDialog>());
 	}
@@ -55,7 +53,7 @@ public class InGameMenuTests : PlayTest
 		game.freeReviveChance = 1f;
 		Die(game);
 		PlayerLoop.Step();
-		Click("FreeBtn");
+		Click(GameObject.Find("FreeBtn"));
 		Assert.NotNull(Object.FindObjectOfType<Hades>());
 		Assert.NotNull(GameObject.Find("InGameMenu"));
 		Assert.Equal(1f, Time.timeScale);

@@ -7,14 +7,6 @@ public class LevelScreenTests : GameTest
 {
 	static UIController UI { get { return UIController.Instance; } }
 
-	static void Click(GameObject button)
-	{
-		UICamera.Notify(button, "OnClick", null);
-		PlayerLoop.RunFrames(10);
-	}
-
-	static void Click(Component c, string path) { Click(c.transform.Find(path).gameObject); }
-
 	static MenuHub ToHub()
 	{
 		ToMainMenu();

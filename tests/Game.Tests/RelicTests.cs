@@ -12,7 +12,7 @@ public class RelicTests : GameTest
 		SecurePrefs.SetInt("Chest_tutorial", 1);
 		Store.AddGem(RelicManager.chests[0].price);
 		var shop = UIController.Instance.OpenShop(false, true).GetComponent<ShopDialog>();
-		EconomyTests.Click(shop, "NormalBtn");
+		Click(shop, "NormalBtn");
 		Assert.InRange(PlayerDataManager.Instance.GetAllRelicSlot().Single().star, 1, 5);
 		Assert.Equal(0, Store.gem);
 		Assert.Equal(0, Store.GetBalance(RelicManager.chests[0].storeId));
@@ -69,11 +69,11 @@ public class RelicTests : GameTest
 		RelicDialog menu = null;
 		Assert.True(PlayerLoop.RunUntil(() => (menu = Object.FindObjectOfType<RelicDialog>()) != null && menu.grid.transform.childCount == 1, 300));
 		menu.Select(menu.grid.transform.GetChild(0).GetComponent<UIToggle>());
-		EconomyTests.Click(menu, "Detail/EquipBtn");
+		Click(menu, "Detail/EquipBtn");
 		var equip = Object.FindObjectOfType<RelicEquipDialog>();
 		Assert.True(PlayerLoop.RunUntil(() => equip.grid.transform.childCount == 1, 10));
 		equip.SelectCharacter(equip.grid.transform.GetChild(0).GetComponent<UIToggle>());
-		EconomyTests.Click(equip, "ConfirmBtn");
+		Click(equip, "ConfirmBtn");
 		Assert.Equal(slot.inventoryId, RelicManager.GetEquipped(0).inventoryId);
 		var hero = CharacterManager.GetCharacter(0).Spawn().GetComponent<PlayerBehavior>();
 		PlayerLoop.RunFrames(2);

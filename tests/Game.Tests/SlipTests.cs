@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Fentaza.Framework;
 using UnityEngine;
 using Xunit;
@@ -7,14 +6,6 @@ using Xunit;
 /// The relic menu's grid (J21), the Oracle's attack (J11), the Hades revive played out (J15) and the game's text (J23, J27).
 public class SlipTests : PlayTest
 {
-	public override void Dispose()
-	{
-		// The hero chosen here is cached in CharacterManager; the next test starts with the save's own.
-		foreach (var n in new[] { "_selectedCharacter", "_selectedSkin" })
-			typeof(CharacterManager).GetField(n, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		base.Dispose();
-	}
-
 	[Fact]
 	public void RelicMenuShowsEveryOwnedRelic()
 	{

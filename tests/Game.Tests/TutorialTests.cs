@@ -44,14 +44,14 @@ public class TutorialTests : PlayTest
 		PlayerLoop.RunFrames(2);
 		Assert.False(shop.bundTabBtn.isEnabled);
 		Assert.False(shop.transform.Find("PandoraBtn").gameObject.activeSelf);
-		EconomyTests.Click(shop, "NormalBtn");
+		Click(shop, "NormalBtn");
 		Assert.Single(PlayerDataManager.Instance.GetAllRelicSlot());
 		Assert.Equal(0, Store.gem);
 		Assert.True(shop.bundTabBtn.isEnabled);
-		EconomyTests.Click(shop, "NormalBtn");
+		Click(shop, "NormalBtn");
 		Assert.Single(PlayerDataManager.Instance.GetAllRelicSlot());
 		Store.AddGem(RelicManager.chests[0].price);
-		EconomyTests.Click(shop, "NormalBtn");
+		Click(shop, "NormalBtn");
 		Assert.Equal(2, PlayerDataManager.Instance.GetAllRelicSlot().Count());
 		Assert.Equal(0, Store.gem);
 		var chest = TutorialManager.Instance.GetComponentsInChildren<TutorialModule>(true).Single(m => m.name == "Chest");
