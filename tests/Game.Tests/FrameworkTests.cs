@@ -32,6 +32,18 @@ public class FrameworkTests : GameTest
 	}
 
 	[Fact]
+	public void GoogleAdsAreReadyAtStartAndShowTheirInterstitial()
+	{
+		EconomyTests.Boot();
+		int shown = GoogleMobileAds.Api.InterstitialAd.ShownCount, closed = 0;
+		FentazaSDK.Advertisement.didCloseInterstitial += () => closed++;
+		Assert.True(FentazaSDK.Advertisement.CheckAds(AdsProvider.GoogleMobileAds, AdsType.Interstitial));
+		FentazaSDK.Advertisement.ShowAds(AdsProvider.GoogleMobileAds, AdsType.Interstitial);
+		Assert.Equal(shown + 1, GoogleMobileAds.Api.InterstitialAd.ShownCount);
+		Assert.Equal(1, closed);
+	}
+
+	[Fact]
 	public void PushRegistersAtLaunchAndAFailedDeviceRegistrationStopsTheSequence()
 	{
 		using var server = FentazaServer.Start();

@@ -4,6 +4,7 @@ namespace Fentaza.Framework
 	public enum AdsProvider
 	{
 		Chartboost,
-		UnityAds
+		UnityAds,
+		GoogleMobileAds
 	}
 }
