@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J25 almanac: the screen as a player reaches it from the hub, its skins and the claim of their rewards.
+// The almanac: the screen as a player reaches it from the hub, its skins and the claim of their rewards.
 public class AlmanacMenuTests : GameTest
 {
 	[Fact]

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J15 blessing roll: the blessing screen as a player reaches it from the menu hub, clicking its buttons.
+// The blessing roll: the blessing screen as a player reaches it from the menu hub, clicking its buttons.
 public class BlessingMenuTests : GameTest
 {
 	static string Text(Component c, string path) { return c.transform.Find(path).GetComponent<UILabel>().text; }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// The main menu's mode buttons (J7 defend, J8 timed attack): a click loads the mode's scene and its game runs.
+/// The main menu's mode buttons (defend, timed attack): a click loads the mode's scene and its game runs.
 public class ButtonTests : PlayTest
 {
 	[Theory]

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J3 options, J20 and J9 the character menu with its trial, J21 the relic a hero wears: screens reached by clicks from the main menu.
+// Options, the character menu with its trial, the relic a hero wears: screens reached by clicks from the main menu.
 public class CharacterScreenTests : GameTest
 {
 	static void Boot()

@@ -111,7 +111,7 @@ public abstract class PlayTest : GameTest
 		Assert.DoesNotContain(Debug.history, e => e.type == LogType.Exception || e.type == LogType.Error);
 }
 
-/// Fighting (J11-J13): hits through Physics2D and the animation events, damage rules, status effects.
+/// Fighting: hits through Physics2D and the animation events, damage rules, status effects.
 public class CombatTests : PlayTest
 {
 	[Fact]

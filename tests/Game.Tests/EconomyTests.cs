@@ -6,7 +6,7 @@ using Soomla.Store;
 using UnityEngine;
 using Xunit;
 
-/// Characters, shop and economy, daily rewards and news, missions, almanac (J20, J22-J25), on the booted program.
+/// Characters, shop and economy, daily rewards and news, missions, almanac, on the booted program.
 public class EconomyTests : GameTest
 {
 	// The example's boot for a returning player (intro seen), up to the main menu.

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// What a fight sets off (J14-J19, J31, J32): combo and score, drops, day and night, skills, blessings, fever, camera, FPS.
+/// What a fight sets off: combo and score, drops, day and night, skills, blessings, fever, camera, FPS.
 public class EffectsTests : PlayTest
 {
 	[Fact]

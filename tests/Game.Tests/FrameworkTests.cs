@@ -9,7 +9,7 @@ using Soomla.Store;
 using UnityEngine;
 using Xunit;
 
-/// The publisher's framework on the booted program (J22, J27-J30): interstitial fallback, push at launch, offline mocks,
+/// The publisher's framework on the booted program: interstitial fallback, Google ads, push at launch, offline mocks,
 /// the reward screen, the store's later answers.
 public class FrameworkTests : GameTest
 {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// The in-game menus of a game started from the main menu (J6, J14-J16): the pause and revive buttons, the boss bar, the fever label.
+/// The in-game menus of a game started from the main menu: the pause and revive buttons, the boss bar, the fever label.
 public class InGameMenuTests : PlayTest
 {
 	// The hero falls to a zombie's blow; after the slow-down the revive menu shows.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J5 level select, J20 stamina refill, J2 loading screen, J17 statistics, J21 chest stash: the screens as a player reaches them
+// Level select, stamina refill, loading screen, statistics, chest stash: the screens as a player reaches them
 // from the main menu, clicking their buttons.
 public class LevelScreenTests : GameTest
 {

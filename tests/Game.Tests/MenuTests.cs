@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J2 menus, J3 options and control schemes, J26 tutorials and stories: from the boot scene to the main menu, then the game's calls.
+// Menus, options and control schemes, tutorials and stories: from the boot scene to the main menu, then the game's calls.
 public class MenuTests : GameTest
 {
 	static UIController UI { get { return UIController.Instance; } }

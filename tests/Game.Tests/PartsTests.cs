@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// The parts the assets place, reached in play (J13, J16, J18, J19, J21, J23, J31, J32): relics of the chests, drops, birds and
+/// The parts the assets place, reached in play: relics of the chests, drops, birds and
 /// the owl, the event item, day and night on the backdrop, stage and effects, the debug overlays.
 public class PartsTests : PlayTest
 {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The parts placed in the heroes', zombies' and modes' assets (J4-J8, J10-J13, J16, J31), reached in the game as it is played.
+// The parts placed in the heroes', zombies' and modes' assets, reached in the game as it is played.
 public class PlacementTests : PlayTest
 {
 	static PlayerBehavior Hero { get { return GameController.Instance.player.GetComponent<PlayerBehavior>(); } }
@@ -15,7 +15,7 @@ public class PlacementTests : PlayTest
 		return z;
 	}
 
-	// J4: the endless spawner's decorators: wave interval, spawn spread, growth over the stage's time.
+	// The endless spawner's decorators: wave interval, spawn spread, growth over the stage's time.
 	[Fact]
 	public void EndlessSpawnerSpreadsZombiesAndGrowsThemOverTime()
 	{
@@ -29,7 +29,7 @@ public class PlacementTests : PlayTest
 		Assert.True(spawner.SpawnZombie(0).GetComponent<Zombie>().target.MaxHealth > health);
 	}
 
-	// J6 and J5: the knight boss shields itself but while it pulls its sword out of the ground, drops power as it weakens,
+	// The knight boss shields itself but while it pulls its sword out of the ground, drops power as it weakens,
 	// moves as a boss; its kill wins the stage and shows its world complete.
 	[Fact]
 	public void KnightBlocksButWhilePullingItsSwordAndItsKillCompletesTheWorld()
@@ -58,7 +58,7 @@ public class PlacementTests : PlayTest
 		Assert.True(PlayerDataManager.Instance.IsZombieUnlocked(data.bossId * 10));
 	}
 
-	// J10 and J13: the Hoplite lunges forward with each thrust of its spear; its shield halves a blow from the front less the
+	// The Hoplite lunges forward with each thrust of its spear; its shield halves a blow from the front less the
 	// upgrade's flat reduction (a blow from behind lands whole) and sends the spitter's goo back.
 	[Fact]
 	public void HopliteLungesWithItsSpearAndBlocksBlowsFromTheFront()
@@ -88,7 +88,7 @@ public class PlacementTests : PlayTest
 		Assert.Null(hero.GetComponent<Rootable>());
 	}
 
-	// J11: the Archer's equipped relic holds in play; the bomber blows up on the hero and itself, the mortar's goo roots her.
+	// The Archer's equipped relic holds in play; the bomber blows up on the hero and itself, the mortar's goo roots her.
 	[Fact]
 	public void BomberExplodesAndMortarGooRootsTheArcher()
 	{
@@ -110,7 +110,7 @@ public class PlacementTests : PlayTest
 		Assert.True(PlayerLoop.RunUntil(() => hero.GetComponent<Rootable>() != null, 900));
 	}
 
-	// J12: walkers frenzy after a while (the red eye), runners rage at night.
+	// Walkers frenzy after a while (the red eye), runners rage at night.
 	[Fact]
 	public void WalkersFrenzyAndRunnersRageAtNight()
 	{
@@ -128,7 +128,7 @@ public class PlacementTests : PlayTest
 		Assert.Equal(runSpeed * 1.3f, runner.stat.modified.speed, 3);
 	}
 
-	// J7, J8: a mode of its own scene plays its own stage: a timed win pays that stage and unlocks no story stage.
+	// A mode of its own scene plays its own stage: a timed win pays that stage and unlocks no story stage.
 	[Fact]
 	public void TimedWinPaysItsOwnStage()
 	{
@@ -142,7 +142,7 @@ public class PlacementTests : PlayTest
 		Assert.False(StageManager.IsUnlocked(StageManager.GetStage(StageManager.GetWorld(0), 1)));
 	}
 
-	// J16: tilting toward the fever zombies that rise to the hero in the fall catches them before the landing's coin rain.
+	// Tilting toward the fever zombies that rise to the hero in the fall catches them before the landing's coin rain.
 	[Fact]
 	public void FeverFallCatchesZombiesBeforeTheLanding()
 	{
@@ -161,7 +161,7 @@ public class PlacementTests : PlayTest
 		Assert.True(FeverManager.Instance.coinRain.count > 0);
 	}
 
-	// J31: the stage carries the camera after the hero along the ground.
+	// The stage carries the camera after the hero along the ground.
 	[Fact]
 	public void CameraFollowsTheHeroAlongTheGround()
 	{

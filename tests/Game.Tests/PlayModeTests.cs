@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J4-J10: the game modes as the game starts them from the main menu, with the scenes of example/Scenes and Resources/Game.
+// The game modes as the game starts them from the main menu, with the scenes of example/Scenes and Resources/Game.
 public class PlayModeTests : PlayTest
 {
 	static GameController Game { get { return GameController.Instance; } }
@@ -102,7 +102,7 @@ public class PlayModeTests : PlayTest
 		Assert.False(Hero.target.IsDead);
 	}
 
-	// J6: the Lich King of world 2's boss stage fakes death at zero health; hits then drain its phylactery to the next milestone,
+	// The Lich King of world 2's boss stage fakes death at zero health; hits then drain its phylactery to the next milestone,
 	// where it revives, until the last death is real.
 	[Fact]
 	public void LichKingFakesDeathAndRevivesUntilItsPhylacteryIsDrained()
@@ -205,7 +205,7 @@ public class PlayModeTests : PlayTest
 		Assert.True(hero.motion.onGround);
 	}
 
-	// J10: the Touch scheme's JoyPad, pressed and dragged on the main input as NGUI sends it: sideways moves, up jumps.
+	// The Touch scheme's JoyPad, pressed and dragged on the main input as NGUI sends it: sideways moves, up jumps.
 	[Fact]
 	public void JoyPadDraggedSidewaysMovesTheHeroAndUpJumps()
 	{

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// Relics (J21): chests bought and opened, the inventory cap, fusing, equipping from the relic menu and the relic on the hero.
+/// Relics: chests bought and opened, the inventory cap, fusing, equipping from the relic menu and the relic on the hero.
 public class RelicTests : GameTest
 {
 	[Fact]

@@ -3,7 +3,7 @@ using Fentaza.Framework;
 using UnityEngine;
 using Xunit;
 
-/// The relic menu's grid (J21), the Oracle's attack (J11), the Hades revive played out (J15) and the game's text (J23, J27).
+/// The relic menu's grid, the Oracle's attack, the Hades revive played out and the game's text.
 public class SlipTests : PlayTest
 {
 	[Fact]

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// J1: the start-up chain of the boot scene's ApplicationController.
+// The start-up chain of the boot scene's ApplicationController.
 public class StartupTests : GameTest
 {
 	static StoryDialog Intro() { return Object.FindObjectOfType<StoryDialog>(); }

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// The tutorials on a new save (J15 revive, J21 chest, J26 how to play): what each first time gives, then its done flag after a restart.
+/// The tutorials on a new save (revive, chest, how to play): what each first time gives, then its done flag after a restart.
 public class TutorialTests : PlayTest
 {
 	static void Die(PlayerBehavior p, BasicGame game)

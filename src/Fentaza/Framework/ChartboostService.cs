@@ -1,5 +1,5 @@
-// Own class of the publisher's SDK, from its callers (Ads' interstitial fallback): the Chartboost network behind
-// FentazaSDK.Advertisement. It shows interstitials only and loads the next one after each is closed or clicked.
+// A class of the publisher's SDK: the Chartboost network behind FentazaSDK.Advertisement, which Ads uses for its
+// interstitial fallback. It shows interstitials only and loads the next one after each is closed or clicked.
 using UnityEngine;
 using System;
 using ChartboostSDK;

@@ -1,5 +1,5 @@
 // Settings of the publisher's SDK: the game's ids and the base address of the
-// publisher's REST server, FENTAZA_API_URL (the replacement in stubs/FentazaServer on this machine).
+// publisher's REST server, from the setting FENTAZA_API_URL (the local loopback address when it is unset).
 using System;
 
 namespace Fentaza.Framework

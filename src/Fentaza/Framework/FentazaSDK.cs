@@ -1,8 +1,8 @@
-// Stand-in for the publisher's SDK facade: the component on the SDK prefab that
-// ApplicationController spawns. It makes the services named in its fields (the game's classes that implement the SDK
-// interfaces, found by name), starts the purchase service and passes its events on; analytics go to the context's service
-// that FentazaAnalyticsSettings.ActiveAnalytics names; offline picks the context's mock address commands. The reward view
-// is the prefab Fentaza/TTNotificationView. No native notifications.
+// The publisher's SDK facade: the component on the SDK prefab that ApplicationController spawns. It makes an ad service for
+// each AdsProvider and the purchase service its field names (the game's classes that implement the SDK interfaces, found
+// by name), starts them and passes their events on; analytics go to the context's service that
+// FentazaAnalyticsSettings.ActiveAnalytics names; offline picks the context's mock address commands. The reward view is
+// the prefab Fentaza/TTNotificationView. No native notifications.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Own class of the publisher's SDK, from the view it serves: the mediator beside TTNotificationView on its prefab
+// A class of the publisher's SDK: the mediator beside TTNotificationView on its prefab
 // (Fentaza/TTNotificationView, which FentazaSDK.Reward.ShowView opens). It loads the player's items from the publisher's
 // server into the view, shows Retry when that fails and reloads on it, and closes the screen on back.
 using System;
