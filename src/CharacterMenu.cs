@@ -34,9 +34,11 @@ public class CharacterMenu : BaseMenu
 		yield return StartCoroutine(base.LoadMenu());
 	}
 
+	// The hub opens with nothing behind it, as after a trial no hub is behind Character, so the hub's back goes to the main menu.
 	public override void RespondToBackButton()
 	{
 		ApplicationController.Instance.GoToMenu("MenuHub");
+		UIController.Instance.ClearStates();
 	}
 
 	void ShowCharacter(int index, int skinId)
