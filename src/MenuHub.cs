@@ -21,8 +21,9 @@ public class MenuHub : MonoBehaviour, IBackButtonResponder
 	{
 		TopPanel.title = Localization.Get("general.title.Menu");
 
-		// Markers are set from current controller state first, as the events only report later
-		// changes.
+		// The controller's checks run again, as a game or a reward may have changed what they count;
+		// the markers are then set from its state, as the events only report later changes.
+		UIController.Instance.CheckAll();
 		UpdateAlmanacMarker(UIController.Instance.availableAlmanac);
 		UpdateSpinMarker(UIController.Instance.isSpinAvailable);
 		UpdateUpgradesMarker(UIController.Instance.availableUpgrades);

@@ -30,4 +30,34 @@ public class ScreenSlipTests : GameTest
 		Click(GameObject.Find("MenuHub").transform, "BackBtn");
 		Assert.True(PlayerLoop.RunUntil(() => Showing("MainMenu")));
 	}
+
+	[Fact]
+	public void HubMarksTheDaySevenChestTheAlmanacRewardAGamesKillsReadiedAndAHeroTheGemsBuy()
+	{
+		Storage.Serialize(DateTime.Now.AddDays(-1), "lastGivenTime");
+		Storage.Serialize(6, "lastReward");
+		ToMainMenu();
+		MessageDialog news = null;
+		Assert.True(PlayerLoop.RunUntil(() => (news = UIController.Instance.GetComponentInChildren<MessageDialog>()) != null));
+		news.Close();
+		Assert.True(PlayerLoop.RunUntil(() => Store.GetBalance(RelicManager.chests[0].storeId) == 1));
+		// Earlier games killed 9 walkers: the almanac's first reward waits for one more.
+		MissionManager.Instance.Publish("KillSkin0", 9);
+		Click(GameObject.Find("MainMenu").transform, "PlayBtn");
+		Assert.True(PlayerLoop.RunUntil(() => GameController.Instance is EndlessMode g && g.state == GameController.GameState.Run));
+		var hero = GameController.Instance.player.GetComponent<PlayerBehavior>();
+		Assert.True(PlayerLoop.RunUntil(() => {
+			foreach (var z in Zombie.zombies.ToArray())
+				if (z.ready && !z.target.IsDead) z.target.Hurt(1000f, z.transform.position, hero);
+			return ZombieManager.GetAlmanacRewards().Any(r => r.unlockStatus);
+		}));
+		hero.target.Hurt(1000f, hero.transform.position);
+		GameOverDialog over = null;
+		Assert.True(PlayerLoop.RunUntil(() => (over = UnityEngine.Object.FindObjectOfType<GameOverDialog>()) != null));
+		Click(over, "HomeBtn");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MainMenu")));
+		Store.AddGem(CharacterManager.GetCharacter(1).price);
+		var hub = ToHub();
+		Assert.True(hub.almanacMarker.activeSelf && hub.chestStashMarker.activeSelf && hub.characterMarker.activeSelf);
+	}
 }
