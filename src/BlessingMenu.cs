@@ -3,9 +3,9 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Blessing screen of the menu hub: a free roll while BlessingManager allows one, a paid roll for
-/// gems, the tokens the last roll gave and the tokens held.
+/// gems, the tokens the last roll gave and the tokens held; the back key returns to the hub.
 /// </summary>
-public class BlessingMenu : MonoBehaviour {
+public class BlessingMenu : BaseMenu {
 	public GameObject freeRollButton;
 	public UILabel resultLabel;
 	public UILabel zeusLabel;
@@ -15,6 +15,10 @@ public class BlessingMenu : MonoBehaviour {
 	void OnEnable () {
 		resultLabel.text = "";
 		Refresh();
+	}
+	
+	public override void RespondToBackButton () {
+		ApplicationController.Instance.GoToMenu("MenuHub");
 	}
 	
 	public void FreeRoll () {

@@ -436,11 +436,13 @@ public class RelicDialog : BaseMenu {
 	public void ChangeToNormalMode () {
 		currentMode = DialogMode.Normal;
 		UpdateIconPanel();
+		UpdateInfoPanel();
 	}
 	
 	public void ChangeToFuseMode () {
 		currentMode = DialogMode.Fuse;
 		UpdateIconPanel();
+		UpdateInfoPanel();
 	}
 	
 	/// <summary>

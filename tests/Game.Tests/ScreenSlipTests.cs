@@ -60,4 +60,32 @@ public class ScreenSlipTests : GameTest
 		var hub = ToHub();
 		Assert.True(hub.almanacMarker.activeSelf && hub.chestStashMarker.activeSelf && hub.characterMarker.activeSelf);
 	}
+
+	[Fact]
+	public void RelicMenuNamesEveryRelicItsBackBtnLeavesFuseModeThenTheMenuAndTheBackKeyLeavesTheBlessings()
+	{
+		ToMainMenu();
+		var relics = RelicManager.GetAllRelics().Values;
+		foreach (var r in relics) r.Add(r.id % 5 + 1);
+		var hub = ToHub();
+		Click(hub, "BtnRelic");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("Relic")));
+		var menu = GameObject.Find("Relic").GetComponent<RelicDialog>();
+		Assert.True(PlayerLoop.RunUntil(() => menu.grid.transform.childCount == relics.Count));
+		foreach (Transform b in menu.grid.GetChildList()) {
+			UICamera.Notify(b.gameObject, "OnClick", null);
+			PlayerLoop.RunFrames(3);
+			Assert.DoesNotContain("relic.", menu.relicName.text + menu.relicDesc.text);
+		}
+		Click(menu, "Detail/FuseBtn");
+		Assert.True(menu.fuseMenu.gameObject.activeSelf);
+		Click(menu, "BackBtn");
+		Assert.True(Showing("Relic") && menu.relicDetail.gameObject.activeSelf && !menu.fuseMenu.gameObject.activeSelf);
+		Click(menu, "BackBtn");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
+		Click(hub, "BtnBlessing");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("Blessing")));
+		Input.PressKey(KeyCode.Escape);
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
+	}
 }
