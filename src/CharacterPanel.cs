@@ -1,4 +1,5 @@
-// Shows one character: icon, name, level and stamina; starts on the selected character.
+// Shows one character: icon, name, level and stamina, read again each frame so refills and regenerated points show; starts on the
+// selected character.
 using UnityEngine;
 
 public class CharacterPanel : MonoBehaviour
@@ -13,6 +14,11 @@ public class CharacterPanel : MonoBehaviour
 	void OnEnable()
 	{
 		SetData(activeChar ?? CharacterManager.selectedCharacter);
+	}
+
+	void Update()
+	{
+		SetData(activeChar);
 	}
 
 	public void SetData(PlayerCharacter pc)
