@@ -60,6 +60,8 @@ public static partial class Program
 	{
 		Click("MainMenu/TempleBtn");
 		Step("temple: detail menu MenuHub in " + Scenes.Menu, () => Showing("MenuHub"));
+		var hub = GameObject.Find("MenuHub").GetComponent<MenuHub>();
+		Console.WriteLine("  markers (almanac / blessing / hero / chest): " + string.Join(" / ", new[] { hub.almanacMarker, hub.freeBlessingMarker, hub.characterMarker, hub.chestStashMarker }.Select(m => m.activeSelf ? "on" : "off")));
 		Click("MenuHub/BtnCharacter");
 		if (Step("character menu", () => Showing("Character")))
 		{
@@ -90,8 +92,8 @@ public static partial class Program
 			Click("Blessing/FreeRollBtn");
 			var b = GameObject.Find("Blessing").GetComponent<BlessingMenu>();
 			Console.WriteLine("  free roll: " + b.resultLabel.text + "; tokens (Zeus / Poseidon / Hades): " + b.zeusLabel.text + " / " + b.poseidonLabel.text + " / " + b.hadesLabel.text);
-			Click("Blessing/BackBtn");
-			Step("back to the hub", () => Showing("MenuHub"));
+			Input.PressKey(KeyCode.Escape);
+			Step("back key: back to the hub", () => Showing("MenuHub"));
 		}
 		Click("MenuHub/BtnAlmanac");
 		if (Step("almanac", () => Showing("Almanac")))
@@ -99,6 +101,12 @@ public static partial class Program
 			var grid = GameObject.Find("Almanac").GetComponent<AlmanacMenu>().grid.transform;
 			Console.WriteLine("  " + string.Join(", ", Enumerable.Range(0, grid.childCount).Select(i => Texts(grid.GetChild(i)).Split(" / ")[0])));
 			Click("Almanac/BackBtn");
+			Step("back to the hub", () => Showing("MenuHub"));
+		}
+		Click("MenuHub/BtnRelic");
+		if (Step("relic menu", () => Showing("Relic")))
+		{
+			Click("Relic/BackBtn");
 			Step("back to the hub", () => Showing("MenuHub"));
 		}
 		Click("MenuHub/ChestStashBtn");
