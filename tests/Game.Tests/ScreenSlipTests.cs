@@ -1,0 +1,106 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The temple's screens as a player clicks them from the main menu: the way home after a trial, the back buttons and key of the
+// hub's menus, the hub's markers, the level select's stamina and the relics' texts.
+public class ScreenSlipTests : GameTest
+{
+	static MenuHub ToHub()
+	{
+		Click(GameObject.Find("MainMenu").transform, "TempleBtn");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
+		return GameObject.Find("MenuHub").GetComponent<MenuHub>();
+	}
+
+	[Fact]
+	public void AfterATrialBackGoesFromCharacterToTheHubThenTheMainMenu()
+	{
+		ToMainMenu();
+		Click(ToHub(), "BtnCharacter");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("Character")));
+		Click(GameObject.Find("Character").transform, "TrialBtn");
+		Assert.True(PlayerLoop.RunUntil(() => GameController.Instance is DummyGame g && g.state == GameController.GameState.Run));
+		var hero = GameController.Instance.player.GetComponent<PlayerBehavior>();
+		hero.target.Hurt(1000f, hero.transform.position);
+		Assert.True(PlayerLoop.RunUntil(() => Showing("Character")));
+		Click(GameObject.Find("Character").transform, "BackBtn");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
+		Click(GameObject.Find("MenuHub").transform, "BackBtn");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MainMenu")));
+	}
+
+	[Fact]
+	public void HubMarksTheDaySevenChestTheAlmanacRewardAGamesKillsReadiedAndAHeroTheGemsBuy()
+	{
+		Storage.Serialize(DateTime.Now.AddDays(-1), "lastGivenTime");
+		Storage.Serialize(6, "lastReward");
+		ToMainMenu();
+		MessageDialog news = null;
+		Assert.True(PlayerLoop.RunUntil(() => (news = UIController.Instance.GetComponentInChildren<MessageDialog>()) != null));
+		news.Close();
+		Assert.True(PlayerLoop.RunUntil(() => Store.GetBalance(RelicManager.chests[0].storeId) == 1));
+		// Earlier games killed 9 walkers: the almanac's first reward waits for one more.
+		MissionManager.Instance.Publish("KillSkin0", 9);
+		Click(GameObject.Find("MainMenu").transform, "PlayBtn");
+		Assert.True(PlayerLoop.RunUntil(() => GameController.Instance is EndlessMode g && g.state == GameController.GameState.Run));
+		var hero = GameController.Instance.player.GetComponent<PlayerBehavior>();
+		Assert.True(PlayerLoop.RunUntil(() => {
+			foreach (var z in Zombie.zombies.ToArray())
+				if (z.ready && !z.target.IsDead) z.target.Hurt(1000f, z.transform.position, hero);
+			return ZombieManager.GetAlmanacRewards().Any(r => r.unlockStatus);
+		}));
+		hero.target.Hurt(1000f, hero.transform.position);
+		GameOverDialog over = null;
+		Assert.True(PlayerLoop.RunUntil(() => (over = UnityEngine.Object.FindObjectOfType<GameOverDialog>()) != null));
+		Click(over, "HomeBtn");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MainMenu")));
+		Store.AddGem(CharacterManager.GetCharacter(1).price);
+		var hub = ToHub();
+		Assert.True(hub.almanacMarker.activeSelf && hub.chestStashMarker.activeSelf && hub.characterMarker.activeSelf);
+	}
+
+	[Fact]
+	public void RelicMenuNamesEveryRelicItsBackBtnLeavesFuseModeThenTheMenuAndTheBackKeyLeavesTheBlessings()
+	{
+		ToMainMenu();
+		var relics = RelicManager.GetAllRelics().Values;
+		foreach (var r in relics) r.Add(r.id % 5 + 1);
+		var hub = ToHub();
+		Click(hub, "BtnRelic");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("Relic")));
+		var menu = GameObject.Find("Relic").GetComponent<RelicDialog>();
+		Assert.True(PlayerLoop.RunUntil(() => menu.grid.transform.childCount == relics.Count));
+		foreach (Transform b in menu.grid.GetChildList()) {
+			UICamera.Notify(b.gameObject, "OnClick", null);
+			PlayerLoop.RunFrames(3);
+			Assert.DoesNotContain("relic.", menu.relicName.text + menu.relicDesc.text);
+		}
+		Click(menu, "Detail/FuseBtn");
+		Assert.True(menu.fuseMenu.gameObject.activeSelf);
+		Click(menu, "BackBtn");
+		Assert.True(Showing("Relic") && menu.relicDetail.gameObject.activeSelf && !menu.fuseMenu.gameObject.activeSelf);
+		Click(menu, "BackBtn");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
+		Click(hub, "BtnBlessing");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("Blessing")));
+		Input.PressKey(KeyCode.Escape);
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
+	}
+
+	[Fact]
+	public void LevelSelectShowsTheStaminaTheRefillGives()
+	{
+		ToMainMenu();
+		PlayerDataManager.Instance.SetStamina(0, 0);
+		PlayerDataManager.Instance.SetLastAdded(0, ApplicationController.Instance.GetBackendService().ServerTime.ToUnix());
+		Click(GameObject.Find("MainMenu").transform, "LevelSelectBtn");
+		var dialog = UnityEngine.Object.FindObjectOfType<LevelSelectDialog>();
+		Assert.Equal("0/3", dialog.characterPanel.staminaLabel.text);
+		Click(dialog.worldGrid, "world00000");
+		Click(dialog.stageGrid, "stage00000/PlayBtn");
+		Click(UnityEngine.Object.FindObjectOfType<SpeedUpDialog>(), "VideoBtn");
+		Assert.True(PlayerLoop.RunUntil(() => dialog.characterPanel.staminaLabel.text == "1/3", 1000));
+	}
+}
