@@ -8,13 +8,10 @@ public class AlmanacMenuTests : GameTest
 	public void KilledZombieShowsUnlockedAndItsRewardIsClaimedOnceFromTheHub()
 	{
 		ToMainMenu();
-		// A walker killed: its skin unlocked and its almanac mission (10 kills) done, seen at the next start.
+		// A walker killed: its skin unlocked and its almanac mission (10 kills) done, seen when the hub shows.
 		PlayerDataManager.Instance.UnlockZombie(0);
 		MissionManager.Instance.Publish("KillSkin0", 10);
-		UIController.Instance.CheckAll();
-		Click(GameObject.Find("MainMenu").transform, "TempleBtn");
-		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
-		var hub = GameObject.Find("MenuHub").GetComponent<MenuHub>();
+		var hub = ToHub();
 		Assert.True(hub.almanacMarker.activeSelf);
 		Click(hub, "BtnAlmanac");
 		Assert.True(PlayerLoop.RunUntil(() => Showing("Almanac")));

@@ -10,9 +10,7 @@ public class BlessingMenuTests : GameTest
 	public void FreeRollFromTheHubGivesTokensUntilTheRegenThenPaidRollWantsGems()
 	{
 		ToMainMenu();
-		Click(GameObject.Find("MainMenu").transform, "TempleBtn");
-		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
-		var hub = GameObject.Find("MenuHub").GetComponent<MenuHub>();
+		var hub = ToHub();
 		Assert.True(hub.freeBlessingMarker.activeSelf);
 		Click(hub, "BtnBlessing");
 		Assert.True(Showing("Blessing"));

@@ -13,9 +13,7 @@ public class CharacterScreenTests : GameTest
 	static CharacterMenu ToCharacters()
 	{
 		Boot();
-		Click(GameObject.Find("MainMenu").transform, "TempleBtn");
-		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
-		Click(GameObject.Find("MenuHub").transform, "BtnCharacter");
+		Click(ToHub(), "BtnCharacter");
 		Assert.True(PlayerLoop.RunUntil(() => Showing("Character")));
 		return GameObject.Find("Character").GetComponent<CharacterMenu>();
 	}
@@ -73,7 +71,7 @@ public class CharacterScreenTests : GameTest
 	}
 
 	[Fact]
-	public void TrialFromTheCharacterMenuPlaysTheHeroShownAndComesBack()
+	public void TrialFromTheCharacterMenuPlaysTheHeroShownAndComesBackThenBackReachesTheHubAndTheMainMenu()
 	{
 		SecurePrefs.SetInt("had_chosen_control", 1);
 		var menu = ToCharacters();
@@ -85,6 +83,10 @@ public class CharacterScreenTests : GameTest
 		Assert.False(CharacterManager.GetCharacter(1).boughtStatus);
 		hero.target.Hurt(1000f, hero.transform.position);
 		Assert.True(PlayerLoop.RunUntil(() => Showing("Character")));
+		Click(GameObject.Find("Character").transform, "BackBtn");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
+		Click(GameObject.Find("MenuHub").transform, "BackBtn");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MainMenu")));
 	}
 
 	[Fact]

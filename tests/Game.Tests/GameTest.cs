@@ -61,6 +61,14 @@ public abstract class GameTest : IDisposable
 
 	protected static void Click(Component c, string path) { Click(c.transform.Find(path).gameObject); }
 
+	// From the main menu to the temple's hub.
+	protected static MenuHub ToHub()
+	{
+		Click(GameObject.Find("MainMenu").transform, "TempleBtn");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
+		return GameObject.Find("MenuHub").GetComponent<MenuHub>();
+	}
+
 	// Boots to the main menu with the intro seen (and the control chosen, unless the test asks for the first play).
 	protected static void ToMainMenu(bool controlChosen = true)
 	{

@@ -7,14 +7,6 @@ public class LevelScreenTests : GameTest
 {
 	static UIController UI { get { return UIController.Instance; } }
 
-	static MenuHub ToHub()
-	{
-		ToMainMenu();
-		Click(GameObject.Find("MainMenu").transform, "TempleBtn");
-		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
-		return GameObject.Find("MenuHub").GetComponent<MenuHub>();
-	}
-
 	// Main menu -> level select -> the first world -> its first stage's play button.
 	static LevelSelectDialog ToFirstStage()
 	{
@@ -61,6 +53,7 @@ public class LevelScreenTests : GameTest
 	[Fact]
 	public void LoadingScreenShowsTheScreenshotTakenAtTheSceneChange()
 	{
+		ToMainMenu();
 		ToHub();
 		var shot = UI.GetComponentInChildren<ScreenShotSetter>(true);
 		Assert.StartsWith("LoadingScreen", shot.transform.parent.name);
@@ -70,6 +63,7 @@ public class LevelScreenTests : GameTest
 	[Fact]
 	public void StatisticsMenuFromTheHubListsTheRecordsAndBackReturns()
 	{
+		ToMainMenu();
 		var hub = ToHub();
 		Click(hub, "BtnRecord");
 		Assert.True(Showing("Record"));
@@ -85,6 +79,7 @@ public class LevelScreenTests : GameTest
 	[Fact]
 	public void ChestStashListsHeldChestsAndOpensOne()
 	{
+		ToMainMenu();
 		var hub = ToHub();
 		Store.Give(RelicManager.chests[0].storeId, 1);
 		UI.CheckAvailableStash();
