@@ -29,7 +29,7 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		internal bool enabledF = true, awoken, live, started;
+		internal bool enabledF = true, awoken, live, started, dying;
 		public bool enabled
 		{
 			get { return enabledF; }

@@ -102,7 +102,7 @@ namespace UnityEngine
 				if (b.live && !b.started && !b.destroyed) { b.started = true; Messages.Call(b, "Start"); }
 		}
 
-		// Brings the messages of the object (and its children) in line with its active/enabled state: Awake, OnEnable, OnDisable.
+		// Brings the messages of the object (and its children) in line with its active/enabled state: Awake, OnEnable, OnDisable; none once it is being destroyed.
 		internal static void Refresh(GameObject go)
 		{
 			if (suspend > 0 || go == null || !go.inScene) return;
@@ -111,7 +111,7 @@ namespace UnityEngine
 		}
 		internal static void Refresh(Component c)
 		{
-			if (suspend > 0 || !(c is Behaviour b) || b.destroyed || b.go == null || !b.go.inScene) return;
+			if (suspend > 0 || !(c is Behaviour b) || b.destroyed || b.dying || b.go == null || !b.go.inScene) return;
 			bool act = b.go.activeInHierarchy;
 			if (act && !b.awoken)
 			{
@@ -144,6 +144,7 @@ namespace UnityEngine
 			{
 				var tree = g.Tree(true).ToList();
 				var bs = tree.SelectMany(x => x.components).OfType<Behaviour>().ToList();
+				foreach (var b in bs) b.dying = true;
 				foreach (var b in bs) if (b.live && !b.destroyed) { b.live = false; if (b is MonoBehaviour) Messages.Call(b, "OnDisable"); else b.LiveChanged(); }
 				foreach (var b in bs) if (b.awoken && b is MonoBehaviour && !b.destroyed) { b.awoken = false; Messages.Call(b, "OnDestroy"); }
 				if (g.destroyed) return;
@@ -161,6 +162,7 @@ namespace UnityEngine
 			{
 				if (c is Behaviour b)
 				{
+					b.dying = true;
 					if (b.live) { b.live = false; if (b is MonoBehaviour) Messages.Call(b, "OnDisable"); else b.LiveChanged(); }
 					if (b.awoken && b is MonoBehaviour) { b.awoken = false; Messages.Call(b, "OnDestroy"); }
 				}
