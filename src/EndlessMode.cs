@@ -50,11 +50,11 @@ public class EndlessMode : BasicGame {
 	private void UpdateStage(float time, bool showLevelName) {
 		SecureInt max = SecurePrefs.GetInt("maxEndlessStage", 0);
 		// New stages come in order until the counter passes the saved best; after that, or past
-		// the last stage, a random stage from 0 to the best is picked.
+		// the last stage, a random stage from 0 to the best (at most the last) is picked.
 		if (levelCounter > max && levelCounter < StageDisplayManager.Instance.stages.Length) {
 			StageDisplayManager.Instance.Show(time, levelCounter, showLevelName);
 		} else {
-			int stage = Random.Range(0, ((int)max)+1);
+			int stage = Random.Range(0, Mathf.Min(((int)max)+1, StageDisplayManager.Instance.stages.Length));
 			StageDisplayManager.Instance.Show(time, stage, showLevelName);
 		}
 	}

@@ -16,4 +16,26 @@ public class EndlessPlayTests : PlayTest
 		Assert.True(PlayerLoop.RunUntil(() => flown));
 		Assert.Empty(Zombie.zombies);
 	}
+
+	// A save whose best endless stage is past the stages there are: each landing shows one there is.
+	[Fact]
+	public void EachLandingShowsAStageThereIs()
+	{
+		var game = Play<EndlessMode>(() => {
+			SecurePrefs.SetInt("maxEndlessStage", 9);
+			ApplicationController.Instance.StartGame();
+		});
+		var display = StageDisplayManager.Instance;
+		bool landed = false;
+		FeverManager.Instance.onLand += t => landed = true;
+		for (int i = 1; i <= 3; i++)
+		{
+			landed = false;
+			InFrame(() => FeverManager.Instance.InitiateNormalFever());
+			Assert.True(PlayerLoop.RunUntil(() => landed && game.player.GetComponent<PlayerControl>().pcState.isEnabled));
+			Assert.Equal(i, game.levelCounter);
+			Assert.True(display.stages[display.currentStageId].activeSelf);
+		}
+		NoErrors();
+	}
 }
