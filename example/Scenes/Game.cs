@@ -121,7 +121,7 @@ public class CharacterAnimation : MonoBehaviour
 		} else if (s.IsName("attack") || s.IsName("skill") || s.IsName("attack_death_carpet")) {
 			if (t0 < 0.5f && t >= 0.5f) a.FireEvent(s.IsName("attack") ? "ConfirmAttack" : "ConfirmSkill");
 			if (t >= 1f) a.Play("idle");
-		} else if (s.IsName("idle") || s.IsName("walk") || s.IsName("dead") || a.playedStates.Count == 0) {
+		} else if (s.IsName("idle") || s.IsName("walk") || s.IsName("dead") || a.playedStates.TrueForAll(p => p.StartsWith("Overlay."))) {
 			string next = a.GetFloat("vX") > 0.1f ? "walk" : "idle";
 			if (!s.IsName(next)) a.Play(next);
 		}

@@ -38,4 +38,18 @@ public class EndlessPlayTests : PlayTest
 		}
 		NoErrors();
 	}
+
+	// Hurt while it rises, a mortar has played only the blink overlay; it still stands idle and shoots.
+	[Fact]
+	public void MortarHurtWhileRisingStandsIdleAndFires()
+	{
+		var hero = Endless();
+		BasicZombieSpawner.Instance.StopSpawn();
+		hero.gameObject.AddComponent<Invulnerable>();
+		var mortar = BasicZombieSpawner.Instance.SpawnZombie(6).GetComponent<Zombie>();
+		mortar.transform.position = hero.transform.position + new Vector3(5f, 0f, 0f);
+		mortar.target.Hurt(1f, mortar.transform.position);
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<BasicProjectile>().Any(p => p.weaponSource == mortar.weapon), 600));
+		Assert.Contains("idle", mortar.animator.playedStates);
+	}
 }
