@@ -36,18 +36,21 @@ public class LevelScreenTests : GameTest
 	}
 
 	[Fact]
-	public void PlayRefusedForStaminaOpensTheRefillForThatCharacter()
+	public void PlayRefusedForStaminaOpensTheRefillForThatCharacterAndThePanelShowsWhatItGives()
 	{
-		var pc = CharacterManager.GetCharacter(0);
 		var dialog = ToFirstStage();
+		var pc = CharacterManager.GetCharacter(0);
 		PlayerDataManager.Instance.SetStamina(0, 0);
 		PlayerDataManager.Instance.SetLastAdded(0, ApplicationController.Instance.GetBackendService().ServerTime.ToUnix());
 		Click(dialog.stageGrid, "stage00000/PlayBtn");
 		var refill = Object.FindObjectOfType<SpeedUpDialog>();
 		Assert.NotNull(refill);
 		Assert.True(Showing("MainMenu") && dialog != null);
+		Assert.Equal("0/3", dialog.characterPanel.staminaLabel.text);
 		Click(refill, "VideoBtn");
 		Assert.True(PlayerLoop.RunUntil(() => pc.GetStamina() == 1, 1000));
+		PlayerLoop.Step();
+		Assert.Equal("1/3", dialog.characterPanel.staminaLabel.text);
 	}
 
 	[Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 // The temple's screens as a player clicks them from the main menu: the back buttons and key of the hub's menus, the hub's
-// markers, the level select's stamina and the relics' texts.
+// markers and the relics' texts.
 public class ScreenSlipTests : GameTest
 {
 	[Fact]
@@ -63,20 +63,5 @@ public class ScreenSlipTests : GameTest
 		Assert.True(PlayerLoop.RunUntil(() => Showing("Blessing")));
 		Input.PressKey(KeyCode.Escape);
 		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
-	}
-
-	[Fact]
-	public void LevelSelectShowsTheStaminaTheRefillGives()
-	{
-		ToMainMenu();
-		PlayerDataManager.Instance.SetStamina(0, 0);
-		PlayerDataManager.Instance.SetLastAdded(0, ApplicationController.Instance.GetBackendService().ServerTime.ToUnix());
-		Click(GameObject.Find("MainMenu").transform, "LevelSelectBtn");
-		var dialog = UnityEngine.Object.FindObjectOfType<LevelSelectDialog>();
-		Assert.Equal("0/3", dialog.characterPanel.staminaLabel.text);
-		Click(dialog.worldGrid, "world00000");
-		Click(dialog.stageGrid, "stage00000/PlayBtn");
-		Click(UnityEngine.Object.FindObjectOfType<SpeedUpDialog>(), "VideoBtn");
-		Assert.True(PlayerLoop.RunUntil(() => dialog.characterPanel.staminaLabel.text == "1/3", 1000));
 	}
 }
