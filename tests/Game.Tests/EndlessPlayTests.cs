@@ -17,24 +17,23 @@ public class EndlessPlayTests : PlayTest
 		Assert.Empty(Zombie.zombies);
 	}
 
-	// A save whose best endless stage is past the stages there are: each landing shows one there is.
+	// Five fevers on one save raise its best endless stage past the stages there are: each landing shows one there is, and the
+	// waves come again.
 	[Fact]
-	public void EachLandingShowsAStageThereIs()
+	public void EachLandingShowsAStageThereIsAndTheWavesComeAgain()
 	{
-		var game = Play<EndlessMode>(() => {
-			SecurePrefs.SetInt("maxEndlessStage", 9);
-			ApplicationController.Instance.StartGame();
-		});
+		var game = Play<EndlessMode>(() => ApplicationController.Instance.StartGame());
 		var display = StageDisplayManager.Instance;
 		bool landed = false;
 		FeverManager.Instance.onLand += t => landed = true;
-		for (int i = 1; i <= 3; i++)
+		for (int i = 1; i <= 5; i++)
 		{
 			landed = false;
 			InFrame(() => FeverManager.Instance.InitiateNormalFever());
 			Assert.True(PlayerLoop.RunUntil(() => landed && game.player.GetComponent<PlayerControl>().pcState.isEnabled));
 			Assert.Equal(i, game.levelCounter);
 			Assert.True(display.stages[display.currentStageId].activeSelf);
+			Assert.True(PlayerLoop.RunUntil(() => Zombie.zombies.Any(z => z.ready)));
 		}
 		NoErrors();
 	}
