@@ -34,7 +34,8 @@ public class CharacterMenu : BaseMenu
 		yield return StartCoroutine(base.LoadMenu());
 	}
 
-	// The hub opens with nothing behind it, as after a trial no hub is behind Character, so the hub's back goes to the main menu.
+	// The hub opens with an empty back stack, so its back goes to the main menu whether Character was reached from the hub or
+	// after a trial.
 	public override void RespondToBackButton()
 	{
 		ApplicationController.Instance.GoToMenu("MenuHub");
