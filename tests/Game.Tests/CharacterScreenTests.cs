@@ -4,15 +4,9 @@ using Xunit;
 // Options, the character menu with its trial, the relic a hero wears: screens reached by clicks from the main menu.
 public class CharacterScreenTests : GameTest
 {
-	static void Boot()
-	{
-		EconomyTests.Boot();
-		Assert.True(PlayerLoop.RunUntil(() => Showing("MainMenu")));
-	}
-
 	static CharacterMenu ToCharacters()
 	{
-		Boot();
+		ToMainMenu(false);
 		Click(ToHub(), "BtnCharacter");
 		Assert.True(PlayerLoop.RunUntil(() => Showing("Character")));
 		return GameObject.Find("Character").GetComponent<CharacterMenu>();
@@ -21,7 +15,7 @@ public class CharacterScreenTests : GameTest
 	[Fact]
 	public void OptionsAreSavedAndOnTheFirstPlayTheChosenSchemePlays()
 	{
-		Boot();
+		ToMainMenu(false);
 		Click(GameObject.Find("MainMenu").transform, "OptionBtn");
 		var dialog = Object.FindObjectOfType<OptionDialog>();
 		int quality = QualitySettings.GetQualityLevel();

@@ -9,16 +9,6 @@ using Xunit;
 /// Characters, shop and economy, daily rewards and news, missions, almanac, on the booted program.
 public class EconomyTests : GameTest
 {
-	// The example's boot for a returning player (intro seen), up to the main menu.
-	internal static void Boot()
-	{
-		SecurePrefs.SetInt("intro_viewed", 1);
-		SoomlaStore.TestMarketPaysNext = false;
-		Scenes.StartApp();
-		Assert.True(PlayerLoop.RunUntil(() => UIController.Instance != null && UIController.Instance.currentState != null
-			&& UIController.Instance.currentState.menuName == "MainMenu" && Application.loadedLevelName == Scenes.Main, 3000));
-	}
-
 	internal static T Open<T>(string path, params object[] args) where T : Component
 	{
 		return UIController.Instance.Show(Resources.Load<GameObject>(path), args).GetComponent<T>();
@@ -27,7 +17,7 @@ public class EconomyTests : GameTest
 	[Fact]
 	public void CharacterIsBoughtWithGemsThenSelected()
 	{
-		Boot();
+		ToMainMenu(false);
 		var archer = CharacterManager.GetCharacter(1);
 		Store.AddGem(archer.price);
 		bool bought = false;
@@ -44,7 +34,7 @@ public class EconomyTests : GameTest
 	[Fact]
 	public void TicketsDiscountAPromotedCharacterAndAreUsedUp()
 	{
-		Boot();
+		ToMainMenu(false);
 		var oracle = CharacterManager.GetCharacter(2);
 		Store.Give("ticket_2", 1);
 		Assert.Equal(200, oracle.GetPromoPrice());
@@ -59,7 +49,7 @@ public class EconomyTests : GameTest
 	[Fact]
 	public void CoinShortfallIsPaidInGems()
 	{
-		Boot();
+		ToMainMenu(false);
 		Store.AddCoin(300);
 		Store.AddGem(5);
 		var request = new NonStoreRequest(Store.COIN, 500);
@@ -73,7 +63,7 @@ public class EconomyTests : GameTest
 	[Fact]
 	public void StaminaRegeneratesOnePointAPeriodKeepingTheRest()
 	{
-		Boot();
+		ToMainMenu(false);
 		var pc = CharacterManager.GetCharacter(0);
 		double now = ApplicationController.Instance.GetBackendService().ServerTime.ToUnix();
 		PlayerDataManager.Instance.SetStamina(0, 0);
@@ -91,7 +81,7 @@ public class EconomyTests : GameTest
 	[Fact]
 	public void SpeedUpDialogRefillsStaminaByGemsAndByVideo()
 	{
-		Boot();
+		ToMainMenu(false);
 		var pc = CharacterManager.GetCharacter(0);
 		PlayerDataManager.Instance.SetStamina(0, 0);
 		PlayerDataManager.Instance.SetLastAdded(0, ApplicationController.Instance.GetBackendService().ServerTime.ToUnix());
@@ -109,7 +99,7 @@ public class EconomyTests : GameTest
 	[Fact]
 	public void SkinIsBoughtAndItsEffectActsOnTheHero()
 	{
-		Boot();
+		ToMainMenu(false);
 		var skin = CharacterManager.GetSkin(1);
 		Store.AddGem(skin.price);
 		CharacterManager.BuySkin(skin);
@@ -124,7 +114,7 @@ public class EconomyTests : GameTest
 	[Fact]
 	public void GemPackFromTheShopStaysUnpaidUntilTheMarketPays()
 	{
-		Boot();
+		ToMainMenu(false);
 		int changes = 0;
 		((SoomlaService)FentazaSDK.Instance.iapService).onGemChanged += (balance, diff) => changes++;
 		var shop = UIController.Instance.OpenShop(false).GetComponent<ShopDialog>();
@@ -143,7 +133,7 @@ public class EconomyTests : GameTest
 	[Fact]
 	public void BundleOnPromotionGivesItsContents()
 	{
-		Boot();
+		ToMainMenu(false);
 		var shop = UIController.Instance.OpenShop(false, false, true).GetComponent<ShopDialog>();
 		Assert.True(PlayerLoop.RunUntil(() => shop.bundleGrid.transform.childCount == 1, 100));
 		PlayerLoop.RunFrames(2);
@@ -158,7 +148,7 @@ public class EconomyTests : GameTest
 	[Fact]
 	public void NewsShowsThenTheDailyRewardIsGivenOncePerDay()
 	{
-		Boot();
+		ToMainMenu(false);
 		MessageDialog news = null;
 		Assert.True(PlayerLoop.RunUntil(() => (news = UIController.Instance.GetComponentInChildren<MessageDialog>()) != null, 200));
 		Assert.Equal("Welcome", news.title.text);
@@ -191,7 +181,7 @@ public class EconomyTests : GameTest
 	[Fact]
 	public void EventQuestProgressReachesItsRewardsAndTheCardShowsIt()
 	{
-		Boot();
+		ToMainMenu(false);
 		var backend = ApplicationController.Instance.GetBackendService();
 		var quest = backend.GetEventQuests().Single();
 		int[] rewards = null;
@@ -211,7 +201,7 @@ public class EconomyTests : GameTest
 	[Fact]
 	public void MissionSavesProgressThenCompletesAndReportsItsAchievement()
 	{
-		Boot();
+		ToMainMenu(false);
 		MissionManager.Instance.Publish("Bounce", 10);
 		MissionManager.Instance.Save();
 		Assert.Equal(10.0, Convert.ToDouble(SQLite.ExecuteQuery("SELECT progress FROM unlockables WHERE id = 11")[0]["progress"]));
@@ -223,7 +213,7 @@ public class EconomyTests : GameTest
 	[Fact]
 	public void ShownResultSubmitsTheRecordOnceWithExpAndBonusGems()
 	{
-		Boot();
+		ToMainMenu(false);
 		var monitor = new GameObject("Record").AddComponent<RecordMonitor>();
 		monitor.ResetRecord(0);
 		RecordMonitor.AddCoin(120);
@@ -241,7 +231,7 @@ public class EconomyTests : GameTest
 	[Fact]
 	public void AlmanacRewardIsClaimedOnceAfterTheKills()
 	{
-		Boot();
+		ToMainMenu(false);
 		MissionManager.Instance.Publish("KillSkin0", 10);
 		var reward = ZombieManager.GetAlmanacRewardByUnlockId(100);
 		Assert.True(ZombieManager.ClaimReward(reward));

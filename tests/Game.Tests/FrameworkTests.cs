@@ -16,7 +16,7 @@ public class FrameworkTests : GameTest
 	[Fact]
 	public void InterstitialIsTheFallbackWhenNoVideoIsReady()
 	{
-		EconomyTests.Boot();
+		ToMainMenu(false);
 		int gems = Store.gem, shown = Chartboost.shownCount;
 		UnityEngine.Advertisements.Advertisement.noFill = true;
 		try
@@ -34,7 +34,7 @@ public class FrameworkTests : GameTest
 	[Fact]
 	public void GoogleAdsAreReadyAtStartAndShowTheirInterstitial()
 	{
-		EconomyTests.Boot();
+		ToMainMenu(false);
 		int shown = GoogleMobileAds.Api.InterstitialAd.ShownCount, closed = 0;
 		FentazaSDK.Advertisement.didCloseInterstitial += () => closed++;
 		Assert.True(FentazaSDK.Advertisement.CheckAds(AdsProvider.GoogleMobileAds, AdsType.Interstitial));
@@ -48,7 +48,7 @@ public class FrameworkTests : GameTest
 	{
 		using var server = FentazaServer.Start();
 		GCM.unavailable = true;
-		try { EconomyTests.Boot(); }
+		try { ToMainMenu(false); }
 		finally { GCM.unavailable = false; }
 		Assert.StartsWith("us-east-1:", Assert.Single(server.CognitoIds));
 		Assert.DoesNotContain(Debug.history, e => e.message.StartsWith("[Push] Subscribe"));
@@ -59,7 +59,7 @@ public class FrameworkTests : GameTest
 	{
 		var server = FentazaServer.Start();
 		Resources.Load<FentazaSDK>("Fentaza/FentazaSDK").offline = true;
-		EconomyTests.Boot();
+		ToMainMenu(false);
 		FentazaContext.Current.injectionBinder.GetInstance<GetListPlayerAddressSignal>().Dispatch(null);
 		Assert.Equal(new[] { "mock-1", "mock-2" }, FentazaContext.Current.injectionBinder.GetInstance<ITTPlayerProfile>().Addresses.Select(a => a.objectID));
 
@@ -86,7 +86,7 @@ public class FrameworkTests : GameTest
 	{
 		var amazon = MobileAnalyticsManager.GetOrCreateInstance(null, null, FentazaAmazonSettings.APP_ID);
 		int events = amazon.Events.Count;
-		EconomyTests.Boot();
+		ToMainMenu(false);
 		var start = amazon.Events.Skip(events).First(e => e.EventType == "play_session_start");
 		Assert.Equal("session_source_normal", start.Attributes["play_session_source"]);
 

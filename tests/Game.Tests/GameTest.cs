@@ -78,7 +78,7 @@ public abstract class GameTest : IDisposable
 		Assert.True(PlayerLoop.RunUntil(() => Showing("MainMenu")));
 	}
 
-	// The game boots once a process; tests boot many times, so what a boot subscribed to static events, the hero and skin it cached, the zombies it listed and a pause it left go with it.
+	// The game boots once a process; tests boot many times, so what a boot subscribed to static events, the hero and skin it cached, a paid market purchase a test readied, the zombies it listed and a pause it left go with it.
 	static void Unhook()
 	{
 		foreach (var t in new[] { typeof(StoreEvents), typeof(FentazaSDK.InAppPurchase), typeof(FentazaSDK.Advertisement), typeof(Ads), typeof(CharacterManager) })
@@ -86,6 +86,7 @@ public abstract class GameTest : IDisposable
 				if (f.GetValue(null) is Delegate d) f.SetValue(null, t == typeof(StoreEvents) ? d.GetInvocationList()[0] : null);
 		foreach (var n in new[] { "_selectedCharacter", "_selectedSkin" })
 			typeof(CharacterManager).GetField(n, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		SoomlaStore.TestMarketPaysNext = false;
 		Zombie.zombies.Clear();
 		Pausable.ResumeObject();
 	}

@@ -8,7 +8,7 @@ public class RelicTests : GameTest
 	[Fact]
 	public void ChestBoughtInTheShopOpensIntoTheInventory()
 	{
-		EconomyTests.Boot();
+		ToMainMenu(false);
 		SecurePrefs.SetInt("Chest_tutorial", 1);
 		Store.AddGem(RelicManager.chests[0].price);
 		var shop = UIController.Instance.OpenShop(false, true).GetComponent<ShopDialog>();
@@ -21,7 +21,7 @@ public class RelicTests : GameTest
 	[Fact]
 	public void PandoraNeverGivesOneStarAndAFullInventoryRefusesChests()
 	{
-		EconomyTests.Boot();
+		ToMainMenu(false);
 		var pandora = RelicManager.chests[1];
 		for (int i = 0; i < 20; i++) {
 			Store.Give(pandora.storeId, 1);
@@ -36,7 +36,7 @@ public class RelicTests : GameTest
 	[Fact]
 	public void FuseCostsCoinsPerMaterialStarAndStopsAtFiveStars()
 	{
-		EconomyTests.Boot();
+		ToMainMenu(false);
 		var relic = RelicManager.GetRelic(0);
 		var slot = relic.Add(4);
 		slot.xp = 600;
@@ -61,7 +61,7 @@ public class RelicTests : GameTest
 	[Fact]
 	public void RelicEquippedFromTheRelicMenuActsOnTheHero()
 	{
-		EconomyTests.Boot();
+		ToMainMenu(false);
 		var slot = RelicManager.GetRelic(6).Add(2);
 		// The hero shown on the menus' top panel is owned from the first look.
 		Assert.True(CharacterManager.selectedCharacter.boughtStatus);

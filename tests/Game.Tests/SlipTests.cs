@@ -9,7 +9,7 @@ public class SlipTests : PlayTest
 	[Fact]
 	public void RelicMenuShowsEveryOwnedRelic()
 	{
-		EconomyTests.Boot();
+		ToMainMenu(false);
 		RelicManager.GetRelic(0).Add(1);
 		RelicManager.GetRelic(6).Add(2);
 		ApplicationController.Instance.GoToMenu("Relic");
@@ -78,7 +78,7 @@ public class SlipTests : PlayTest
 	[Fact]
 	public void RemindersAndTheDailyBonusReadAsText()
 	{
-		EconomyTests.Boot();
+		ToMainMenu(false);
 		MessageDialog news = null;
 		Assert.True(PlayerLoop.RunUntil(() => (news = UIController.Instance.GetComponentInChildren<MessageDialog>()) != null, 200));
 		news.Close();

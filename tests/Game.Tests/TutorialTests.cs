@@ -39,7 +39,7 @@ public class TutorialTests : PlayTest
 	[Fact]
 	public void FirstNormalChestIsFreeTheSecondIsPaid()
 	{
-		EconomyTests.Boot();
+		ToMainMenu(false);
 		var shop = UIController.Instance.OpenShop(false, true).GetComponent<ShopDialog>();
 		PlayerLoop.RunFrames(2);
 		Assert.False(shop.bundTabBtn.isEnabled);
@@ -61,7 +61,7 @@ public class TutorialTests : PlayTest
 	[Fact]
 	public void SelectingAHeroRunsHowToPlayOnceAndTheFlagsOutlastARestart()
 	{
-		EconomyTests.Boot();
+		ToMainMenu(false);
 		var howTo = TutorialManager.Instance.GetComponentsInChildren<TutorialModule>(true).Single(m => m.name == "HowToPlay");
 		Assert.False(howTo.IsDone);
 		CharacterManager.SelectCharacter(CharacterManager.selectedCharacter);
