@@ -199,7 +199,7 @@ public class RelicDialog : BaseMenu {
 		GameObject btn;
 		Transform t;
 		
-		// A pooled icon can be destroyed while still in the map, so a null entry is spawned again.
+		// An entry whose icon is gone is spawned again.
 		if (materialMap.ContainsKey(slot) && materialMap[slot] != null) {
 			btn = materialMap[slot];
 			t = btn.transform;
@@ -290,12 +290,13 @@ public class RelicDialog : BaseMenu {
 			expBar.value = (float)selectedSlot.xp / (float)RelicManager.GetReqXp(selectedSlot);
 			expLabel.text = selectedSlot.xp.ToString("#,0") + "/" + RelicManager.GetReqXp(selectedSlot).ToString("#,0");
 			
-			// Icons for slots no longer among the materials are hidden and pooled; remaining ones
-			// are refreshed below.
-			foreach (var kvp in materialMap) {
+			// Icons for slots no longer among the materials are hidden, pooled and dropped from the
+			// map; remaining ones are refreshed below.
+			foreach (var kvp in new List<KeyValuePair<RelicInventorySlot, GameObject>>(materialMap)) {
 				if (!materials.Contains(kvp.Key)) {
 					NGUITools.SetActive(kvp.Value, false);
 					kvp.Value.Recycle();
+					materialMap.Remove(kvp.Key);
 				}
 			}
 			
@@ -350,8 +351,8 @@ public class RelicDialog : BaseMenu {
 			break;
 			
 		case DialogMode.Fuse:
-			// In Fuse mode a tap toggles the slot as a material; once maxMaterial are chosen,
-			// further additions are refused and only the button states are restored.
+			// In Fuse mode a tap toggles the slot as a material; the base relic itself, and any
+			// addition once maxMaterial are chosen, is refused and only the button states are restored.
 			RelicInventorySlot slot = slotMap[sender];
 			
 			if (materials.Contains(slot)) {
@@ -365,7 +366,7 @@ public class RelicDialog : BaseMenu {
 				
 				UpdateInfoPanel();
 			}
-			else if (materials.Count < maxMaterial) {
+			else if (materials.Count < maxMaterial && slot != selectedSlot) {
 			// If can be materials
 				materials.Add(slot);
 				
@@ -421,6 +422,7 @@ public class RelicDialog : BaseMenu {
 		selectedSlot = null;
 		
 		UpdateIconPanel();
+		UpdateInfoPanel();
 	}
 	
 	public void Discard () {

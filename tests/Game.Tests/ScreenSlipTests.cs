@@ -64,4 +64,28 @@ public class ScreenSlipTests : GameTest
 		Input.PressKey(KeyCode.Escape);
 		Assert.True(PlayerLoop.RunUntil(() => Showing("MenuHub")));
 	}
+
+	[Fact]
+	public void FuseTakesNeitherTheBaseAsItsOwnMaterialNorAnOrbFromARemovedMaterial()
+	{
+		ToMainMenu();
+		var slots = new[] { RelicManager.GetRelic(0).Add(1), RelicManager.GetRelic(0).Add(1), RelicManager.GetRelic(6).Add(1) };
+		Store.AddCoin(10000);
+		var hub = ToHub();
+		Click(hub, "BtnRelic");
+		Assert.True(PlayerLoop.RunUntil(() => Showing("Relic")));
+		var menu = GameObject.Find("Relic").GetComponent<RelicDialog>();
+		Assert.True(PlayerLoop.RunUntil(() => menu.grid.transform.childCount == 3));
+		Click(menu.grid, slots[0].inventoryId.ToString("00000"));
+		Click(menu, "Detail/FuseBtn");
+		// The base's own button, then the second relic taken and put back, then the third: one material.
+		foreach (int i in new[] { 0, 1, 1, 2 }) Click(menu.grid, slots[i].inventoryId.ToString("00000"));
+		Click(menu, "Fuse/FuseBtn");
+		Assert.True(PlayerLoop.RunUntil(() => menu.expIncreaseLabel.text == "", 300));
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<TweenContainer>());
+		Assert.True(PlayerLoop.RunUntil(() => menu.relicDetail.gameObject.activeSelf, 300));
+		Assert.NotNull(PlayerDataManager.Instance.GetRelicSlot(slots[0].inventoryId));
+		Assert.NotNull(PlayerDataManager.Instance.GetRelicSlot(slots[1].inventoryId));
+		Assert.Null(PlayerDataManager.Instance.GetRelicSlot(slots[2].inventoryId));
+	}
 }

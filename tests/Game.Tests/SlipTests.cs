@@ -28,6 +28,9 @@ public class SlipTests : PlayTest
 		PlayerLoop.RunFrames(5);
 		Assert.False(buttons[1].activeSelf);
 		Assert.True(buttons[0].activeSelf);
+		// The detail panel clears with it, so no discard button is left for the removed relic.
+		Assert.Equal("", menu.relicName.text);
+		Assert.False(menu.discardBtn.activeSelf);
 	}
 
 	[Fact]
