@@ -309,6 +309,7 @@ public class LevelSelectDialog : BaseMenu
 					
 					if(StageManager.IsUnlocked(stage))
 					{
+						NGUITools.SetActive(btn.transform.Find("Lock").gameObject, false);
 						Transform playBtn = btn.transform.Find("PlayBtn");
 						NGUITools.SetActive(playBtn.gameObject, true);
 						playBtn.Find("StaminaCost").Find("Label").GetComponent<UILabel>().text = stage.cost.ToString();

@@ -36,6 +36,19 @@ public class LevelScreenTests : GameTest
 	}
 
 	[Fact]
+	public void AStageUnlockedSinceTheWorldWasLastOpenedShowsWithoutItsLock()
+	{
+		var dialog = ToFirstStage();
+		var second = dialog.stageGrid.transform.Find("stage00001");
+		Assert.True(second.Find("Lock").gameObject.activeSelf);
+		Click(dialog, "StagePanel/BackBtn");
+		PlayerDataManager.Instance.UnlockStage(1);
+		Click(dialog.worldGrid, "world00000");
+		Assert.True(second.Find("PlayBtn").gameObject.activeSelf);
+		Assert.False(second.Find("Lock").gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void PlayRefusedForStaminaOpensTheRefillForThatCharacterAndThePanelShowsWhatItGives()
 	{
 		var dialog = ToFirstStage();
