@@ -21,6 +21,8 @@ public class DisableObjectWaitingModule : MonoBehaviour {
 		foreach (var module in modulesToWait) {
 			if (!module.IsDone) {
 				NGUITools.SetActive(gameObject, invert);
+				// Hidden, the object gets no Update, so the check goes on by Invoke.
+				if (!invert) Invoke("CheckModules", 0f);
 
 				if (grid != null) {
 					grid.Reposition();

@@ -79,14 +79,18 @@ public class MenuTests : GameTest
 		var marker = go.AddComponent<DisableObjectWaitingModule>();
 		marker.modulesToWait = new[] { temple };
 		marker.invert = true;
+		// Not inverted: hidden while the module runs, shown once it is done.
+		var shown = new GameObject("Shown");
+		shown.AddComponent<DisableObjectWaitingModule>().modulesToWait = new[] { temple };
 		TutorialManager.Instance.StartTutorial("Temple");
 		PlayerLoop.RunFrames(3);
 		Assert.True(temple.isStarted && !temple.IsDone);
-		Assert.True(go.activeSelf);
+		Assert.True(go.activeSelf && !shown.activeSelf);
 		TutorialManager.Instance.StartTutorial("Chest");
 		PlayerLoop.RunFrames(3);
 		Assert.True(temple.IsDone && !temple.isStarted);
 		Assert.True(marker == null && !go.activeSelf);
+		Assert.True(shown.activeSelf);
 	}
 
 	[Fact]

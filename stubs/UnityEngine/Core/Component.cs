@@ -56,6 +56,7 @@ namespace UnityEngine
 		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, c => c == routine); }
 		public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
 
+		public void Invoke(string methodName, float time) { Invocations.Add(this, methodName, time, 0f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Invocations.Add(this, methodName, time, repeatRate); }
 		public void CancelInvoke() { Invocations.Cancel(this, null); }
 	}
