@@ -84,6 +84,9 @@ public class ShopDialog : BaseMenu
 		else
 		{
 			panel = template.Spawn(grid.transform.position);
+			// Cached by pack id at once, so later or overlapping refreshes rewrite the same panel
+			// instead of adding one.
+			gemPanelCache.Add(item.id, panel);
 			// A frame passes between spawn and parenting, so the panel setup is spread over
 			// frames.
 			yield return null;
@@ -93,9 +96,6 @@ public class ShopDialog : BaseMenu
 			panel.name = "item" + item.id.ToString("00000");
 
 			NGUITools.SetActive(panel, true);
-
-			// Cached by pack id so later refreshes rewrite the same panel instead of adding one.
-			gemPanelCache.Add(item.id, panel);
 			yield return null;
 		}
 
