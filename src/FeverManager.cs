@@ -316,7 +316,8 @@ public class FeverManager : MonoBehaviour
 		float tweenDuration = heights[heightLevel] / fallSpeed;
 
 		float baseShake = 0.15f;
-		((BossZombieSpawner)BasicZombieSpawner.Instance).UpdateBoss();
+		if (BasicZombieSpawner.Instance is BossZombieSpawner)
+			((BossZombieSpawner)BasicZombieSpawner.Instance).UpdateBoss();
 		GameCamera.Instance.Shake(new Vector2(baseShake, baseShake), tweenDuration, 0f, true);
 
 		if (onFall != null)

@@ -166,6 +166,22 @@ public class EffectsTests : PlayTest
 		NoErrors();
 	}
 
+	// A level stage's spawner holds no boss crystal: its fever falls and lands all the same.
+	[Fact]
+	public void FeverInALevelStageFallsAndLands()
+	{
+		var p = Play<NormalMode>(() => Assert.True(StageManager.PlayDelayed(StageManager.GetStage(StageManager.GetWorld(0), 0), 0f))).player.GetComponent<PlayerBehavior>();
+		var z = ZombieManager.GetZombie(0, p.transform.position + new Vector3(3, 0, 0));
+		z.AddComponent<FeverNotifier>();
+		bool fell = false;
+		FeverManager.Instance.onFall += t => fell = true;
+		PlayerLoop.RunSeconds(1.2f);
+		z.GetComponent<Zombie>().target.Dead(p);
+		Assert.True(PlayerLoop.RunUntil(() => fell));
+		Assert.True(PlayerLoop.RunUntil(() => p.GetComponent<PlayerControl>().pcState.isEnabled));
+		NoErrors();
+	}
+
 	[Fact]
 	public void NightOnTheClockRecoloursEnragesAndBuffsUntilDayComesBack()
 	{
