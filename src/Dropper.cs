@@ -10,6 +10,8 @@ public class Dropper : MonoBehaviour {
 	public float delay;
 	public DropData dropData;
 
+	private Vector3 dropPosition;
+
 	/// <summary>
 	/// Both flags can fire for one object, which gives two drops.
 	/// </summary>
@@ -22,9 +24,12 @@ public class Dropper : MonoBehaviour {
 	}
 
 	void Drop() {
+		dropPosition = transform.position;
 		if (delay > 0) {
-			// The coroutine is started by name, which only works while this object is active.
-			StartCoroutine("CoSpawn");
+			// The wait runs on a lent pausable, so the drop still comes after this object is
+			// disabled or destroyed.
+			Pausable pausable = PauseManager.CreatePausableWTimescaled();
+			pausable.StartCoroutine(CoSpawn(pausable));
 		} else {
 			Spawn();
 		}
@@ -38,20 +43,19 @@ public class Dropper : MonoBehaviour {
 			// A pickup particle prefab plays all of its count at once. Other prefabs are spawned
 			// count times.
 			if (particle) {
-				PickUpParticle pc = particle.Spawn(transform.position + Vector3.up);
+				PickUpParticle pc = particle.Spawn(dropPosition + Vector3.up);
 				pc.planeRefs = StageDisplayManager.Instance.particlePlanes;
 				pc.Play(count);
 			} else {
 				for (int i = 0; i < count; i++) {
-					obj.Spawn(transform.position);
+					obj.Spawn(dropPosition);
 				}
 			}
 		}
 	}
 
-	IEnumerator CoSpawn() {
+	IEnumerator CoSpawn(Pausable pausable) {
 		// The pausable is held for the duration of the wait and given back afterwards.
-		Pausable pausable = PauseManager.CreatePausableWTimescaled();
 		yield return new WaitForSeconds(delay);
 		Spawn();
 		PauseManager.Recycle(pausable);

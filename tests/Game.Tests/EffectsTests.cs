@@ -61,6 +61,13 @@ public class EffectsTests : PlayTest
 		PlayerLoop.RunSeconds(0.6f);
 		Assert.Equal(3, RecordMonitor.gemCollected);
 		Assert.All(gems, g => Assert.True(g == null));
+		// A delayed drop on destroy still comes where the object was.
+		var box = new GameObject("Box");
+		box.transform.position = new Vector3(50, 0, 0);
+		var d = box.AddComponent<Dropper>(); d.onDestroy = true; d.delay = 0.5f; d.dropData = own;
+		Object.Destroy(box);
+		PlayerLoop.RunSeconds(0.6f);
+		Assert.Equal(50f, Object.FindObjectOfType<VirtualItemPickUp>().transform.position.x);
 		NoErrors();
 	}
 
