@@ -59,9 +59,8 @@ public class ChainLightning : MonoBehaviour {
 			float distance = 0;
 			for (int i = 0; i < count; i++) {
 				Targetable hitTarget = hits[i].GetComponent<Targetable>();
-				// A collider without a Targetable gives null. After the first jump the null is
-				// stored in the list, so later null results are skipped.
-				if (struckTargets.Contains(hitTarget)) continue;
+				// A collider without a Targetable gives null, which is skipped like a struck target.
+				if (hitTarget == null || struckTargets.Contains(hitTarget)) continue;
 				// Squared distance is enough to pick the nearest one.
 				float tempDist = (hitTarget.transform.position + offset - struckPos).sqrMagnitude;
 				if (struckTarget == null || tempDist < distance) {

@@ -158,6 +158,27 @@ public class CombatTests : PlayTest
 		NoErrors();
 	}
 
+	// The bolt jumps past a collider that is no target to the next zombie.
+	[Fact]
+	public void ChainLightningJumpsOverAColliderThatIsNoTarget()
+	{
+		World();
+		var hero = Unit<PlayerBehavior>(0, Stat(100, 10), go => {
+			var c = go.AddComponent<ChainLightning>();
+			c.radius = 3; c.baseDamage = 10; c.maxChain = 2; c.effect = new GameObject("bolt"); c.effectLength = 1;
+		});
+		var a = Unit<Zombie>(1f, Stat(50, 5));
+		var b = Unit<Zombie>(3f, Stat(50, 5));
+		var rock = new GameObject("rock") { layer = Foe };
+		rock.transform.position = new Vector3(1.5f, 0, 0);
+		rock.AddComponent<BoxCollider2D>();
+		PlayerLoop.Step();
+		hero.SendMessage("OnAttack", new BasicWeapon.Hit { target = a.target }, SendMessageOptions.RequireReceiver);
+		Assert.Equal(40f, a.target.CurrentHealth);
+		Assert.Equal(40f, b.target.CurrentHealth);
+		NoErrors();
+	}
+
 	[Fact]
 	public void HurtRollsCritBeforeDodgeAndAShieldBlocksFromTheFront()
 	{
