@@ -15,6 +15,7 @@ public class LichKingTarget : Targetable {
 	
 	float phylactery;
 	float phylacteryMilestone;
+	float lastScale = 1f;
 	
 	protected override void Awake() {
 		base.Awake();
@@ -73,7 +74,7 @@ public class LichKingTarget : Targetable {
 		isFakeDead = true;
 		
 		// Example: with maxDeath 3, the milestones are 2/3, 1/3 and 0 of the full phylactery.
-		phylacteryMilestone = phylacteryScale*behavior.target.MaxHealth*(1-(float)deathCounter/maxDeath);
+		phylacteryMilestone = phylacteryScale*behavior.target.MaxHealth*lastScale*(1-(float)deathCounter/maxDeath);
 		
 		behavior.motion.enabled = false;
 		behavior.ready = false;
@@ -106,6 +107,7 @@ public class LichKingTarget : Targetable {
 		// The phylactery is refilled from MaxHealth and the same scale whenever health is
 		// rescaled.
 		phylactery = phylacteryScale*behavior.target.MaxHealth*scale;
+		lastScale = scale;
 	}
 	
 	public override float MaxHealth {

@@ -122,6 +122,25 @@ public class PlayModeTests : PlayTest
 		Assert.Equal(0.5f, control.reactTime);
 	}
 
+	// Health and phylactery rescaled to half: the first fake death waits for its milestone of the halved phylactery.
+	[Fact]
+	public void RescaledLichKingRevivesOnlyAtItsMilestone()
+	{
+		World();
+		var lich = (LichKingTarget)Unit<Zombie>(1f, Stat(90, 5), go => {
+			var l = go.AddComponent<LichKingTarget>();
+			l.healthScale = 1; l.phylacteryScale = 1; l.maxDeath = 3;
+		}).target;
+		lich.UpdateHealth(0.5f);
+		lich.Hurt(1000f, Vector2.zero);
+		PlayerLoop.RunFrames(3);
+		Assert.True(lich.isFakeDead);
+		lich.Hurt(20f, Vector2.zero);
+		PlayerLoop.RunFrames(3);
+		Assert.False(lich.isFakeDead);
+		NoErrors();
+	}
+
 	[Fact]
 	public void DefendIsLostWhenTheCompanionsFall()
 	{
