@@ -191,23 +191,22 @@ public class Berserker : MonoBehaviour {
 
 	void PercentageBerserk() {
 		float percentage = behavior.target.CurrentHealth / behavior.target.MaxHealth;
-		// When health climbs back above the threshold the last bonus stays until health drops
-		// again.
+		// When health climbs back above the threshold the bonus is cleared and not rebuilt.
+		ClearCurrentBuff();
 		if (percentage < threshold) {
 			// With threshold 0.5, step 0.1 and 25% health, (0.5 - 0.25) / 0.1 rounds to 3 steps.
 			int stepCount = Mathf.RoundToInt((threshold - percentage) / step);
-			ClearCurrentBuff();
 			CreateBuff(stepCount);
 		}
 	}
 
 	void AbsoluteBerserk() {
 		float health = behavior.target.CurrentHealth;
+		ClearCurrentBuff();
 		if (health < threshold) {
 			// With threshold 100, step 20 and 50 health, the result is 2.5, and Mathf.RoundToInt
 			// rounds it to 2.
 			int stepCount = Mathf.RoundToInt((threshold - health) / step);
-			ClearCurrentBuff();
 			CreateBuff(stepCount);
 		}
 	}

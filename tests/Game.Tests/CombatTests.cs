@@ -179,6 +179,24 @@ public class CombatTests : PlayTest
 		NoErrors();
 	}
 
+	// Below half health the berserker's damage grows with each step; healed back above it, the bonus is gone.
+	[Fact]
+	public void BerserkBonusGoesWhenTheUnitHealsBack()
+	{
+		World();
+		var hero = Unit<PlayerBehavior>(0, Stat(100, 10), go => {
+			var b = go.AddComponent<Berserker>();
+			b.threshold = 0.5f; b.step = 0.1f; b.bonusPerStep = new CharacterStat { damage = 2 }; b.bonusType = StatModifier.Func.Add;
+		});
+		hero.target.Hurt(80, Vector2.zero);
+		PlayerLoop.Step();
+		Assert.Equal(16f, hero.stat.modified.damage);
+		hero.target.Heal(80);
+		PlayerLoop.Step();
+		Assert.Equal(10f, hero.stat.modified.damage);
+		NoErrors();
+	}
+
 	[Fact]
 	public void HurtRollsCritBeforeDodgeAndAShieldBlocksFromTheFront()
 	{
