@@ -8,10 +8,11 @@ public class Poison : Buff {
 
 	private GameObject _effect;
 	private float timer;
+	private Poison existing;
 
 	/// <summary>
-	/// Adding a second Poison destroys the new one and extends the existing one to the longer
-	/// duration.
+	/// Adding a second Poison destroys the new one and, when it goes at the end of the frame,
+	/// extends the existing one to the longer duration, which the adder has set by then.
 	/// </summary>
 	void Awake() {
 		Poison[] buffs = GetComponents<Poison>();
@@ -21,8 +22,7 @@ public class Poison : Buff {
 					Destroy(temp);
 					continue;
 				}
-				temp.duration = Mathf.Max(duration, temp.duration);
-				temp.Reset();
+				existing = temp;
 			}
 		}
 		DefaultBehavior behavior = GetComponent<DefaultBehavior>();
@@ -35,6 +35,13 @@ public class Poison : Buff {
 		}
 		// The first tick comes after one second, and later ticks every half second.
 		timer = 1;
+	}
+
+	void OnDestroy() {
+		if (existing != null) {
+			existing.duration = Mathf.Max(duration, existing.duration);
+			existing.Reset();
+		}
 	}
 
 	protected override void ApplyOnUpdate() {

@@ -247,6 +247,20 @@ public class CombatTests : PlayTest
 		NoErrors();
 	}
 
+	// A second poison, its duration set right after adding it as PoisonOnHit does, extends the first to that duration.
+	[Fact]
+	public void SecondPoisonExtendsTheFirstToItsDuration()
+	{
+		World();
+		var z = Unit<Zombie>(1f, Stat(100, 5));
+		var venom = new GameObject("venom");
+		InFrame(() => { var p = z.gameObject.AddComponent<Poison>(); p.poisonEffect = venom; p.duration = 1; });
+		InFrame(() => { var p = z.gameObject.AddComponent<Poison>(); p.poisonEffect = venom; p.duration = 3; });
+		PlayerLoop.RunSeconds(2f);
+		Assert.Single(z.GetComponents<Poison>());
+		NoErrors();
+	}
+
 	[Fact]
 	public void ZombieFromTheTableRisesChasesAndAttacksThePlayer()
 	{
