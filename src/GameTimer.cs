@@ -37,6 +37,13 @@ public class GameTimer : MonoBehaviour {
 		}
 	}
 
+	void OnDestroy() {
+		if (ApplicationController.Instance) {
+			ApplicationController.Instance.onStartGame -= OnGameStart;
+			ApplicationController.Instance.onEndGame -= OnGameEnd;
+		}
+	}
+
 	private void OnGameStart() {
 		duration = 0f;
 		// A zero time left makes the first Update draw at once.

@@ -220,5 +220,12 @@ public class PartsTests : PlayTest
 		Assert.NotEqual("00:00:00", overlay.Find("GameTimer").guiText.text);
 		DebugMessage.Write("wave 2");
 		Assert.Contains("wave 2", overlay.Find("DebugMessage").guiText.text);
+		// A timer that goes leaves the game's start and end.
+		var timer = overlay.Find("GameTimer").GetComponent<GameTimer>();
+		Object.Destroy(timer.gameObject);
+		PlayerLoop.Step();
+		foreach (var e in new[] { "onStartGame", "onEndGame" })
+			Assert.DoesNotContain(((System.Delegate)typeof(ApplicationController).GetField(e, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.GetValue(ApplicationController.Instance))?.GetInvocationList() ?? new System.Delegate[0], d => d.Target == (object)timer);
 	}
 }
