@@ -23,6 +23,7 @@ public class Recorder : MonoBehaviour {
 	
 	void Start() {
 		behavior = GetComponent<DefaultBehavior>();
+		lastPosition = transform.position;
 		
 		if(recordSpawn)
 			RecordMonitor.RecordSpawn(behavior.characterType);

@@ -30,6 +30,17 @@ public class EffectsTests : PlayTest
 		NoErrors();
 	}
 
+	// A hero spawned away from the origin has travelled nothing until it moves.
+	[Fact]
+	public void TravelCountsFromWhereTheHeroSpawned()
+	{
+		World();
+		Unit<PlayerBehavior>(5f, Stat(100, 10), go => go.AddComponent<Recorder>().recordTravel = true);
+		PlayerLoop.RunFrames(2);
+		Assert.Equal(0f, (float)RecordMonitor.record.totalDistanceTravelled);
+		NoErrors();
+	}
+
 	static GameObject Gem()
 	{
 		var gem = new GameObject("Gem");
