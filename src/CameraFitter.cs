@@ -28,7 +28,7 @@ public class CameraFitter : MonoBehaviour {
 			this.camera.rect = new Rect(
 				(float) (Screen.width - targetWidth) / (2 * Screen.width),
 				(float) (Screen.height - targetHeight) / (2 * Screen.height),
-				scale,
+				(float) targetWidth / Screen.width,
 				scale
 			);
 			

@@ -44,7 +44,7 @@ public class GameCamera : MonoBehaviour {
 			this.camera.rect = new Rect(
 				(float) (Screen.width-targetWidth)/(2*Screen.width), 
 				(float) (Screen.height-targetHeight)/(2*Screen.height), 
-				ratio, 
+				(float) targetWidth / Screen.width, 
 				ratio);
 			// Orthographic size is half the view height in world units: 640 px at 100 px per unit
 			// gives 3.2.

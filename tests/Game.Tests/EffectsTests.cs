@@ -88,6 +88,14 @@ public class EffectsTests : PlayTest
 		World();
 		var cam = GameCamera.Instance;
 		Assert.Equal(3.2f, cam.camera.orthographicSize);
+		// The fixed 960x640 viewport on the 1280x720 screen, centred; a camera fitter makes the same one.
+		Assert.Equal(new Rect(0.125f, 80f / 1440, 0.75f, 640f / 720), cam.camera.rect);
+		var other = new GameObject("Fitted");
+		other.SetActive(false);
+		var fitter = other.AddComponent<CameraFitter>();
+		fitter.targetWidth = 960; fitter.targetHeight = 640; fitter.pixelsToUnits = 100;
+		other.SetActive(true);
+		Assert.Equal(cam.camera.rect, fitter.camera.rect);
 		cam.Shake(new Vector2(0.5f, 0.5f), 0.3f);
 		PlayerLoop.RunFrames(3);
 		Assert.NotEqual(cam.defaultPos, cam.transform.position);
