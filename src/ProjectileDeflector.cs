@@ -34,7 +34,7 @@ public class ProjectileDeflector : MonoBehaviour {
 		}
 		
 		if(numHit > 0) {
-			if(deflectSound) Audio2DExtension.PlayOneShot(deflectSound, false);
+			bool deflected = false;
 			for(int i=0; i< numHit; i++) {
 				var projectile = hits[i].GetComponent<BasicProjectile>();
 				var dir = (Vector2)(transform.position - projectile.transform.position);
@@ -54,8 +54,11 @@ public class ProjectileDeflector : MonoBehaviour {
 					}
 					projectile.SetVelocity(vel);
 					projectile.filter.value |= deflectTo.value;
+					deflected = true;
 				}
 			}
+			// The sound plays once a step, and only when a projectile was turned back.
+			if(deflected && deflectSound) Audio2DExtension.PlayOneShot(deflectSound, false);
 		}
 	}
 	

@@ -139,6 +139,7 @@ public class CombatTests : PlayTest
 			d.deflectionFilter = 1 << Shot;
 			d.deflectTo = 1 << Foe;
 			d.area = new Rect(-2, -1, 4, 2);
+			d.deflectSound = new AudioClip();
 		});
 		var archer = Unit<Zombie>(6f, Stat(50, 10));
 		archer.transform.position = new Vector3(6, 3, 0);
@@ -155,6 +156,16 @@ public class CombatTests : PlayTest
 		Assert.Equal(100f, hero.target.CurrentHealth);
 		Assert.Equal(40f, other.target.CurrentHealth);
 		Assert.True(arrow == null || !arrow.activeSelf);
+		// An arrow in the area flying away is not turned, and the deflection has sounded only for the first.
+		var away = new GameObject("away") { layer = Shot };
+		away.transform.position = new Vector3(1, 0, 0);
+		away.AddComponent<Rigidbody2D>().gravityScale = 0;
+		away.AddComponent<CircleCollider2D>().isTrigger = true;
+		away.AddComponent<BasicProjectile>().SetVelocity(new Vector2(5, 0));
+		PlayerLoop.RunFrames(10);
+		Assert.True(away.rigidbody2D.velocity.x > 0);
+		var clip = hero.GetComponent<ProjectileDeflector>().deflectSound;
+		Assert.Equal(1, UnityEngine.Object.FindObjectsOfType<AudioSource>().Sum(s => s.played.Count(c => c == clip)));
 		NoErrors();
 	}
 
