@@ -18,9 +18,10 @@ public class BossHealthDrop : MonoBehaviour {
 
 	void Update() {
 		float percentage = behavior.target.CurrentHealth / behavior.target.MaxHealth;
-		// With dropCount 3 the thresholds are 75%, 50% and 25%. Only one pickup drops per frame.
+		// With dropCount 3 the thresholds are 75%, 50% and 25%. Only one pickup drops per frame,
+		// and none after the last.
 		float threshold = 1 - (float) (currentCount + 1) / (float) (dropCount + 1);
-		if (percentage <= threshold) {
+		if (currentCount < dropCount && percentage <= threshold) {
 			currentCount += 1;
 			healthPickup.Spawn(transform.position);
 		}
