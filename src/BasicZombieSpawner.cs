@@ -57,6 +57,7 @@ public class BasicZombieSpawner : AbstractZombieSpawner, ISpawnByWave {
 		} else {
 			Debug.LogError("More than one instance of " + this.GetType());
 			Destroy(this);
+			return;
 		}
 
 		if(DayTimeController.Instance != null) {
