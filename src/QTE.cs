@@ -44,10 +44,11 @@ public abstract class QTE {
 		// OnStart comes before the countdown, so a subclass can change qteDuration inside OnStart.
 		OnStart ();
 
+		// Set before the countdown, which ends the QTE at once when the duration is zero or less.
+		isStarted = true;
+
 		countDown = CountDown ();
 		Coroutiner.StartCoroutineDelegate (countDown);
-
-		isStarted = true;
 	}
 
 	/// <summary>
