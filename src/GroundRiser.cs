@@ -149,8 +149,9 @@ public class GroundRiser : MonoBehaviour, Bounceable {
             behavior.Exclude(excludeWhenBounce); /// stun target
         }
 
-        // Spawned every call; a rise that starts while a dirt is still out replaces the reference
-        // without recycling the old one.
+        // Spawned every call; a dirt still out, as from a sink that a bounce cuts short, is recycled
+        // first.
+        if(_dirt != null) _dirt.Recycle();
         _dirt = dirt.Spawn();
         _dirt.transform.position = transform.position + dirtPos;
         _dirt.transform.parent = transform;
@@ -191,7 +192,7 @@ public class GroundRiser : MonoBehaviour, Bounceable {
         behavior.Exclude();
 
         _dirt = dirt.Spawn();
-        _dirt.transform.position = transform.position + new Vector3(0, 0, -9.3f);
+        _dirt.transform.position = transform.position + dirtPos;
         _dirt.transform.parent = transform;
         _dirt.transform.localScale = dirtScale;
         // Kept false while sinking so that Bounce is still allowed during the sink.
