@@ -30,8 +30,6 @@ public class Bird : MonoBehaviour
             moveBy *= -1;
         }
 
-        dropSound.PlayOneShot(false);
-
         transform.TweenPosition()
             .SetEndValue(new Vector3(moveBy, 0))
             .SetEndRelative(true)
@@ -50,6 +48,7 @@ public class Bird : MonoBehaviour
             if (!hasDropped) {
                 int i = Random.Range(0, drops.Length);
                 drops[i].Spawn(transform.position);
+                dropSound.PlayOneShot(false);
 
                 hasDropped = true;
             }
