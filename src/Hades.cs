@@ -75,7 +75,6 @@ public class Hades : MonoBehaviour
 			hadesSpellSound.PlayOneShot();
 		shakeSound.PlayOneShot();
 		castingEffect.Spawn(transform.position);
-		castingEffect.Spawn(transform.position);
 		GameCamera.Instance.Shake(shakeVector, shakeDuration);
 
 		// Zombies die after killDelay, while the revive happens right away.
