@@ -45,6 +45,11 @@ public class SetRenderQueue : MonoBehaviour {
 		SetLayer();
 	}
 
+	private void OnDestroy() {
+		// The copied material is not destroyed with the object on its own.
+		if (_mMat != null) Destroy(_mMat);
+	}
+
 	public void SetLayer() {
 		if (mMat.renderQueue != renderQueue) {
 			mMat.renderQueue = renderQueue;
