@@ -139,6 +139,7 @@ public class CombatTests : PlayTest
 			d.deflectionFilter = 1 << Shot;
 			d.deflectTo = 1 << Foe;
 			d.area = new Rect(-2, -1, 4, 2);
+			d.deflectSound = new AudioClip();
 		});
 		var archer = Unit<Zombie>(6f, Stat(50, 10));
 		archer.transform.position = new Vector3(6, 3, 0);
@@ -155,6 +156,55 @@ public class CombatTests : PlayTest
 		Assert.Equal(100f, hero.target.CurrentHealth);
 		Assert.Equal(40f, other.target.CurrentHealth);
 		Assert.True(arrow == null || !arrow.activeSelf);
+		// An arrow in the area flying away is not turned, and the deflection has sounded only for the first.
+		var away = new GameObject("away") { layer = Shot };
+		away.transform.position = new Vector3(1, 0, 0);
+		away.AddComponent<Rigidbody2D>().gravityScale = 0;
+		away.AddComponent<CircleCollider2D>().isTrigger = true;
+		away.AddComponent<BasicProjectile>().SetVelocity(new Vector2(5, 0));
+		PlayerLoop.RunFrames(10);
+		Assert.True(away.rigidbody2D.velocity.x > 0);
+		var clip = hero.GetComponent<ProjectileDeflector>().deflectSound;
+		Assert.Equal(1, UnityEngine.Object.FindObjectsOfType<AudioSource>().Sum(s => s.played.Count(c => c == clip)));
+		NoErrors();
+	}
+
+	// The bolt jumps past a collider that is no target to the next zombie.
+	[Fact]
+	public void ChainLightningJumpsOverAColliderThatIsNoTarget()
+	{
+		World();
+		var hero = Unit<PlayerBehavior>(0, Stat(100, 10), go => {
+			var c = go.AddComponent<ChainLightning>();
+			c.radius = 3; c.baseDamage = 10; c.maxChain = 2; c.effect = new GameObject("bolt"); c.effectLength = 1;
+		});
+		var a = Unit<Zombie>(1f, Stat(50, 5));
+		var b = Unit<Zombie>(3f, Stat(50, 5));
+		var rock = new GameObject("rock") { layer = Foe };
+		rock.transform.position = new Vector3(1.5f, 0, 0);
+		rock.AddComponent<BoxCollider2D>();
+		PlayerLoop.Step();
+		hero.SendMessage("OnAttack", new BasicWeapon.Hit { target = a.target }, SendMessageOptions.RequireReceiver);
+		Assert.Equal(40f, a.target.CurrentHealth);
+		Assert.Equal(40f, b.target.CurrentHealth);
+		NoErrors();
+	}
+
+	// Below half health the berserker's damage grows with each step; healed back above it, the bonus is gone.
+	[Fact]
+	public void BerserkBonusGoesWhenTheUnitHealsBack()
+	{
+		World();
+		var hero = Unit<PlayerBehavior>(0, Stat(100, 10), go => {
+			var b = go.AddComponent<Berserker>();
+			b.threshold = 0.5f; b.step = 0.1f; b.bonusPerStep = new CharacterStat { damage = 2 }; b.bonusType = StatModifier.Func.Add;
+		});
+		hero.target.Hurt(80, Vector2.zero);
+		PlayerLoop.Step();
+		Assert.Equal(16f, hero.stat.modified.damage);
+		hero.target.Heal(80);
+		PlayerLoop.Step();
+		Assert.Equal(10f, hero.stat.modified.damage);
 		NoErrors();
 	}
 
@@ -205,6 +255,20 @@ public class CombatTests : PlayTest
 		PlayerLoop.RunSeconds(2f);
 		Assert.Empty(z.GetComponents<Burning>());
 		Assert.Equal(20f, z.target.CurrentHealth);
+		NoErrors();
+	}
+
+	// A second poison, its duration set right after adding it as PoisonOnHit does, extends the first to that duration.
+	[Fact]
+	public void SecondPoisonExtendsTheFirstToItsDuration()
+	{
+		World();
+		var z = Unit<Zombie>(1f, Stat(100, 5));
+		var venom = new GameObject("venom");
+		InFrame(() => { var p = z.gameObject.AddComponent<Poison>(); p.poisonEffect = venom; p.duration = 1; });
+		InFrame(() => { var p = z.gameObject.AddComponent<Poison>(); p.poisonEffect = venom; p.duration = 3; });
+		PlayerLoop.RunSeconds(2f);
+		Assert.Single(z.GetComponents<Poison>());
 		NoErrors();
 	}
 

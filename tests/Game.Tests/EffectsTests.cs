@@ -30,6 +30,17 @@ public class EffectsTests : PlayTest
 		NoErrors();
 	}
 
+	// A hero spawned away from the origin has travelled nothing until it moves.
+	[Fact]
+	public void TravelCountsFromWhereTheHeroSpawned()
+	{
+		World();
+		Unit<PlayerBehavior>(5f, Stat(100, 10), go => go.AddComponent<Recorder>().recordTravel = true);
+		PlayerLoop.RunFrames(2);
+		Assert.Equal(0f, (float)RecordMonitor.record.totalDistanceTravelled);
+		NoErrors();
+	}
+
 	static GameObject Gem()
 	{
 		var gem = new GameObject("Gem");
@@ -61,6 +72,13 @@ public class EffectsTests : PlayTest
 		PlayerLoop.RunSeconds(0.6f);
 		Assert.Equal(3, RecordMonitor.gemCollected);
 		Assert.All(gems, g => Assert.True(g == null));
+		// A delayed drop on destroy still comes where the object was.
+		var box = new GameObject("Box");
+		box.transform.position = new Vector3(50, 0, 0);
+		var d = box.AddComponent<Dropper>(); d.onDestroy = true; d.delay = 0.5f; d.dropData = own;
+		Object.Destroy(box);
+		PlayerLoop.RunSeconds(0.6f);
+		Assert.Equal(50f, Object.FindObjectOfType<VirtualItemPickUp>().transform.position.x);
 		NoErrors();
 	}
 
@@ -70,6 +88,14 @@ public class EffectsTests : PlayTest
 		World();
 		var cam = GameCamera.Instance;
 		Assert.Equal(3.2f, cam.camera.orthographicSize);
+		// The fixed 960x640 viewport on the 1280x720 screen, centred; a camera fitter makes the same one.
+		Assert.Equal(new Rect(0.125f, 80f / 1440, 0.75f, 640f / 720), cam.camera.rect);
+		var other = new GameObject("Fitted");
+		other.SetActive(false);
+		var fitter = other.AddComponent<CameraFitter>();
+		fitter.targetWidth = 960; fitter.targetHeight = 640; fitter.pixelsToUnits = 100;
+		other.SetActive(true);
+		Assert.Equal(cam.camera.rect, fitter.camera.rect);
 		cam.Shake(new Vector2(0.5f, 0.5f), 0.3f);
 		PlayerLoop.RunFrames(3);
 		Assert.NotEqual(cam.defaultPos, cam.transform.position);
@@ -163,6 +189,22 @@ public class EffectsTests : PlayTest
 		Assert.True(RecordMonitor.score > score);
 		Assert.True(ComboManager.Instance.combo > 0);
 		Assert.True(PlayerLoop.RunUntil(() => RecordMonitor.coinCollected > 0, 300));
+		NoErrors();
+	}
+
+	// A level stage's spawner holds no boss crystal: its fever falls and lands all the same.
+	[Fact]
+	public void FeverInALevelStageFallsAndLands()
+	{
+		var p = Play<NormalMode>(() => Assert.True(StageManager.PlayDelayed(StageManager.GetStage(StageManager.GetWorld(0), 0), 0f))).player.GetComponent<PlayerBehavior>();
+		var z = ZombieManager.GetZombie(0, p.transform.position + new Vector3(3, 0, 0));
+		z.AddComponent<FeverNotifier>();
+		bool fell = false;
+		FeverManager.Instance.onFall += t => fell = true;
+		PlayerLoop.RunSeconds(1.2f);
+		z.GetComponent<Zombie>().target.Dead(p);
+		Assert.True(PlayerLoop.RunUntil(() => fell));
+		Assert.True(PlayerLoop.RunUntil(() => p.GetComponent<PlayerControl>().pcState.isEnabled));
 		NoErrors();
 	}
 
