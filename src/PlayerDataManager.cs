@@ -97,21 +97,20 @@ public class PlayerDataManager : MonoBehaviour
 			// Autosave is held off so that adding many relics does not rewrite the save files once
 			// per relic; a single save follows the loop.
 			autoSave = false;
-			// Add throws on a duplicate inventoryId, so rows already in the serialized inventory
-			// with the same id abort the carry-over at that point.
-			foreach (var relicData in oldRelicInventory) AddRelic(new RelicInventorySlot(relicData));
+			// A row whose inventoryId is already in the serialized inventory replaces that entry.
+			foreach (var relicData in oldRelicInventory) SetRelic(new RelicInventorySlot(relicData));
 			SaveRelicInventory();
 			autoSave = true;
 		}
 
 		// One UPDATE carries every id over in a single statement. With two old rows, ids 3 and 7,
 		// it reads: UPDATE unlockables SET progress = CASE WHEN id = 3 THEN p3 WHEN id = 7 THEN p7
-		// END, status = CASE ... END. Rows not listed get NULL from the CASE.
+		// ELSE progress END, status = CASE ... END. Rows not listed keep their base values.
 		var updateSql = new System.Text.StringBuilder("UPDATE unlockables SET ");
 		var progressSql = new System.Text.StringBuilder("progress = CASE ");
 		var statusSql = new System.Text.StringBuilder(", status = CASE ");
-		// With no old unlockables, each CASE has no WHEN branch and becomes "CASE END", which
-		// SQLite rejects.
+		// With no old unlockables, each CASE would have no WHEN branch, which SQLite rejects, so
+		// the statement is run only when there is a row to carry over.
 		foreach (var unlockable in oldUnlockables)
 		{
 			// Values are written into the SQL text as they stand, so each one must already be
@@ -128,10 +127,11 @@ public class PlayerDataManager : MonoBehaviour
 				.Append(" ");
 		}
 
-		progressSql.Append("END");
-		statusSql.Append("END");
+		progressSql.Append("ELSE progress END");
+		statusSql.Append("ELSE status END");
 		var updateCommand = updateSql.ToString() + progressSql + statusSql;
-		SQLite.ExecuteQuery(updateCommand, false);
+		if (oldUnlockables.Count > 0)
+			SQLite.ExecuteQuery(updateCommand, false);
 	}
 
 	public void SavePlayerData()
