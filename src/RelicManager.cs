@@ -13,8 +13,8 @@ public static class RelicManager {
 	private static List<ChestTable> _specialTables;
 	private static Dictionary<int, RelicData> relics;
 	/// <summary>
-	/// True only when at least one special table was loaded and a valid SpecialRelicTable promotion
-	/// exists.
+	/// True only when the special tables hold at least one chest and a valid SpecialRelicTable
+	/// promotion exists.
 	/// </summary>
 	public static bool useSpecialTable {
 		get {
@@ -67,11 +67,13 @@ public static class RelicManager {
 				_specialTables = new List<ChestTable>();
 				var result = SQLite.ExecuteQuery("SELECT chest_id FROM chest_table GROUP BY chest_id", true);
 				foreach (var chest in result) {
-					// Special tables come from the backend; chests it has no table for are left
-					// out of the list.
+					// Special tables come from the backend; a chest it has no table for keeps its
+					// own, so positions match chestTables.
 					var table = backend.GetChestTable((int)chest["chest_id"]);
 					if (table != null) {
 						_specialTables.Add(new ChestTable(table));
+					} else {
+						_specialTables.Add(chestTables[_specialTables.Count]);
 					}
 				}
 			}

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -81,5 +83,27 @@ public class RelicTests : GameTest
 		Object.Destroy(hero.GetComponent<EquipRelic>());
 		PlayerLoop.RunFrames(1);
 		Assert.Equal(hero.stat.speed, hero.stat.modified.speed, 3);
+	}
+
+	// A backend with a special table for the pandora chest only, and its promotion running.
+	class PandoraTableBackend : DummyBackendService, IBackendService
+	{
+		public new List<Promotion> GetPromotions() { return new List<Promotion> { new Promotion(new Dictionary<string, object> { { "id", 9 }, { "promotion_type", (int)Promotion.PromoType.SpecialRelicTable }, { "target_id", -1 }, { "value", 0.0 }, { "validity_start", 0L }, { "validity_end", 4102444800L } }, this) }; }
+		public new List<Dictionary<string, object>> GetChestTable(int chestId) { return chestId == 1 ? new List<Dictionary<string, object>> { new Dictionary<string, object> { { "chest_id", 1 }, { "relic_id", 4 }, { "weight", 1.0 } } } : null; }
+	}
+
+	[Fact]
+	public void SpecialTablePromotionDrawsEachChestFromItsOwnTable()
+	{
+		ToMainMenu(false);
+		var cache = typeof(RelicManager).GetField("_specialTables", BindingFlags.NonPublic | BindingFlags.Static);
+		cache.SetValue(null, null);
+		typeof(ApplicationController).GetField("_backendService", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ApplicationController.Instance, new GameObject().AddComponent<PandoraTableBackend>());
+		try {
+			Assert.True(RelicManager.useSpecialTable);
+			Assert.Equal(4, RelicManager.GetRandomRelic(1).id);
+			// Relic 4 is in no table of the normal chest.
+			for (int i = 0; i < 20; i++) Assert.NotEqual(4, RelicManager.GetRandomRelic(0).id);
+		} finally { cache.SetValue(null, null); }
 	}
 }
