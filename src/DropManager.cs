@@ -48,7 +48,7 @@ public class DropManager : BaseBehavior
 	{
 		foreach (RandomElement r in dropData.GetDrop())
 		{
-			GameObject drop = r.obj;
+			GameObject drop = r != null ? r.obj : null;
 
 			if (drop != null)
 			{

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Fentaza.Framework;
 using GooglePlayGames;
@@ -237,5 +238,17 @@ public class EconomyTests : GameTest
 		Assert.True(ZombieManager.ClaimReward(reward));
 		Assert.False(ZombieManager.ClaimReward(reward));
 		Assert.Equal(5, Store.gem);
+	}
+
+	[Fact]
+	public void ExclusiveDropWhoseRollMissesEveryEntryDropsNothing()
+	{
+		var drops = new GameObject("Drops").AddComponent<DropManager>();
+		var table = ScriptableObject.CreateInstance<DropData>();
+		table.exclusive = true;
+		table.totalWeight = 1;
+		table.dropList = new List<RandomElement> { new RandomElement { weight = 0, minCount = 1, maxCount = 1, obj = new GameObject("Coin") } };
+		drops.GetDrop(table, Vector3.zero);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith("Coin"));
 	}
 }
