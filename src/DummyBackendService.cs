@@ -161,9 +161,9 @@ public class DummyBackendService : MonoBehaviour, IBackendService {
 
 		// Get related quest to calculate result
 		EventQuest relatedQuest = null;
-		// Requires GetEventQuests to have run first; eventQuests is null otherwise, and
-		// relatedQuest is null for an unknown id.
-		foreach (var q in eventQuests) {
+		// GetEventQuests loads the quests if they were not fetched yet; relatedQuest is null for
+		// an unknown id, which gives no rewards.
+		foreach (var q in GetEventQuests ()) {
 			if (q.id == eventId) {
 				relatedQuest = q;
 				break;
@@ -171,7 +171,7 @@ public class DummyBackendService : MonoBehaviour, IBackendService {
 		}
 		// Reward idx = index - old is smaller than goal - new is bigger or equal goal
 		List<int> rewards = new List<int> ();
-		for (int i = 0; i < relatedQuest.goals.Length; i++) {
+		for (int i = 0; relatedQuest != null && i < relatedQuest.goals.Length; i++) {
 			if (oldProgress < relatedQuest.goals[i] && newProgress >= relatedQuest.goals[i]) {
 				rewards.Add (i);
 			}
@@ -305,8 +305,8 @@ public class DummyBackendService : MonoBehaviour, IBackendService {
 
 		// logic
 		int rewardIdx = 0;
-		// if last record was at least 2 days ago, or last reward is at least 7, return 1
-		if (timeDiff.Days > 1 || lastReward >= 7) {
+		// if last record was at least 2 days ago, or yesterday with last reward at least 7, return 1
+		if (timeDiff.Days > 1 || (timeDiff.Days > 0 && lastReward >= 7)) {
 			rewardIdx = 1;
 		// if last record was yesterday, return last reward + 1
 		} else if (timeDiff.Days > 0) {

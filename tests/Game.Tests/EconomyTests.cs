@@ -177,6 +177,21 @@ public class EconomyTests : GameTest
 		Assert.Equal(0, NextDailyReward(0, 3));
 		Assert.Equal(1, NextDailyReward(2, 3));
 		Assert.Equal(1, NextDailyReward(1, 7));
+		Assert.Equal(0, NextDailyReward(0, 7));
+	}
+
+	[Fact]
+	public void EventProgressSavedBeforeTheQuestsAreFetchedOrForNoQuestStillCompletes()
+	{
+		var go = new GameObject("Data");
+		LoadSave(go);
+		var backend = go.GetComponent<DummyBackendService>();
+		int[] rewards = null, none = null;
+		backend.SaveEventProgress(1, 10, (from, to, r) => rewards = r);
+		backend.SaveEventProgress(99, 10, (from, to, r) => none = r);
+		Assert.True(PlayerLoop.RunUntil(() => rewards != null && none != null, 10));
+		Assert.Equal(new[] { 0 }, rewards);
+		Assert.Empty(none);
 	}
 
 	[Fact]
