@@ -41,7 +41,7 @@ public class ResourceManager : BaseBehavior
 		// Waits one frame; the callback is always invoked, with null when the load finds nothing.
 		yield return null;
 		UnityEngine.Object res = null;
-		if (loadedAssets.TryGetValue(path, out res)) {
+		if (Instance.resources.TryGetValue(path, out res) || loadedAssets.TryGetValue(path, out res)) {
 			callback(res);
 		} else {
 			res = Resources.Load(path);
@@ -74,7 +74,7 @@ public class ResourceManager : BaseBehavior
 	{
 		yield return null;
 		UnityEngine.Object res = null;
-		if (loadedAssets.TryGetValue(path, out res)) {
+		if (Instance.resources.TryGetValue(path, out res) || loadedAssets.TryGetValue(path, out res)) {
 			// The result of an async load is not added to the cache.
 			callback(res as T);
 		} else {

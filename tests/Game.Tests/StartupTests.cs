@@ -43,4 +43,20 @@ public class StartupTests : GameTest
 		Assert.Null(Intro());
 		Assert.Equal(ApplicationController.AppState.MainMenu, ApplicationController.Instance.state);
 	}
+
+	[Fact]
+	public void ResourceAssignedInTheInspectorLoadsAsynchronouslyToo()
+	{
+		var manager = new GameObject("ResourceManager").AddComponent<ResourceManager>();
+		var asset = new GameObject("Inspected");
+		typeof(ResourceManager).GetField("resources", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+			.SetValue(manager, new Dictionary<string, Object> { { "Only/Inspector", asset } });
+		Object plain = null;
+		GameObject typed = null;
+		ResourceManager.LoadAsync("Only/Inspector", o => plain = o);
+		ResourceManager.LoadAsync<GameObject>("Only/Inspector", o => typed = o);
+		PlayerLoop.RunFrames(2);
+		Assert.Same(asset, plain);
+		Assert.Same(asset, typed);
+	}
 }
