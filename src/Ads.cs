@@ -73,6 +73,7 @@ public static class Ads
     private static void OnInterstitialFailed()
     {
         onVideoAdEnd          -= OnVideoFailed;
+        onVideoAdEnd          -= OnInterstitialFailed;
         onVideoAdViewed       -= OnAdsSuccessful;
         onInterstitialClosed  -= OnInterstitialFailed;
         onInterstitialClicked -= OnAdsSuccessful;
@@ -93,6 +94,7 @@ public static class Ads
     private static void OnAdsSuccessful()
     {
         onVideoAdEnd          -= OnVideoFailed;
+        onVideoAdEnd          -= OnInterstitialFailed;
         onVideoAdViewed       -= OnAdsSuccessful;
         onInterstitialClosed  -= OnInterstitialFailed;
         onInterstitialClicked -= OnAdsSuccessful;

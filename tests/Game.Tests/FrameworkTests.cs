@@ -32,6 +32,19 @@ public class FrameworkTests : GameTest
 	}
 
 	[Fact]
+	public void ClickedFallbackAfterAFlowThatSkipsInterstitialsSucceeds()
+	{
+		ToMainMenu(false);
+		// The revive's flow: the video is watched, with no interstitial fallback.
+		Ads.ShowIncentivizedAds(null, null, null, true);
+		bool failed = false, succeeded = false;
+		UnityEngine.Advertisements.Advertisement.noFill = Chartboost.viewerClicks = true;
+		try { Ads.ShowIncentivizedAds(null, () => failed = true, () => succeeded = true); }
+		finally { UnityEngine.Advertisements.Advertisement.noFill = Chartboost.viewerClicks = false; }
+		Assert.True(succeeded && !failed);
+	}
+
+	[Fact]
 	public void GoogleAdsAreReadyAtStartAndShowTheirInterstitial()
 	{
 		ToMainMenu(false);
