@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json.Nodes;
 using Amazon.MobileAnalytics.MobileAnalyticsManager;
 using AWSSDK.Examples;
@@ -54,6 +55,20 @@ public class FrameworkTests : GameTest
 		FentazaSDK.Advertisement.ShowAds(AdsProvider.GoogleMobileAds, AdsType.Interstitial);
 		Assert.Equal(shown + 1, GoogleMobileAds.Api.InterstitialAd.ShownCount);
 		Assert.Equal(1, closed);
+	}
+
+	[Fact]
+	public void BannerCloseReachesEachListenerOnce()
+	{
+		var ads = new GoogleMobileAdsService();
+		ads.Init();
+		int first = 0, second = 0;
+		ads.didCloseBanner += () => first++;
+		ads.didCloseBanner += () => second++;
+		var banner = typeof(GoogleMobileAdsService).GetField("bannerAd", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ads);
+		var closed = (System.EventHandler<System.EventArgs>)typeof(GoogleMobileAds.Api.BannerView).GetField("AdClosed", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(banner);
+		closed(banner, System.EventArgs.Empty);
+		Assert.Equal((1, 1), (first, second));
 	}
 
 	[Fact]

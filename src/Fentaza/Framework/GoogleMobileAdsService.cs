@@ -11,16 +11,17 @@ namespace Fentaza.Framework
 		public event Action didClickInterstitial;
 		/// <summary>
 		/// Subscribing reaches into bannerAd, so this only works after Init has created the banner;
-		/// before that the add and remove accessors throw.
+		/// before that the add and remove accessors throw. The banner is hooked once, while there
+		/// is any listener.
 		/// </summary>
 		public event Action didCloseBanner {
 			add {
-				bannerAd.AdClosed += BannerAdClosed;
+				if (_didCloseBanner == null) bannerAd.AdClosed += BannerAdClosed;
 				_didCloseBanner += value;
 			}
 			remove{	
-				bannerAd.AdClosed -= BannerAdClosed;
 				_didCloseBanner -= value;
+				if (_didCloseBanner == null) bannerAd.AdClosed -= BannerAdClosed;
 			}
 		}
 		public event Action didCompleteVideo;
@@ -33,8 +34,8 @@ namespace Fentaza.Framework
 		}
 
 		/// <summary>
-		/// After a close the interstitial is reloaded and the old instance is unhooked, so each
-		/// InterstitialAd raises at most one close into this service.
+		/// After a close the interstitial is reloaded and the old instance is unhooked and destroyed,
+		/// so each InterstitialAd raises at most one close into this service.
 		/// </summary>
 		private void InterstitialAdClosed (object sender, EventArgs e)
 		{
@@ -43,6 +44,7 @@ namespace Fentaza.Framework
 				didCloseInterstitial();
 			}
 			interstitialAd.AdClosed -= InterstitialAdClosed;
+			interstitialAd.Destroy();
 			LoadInterstitialAds();
 		}
 
