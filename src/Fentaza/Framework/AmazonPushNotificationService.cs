@@ -32,7 +32,8 @@ namespace Fentaza.Framework
 	        {
 	            if (_snsClient == null)
 	            {
-	                _snsClient = new AmazonSimpleNotificationServiceClient( "YOUR_AWS_ACCESS_KEY_ID", "YOUR_AWS_SECRET_ACCESS_KEY", snsRegion);
+	                // Temporary credentials of the identity pool, so the app carries no key pair.
+	                _snsClient = new AmazonSimpleNotificationServiceClient( new CognitoAWSCredentials(FentazaAmazonSettings.IDENTITY_POOL_ID, Amazon.RegionEndpoint.USEast1), snsRegion);
 	            }
 	            return _snsClient;
 	        }

@@ -25,6 +25,7 @@ namespace Amazon.SimpleNotificationService
 		public static readonly Dictionary<string, CreatePlatformEndpointRequest> Endpoints = new Dictionary<string, CreatePlatformEndpointRequest>();
 		readonly RegionEndpoint region;
 		public AmazonSimpleNotificationServiceClient(string awsAccessKeyId, string awsSecretAccessKey, RegionEndpoint region) { this.region = region; }
+		public AmazonSimpleNotificationServiceClient(AWSCredentials credentials, RegionEndpoint region) { this.region = region; }
 
 		public void CreatePlatformEndpointAsync(CreatePlatformEndpointRequest request, AmazonServiceCallback<CreatePlatformEndpointRequest, CreatePlatformEndpointResponse> callback)
 		{
