@@ -44,14 +44,14 @@ namespace Fentaza.Framework
             {
             	if (Debug.isDebugBuild) Debug.Log("[Address] Success Get Player Address");
             	
-				LitJson.JsonData jsonData = LitJson.JsonMapper.ToObject(responseText);
-	
 				List<TTAddressModel> addresses = new List<TTAddressModel>();
 				
-				// A record missing a key throws KeyNotFoundException. The profile is assigned only
-				// after every item parsed, so it stays unchanged on that failure.
+				// A body that is not JSON, not a list of records, or a record missing a key fails.
+				// The profile is assigned only after every item parsed, so it stays unchanged then.
 				try
 				{
+					LitJson.JsonData jsonData = LitJson.JsonMapper.ToObject(responseText);
+	
 					// An empty array gives an empty list and still reports success.
 					for (int i = 0; i < jsonData.Count; i++) 
 					{
@@ -63,6 +63,14 @@ namespace Fentaza.Framework
 					if (callback != null) callback(true);
 				}
 				catch(System.Collections.Generic.KeyNotFoundException)
+				{
+					Fail();
+				}
+				catch(LitJson.JsonException)
+				{
+					Fail();
+				}
+				catch(InvalidOperationException)
 				{
 					Fail();
 				}

@@ -49,9 +49,9 @@ namespace Fentaza.Framework
                     Debug.Log("[Time] Request Complete");
                 }
                 
-                var response = JsonMapper.ToObject(responseText);
                 try
                 {
+                    var response = JsonMapper.ToObject(responseText);
                     var utcTime = (string)response["utcTime"];
                     // AssumeUniversal treats a string without an offset as UTC, and
                     // AdjustToUniversal converts any offset to UTC, so "2024-01-01T10:00:00+02:00"
@@ -62,6 +62,10 @@ namespace Fentaza.Framework
                         callback(dateTime);
                 }
                 catch (KeyNotFoundException)
+                {
+                    Fail();
+                }
+                catch (JsonException)
                 {
                     Fail();
                 }
