@@ -26,6 +26,7 @@ namespace Fentaza.Framework
 			if (model == null)
 			{
 				Fail();
+				Release();
 				return;
 			}
 			
