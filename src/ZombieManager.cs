@@ -118,7 +118,8 @@ public static class ZombieManager {
     private static IEnumerator GetAllSkinCo() {
         // If the sync loader already filled the cache, the cached table is returned right away.
         if(_zombieSkinTable == null || _zombieSkinTable.Count == 0) {
-            _zombieSkinTable = new Dictionary<int, List<ZombieSkin>>();
+            // Filled aside and cached only when whole, so a sync lookup meanwhile loads its own.
+            var table = new Dictionary<int, List<ZombieSkin>>();
             List<Dictionary<string, object>> result = null;
             SQLite.ExecuteQueryAsync("SELECT * FROM zombie_skin", true, res => { result = res; });
 
@@ -128,13 +129,14 @@ public static class ZombieManager {
 
             foreach (Dictionary<string, object> row in result) {
                 ZombieSkin data = new ZombieSkin(row);
-                if (!_zombieSkinTable.ContainsKey(data.zombieId)) {
-                    _zombieSkinTable.Add(data.zombieId, new List<ZombieSkin>());
+                if (!table.ContainsKey(data.zombieId)) {
+                    table.Add(data.zombieId, new List<ZombieSkin>());
                 }
-                _zombieSkinTable[data.zombieId].Add(data);
+                table[data.zombieId].Add(data);
                 // Spreads the row parsing over frames, one row per frame.
                 yield return null;
             }
+            _zombieSkinTable = table;
         }
         _asyncResult = _zombieSkinTable;
     }
