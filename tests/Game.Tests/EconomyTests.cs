@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Fentaza.Framework;
 using GooglePlayGames;
@@ -176,6 +177,21 @@ public class EconomyTests : GameTest
 		Assert.Equal(0, NextDailyReward(0, 3));
 		Assert.Equal(1, NextDailyReward(2, 3));
 		Assert.Equal(1, NextDailyReward(1, 7));
+		Assert.Equal(0, NextDailyReward(0, 7));
+	}
+
+	[Fact]
+	public void EventProgressSavedBeforeTheQuestsAreFetchedOrForNoQuestStillCompletes()
+	{
+		var go = new GameObject("Data");
+		LoadSave(go);
+		var backend = go.GetComponent<DummyBackendService>();
+		int[] rewards = null, none = null;
+		backend.SaveEventProgress(1, 10, (from, to, r) => rewards = r);
+		backend.SaveEventProgress(99, 10, (from, to, r) => none = r);
+		Assert.True(PlayerLoop.RunUntil(() => rewards != null && none != null, 10));
+		Assert.Equal(new[] { 0 }, rewards);
+		Assert.Empty(none);
 	}
 
 	[Fact]
@@ -237,5 +253,17 @@ public class EconomyTests : GameTest
 		Assert.True(ZombieManager.ClaimReward(reward));
 		Assert.False(ZombieManager.ClaimReward(reward));
 		Assert.Equal(5, Store.gem);
+	}
+
+	[Fact]
+	public void ExclusiveDropWhoseRollMissesEveryEntryDropsNothing()
+	{
+		var drops = new GameObject("Drops").AddComponent<DropManager>();
+		var table = ScriptableObject.CreateInstance<DropData>();
+		table.exclusive = true;
+		table.totalWeight = 1;
+		table.dropList = new List<RandomElement> { new RandomElement { weight = 0, minCount = 1, maxCount = 1, obj = new GameObject("Coin") } };
+		drops.GetDrop(table, Vector3.zero);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith("Coin"));
 	}
 }
