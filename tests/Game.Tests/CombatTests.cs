@@ -144,24 +144,26 @@ public class CombatTests : PlayTest
 		var archer = Unit<Zombie>(6f, Stat(50, 10));
 		archer.transform.position = new Vector3(6, 3, 0);
 		var other = Unit<Zombie>(8f, Stat(50, 10));
-		var arrow = new GameObject("arrow") { layer = Shot };
-		arrow.transform.position = new Vector3(5, 0, 0);
-		arrow.AddComponent<Rigidbody2D>().gravityScale = 0;
-		arrow.AddComponent<CircleCollider2D>().isTrigger = true;
-		var p = arrow.AddComponent<BasicProjectile>();
+		BasicProjectile Flying(string name, float x, float vx)
+		{
+			var go = new GameObject(name) { layer = Shot };
+			go.transform.position = new Vector3(x, 0, 0);
+			go.AddComponent<Rigidbody2D>().gravityScale = 0;
+			go.AddComponent<CircleCollider2D>().isTrigger = true;
+			var shot = go.AddComponent<BasicProjectile>();
+			shot.SetVelocity(new Vector2(vx, 0));
+			return shot;
+		}
+		var p = Flying("arrow", 5, -10);
+		var arrow = p.gameObject;
 		p.filter = 1 << Hero;
 		p.weaponSource = archer.weapon;
-		p.SetVelocity(new Vector2(-10, 0));
 		PlayerLoop.RunSeconds(1.5f);
 		Assert.Equal(100f, hero.target.CurrentHealth);
 		Assert.Equal(40f, other.target.CurrentHealth);
 		Assert.True(arrow == null || !arrow.activeSelf);
 		// An arrow in the area flying away is not turned, and the deflection has sounded only for the first.
-		var away = new GameObject("away") { layer = Shot };
-		away.transform.position = new Vector3(1, 0, 0);
-		away.AddComponent<Rigidbody2D>().gravityScale = 0;
-		away.AddComponent<CircleCollider2D>().isTrigger = true;
-		away.AddComponent<BasicProjectile>().SetVelocity(new Vector2(5, 0));
+		var away = Flying("away", 1, 5).gameObject;
 		PlayerLoop.RunFrames(10);
 		Assert.True(away.rigidbody2D.velocity.x > 0);
 		var clip = hero.GetComponent<ProjectileDeflector>().deflectSound;
