@@ -25,7 +25,7 @@ public class PlayerCharacter
 	public float growthTime;
 	public float addTime;
 
-	// Read by CharacterManager.2's table-wide loader.
+	// Read by CharacterManager's table-wide loader (CharacterManager.CharacterTable.cs).
 	public int maxHealth;
 	public float movementRatio;
 	public BasicWeapon defaultWeapon;
