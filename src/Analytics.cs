@@ -359,15 +359,15 @@ public static class Analytics
             return null;
         }
 
-        Dictionary<string, object> @return = new Dictionary<string, object>();
+        Dictionary<string, object> result = new Dictionary<string, object>();
 
         foreach (KeyValuePair<AnalyticsParam, object> p in parameter)
         {
             // Keys are unique already because they come from dictionary keys.
-            @return.Add(p.Key.ToString(), p.Value);
+            result.Add(p.Key.ToString(), p.Value);
         }
 
-        return @return;
+        return result;
     }
 
     public static Dictionary<string, object> BuildParameter(AnalyticsParam[] paramNames, object[] paramValues)
@@ -377,23 +377,23 @@ public static class Analytics
             return null;
         }
 
-        Dictionary<string, object> @return = new Dictionary<string, object>();
+        Dictionary<string, object> result = new Dictionary<string, object>();
         // Iterates over names only; a shorter value array throws, extra values are ignored, and a
         // repeated name throws on Add.
         for (int i = 0; i < paramNames.Length; i++)
         {
-            @return.Add(paramNames[i].ToString(), paramValues[i]);
+            result.Add(paramNames[i].ToString(), paramValues[i]);
         }
 
-        return @return;
+        return result;
     }
     #endregion
 
     #region Formatting
-    private static string ToAnalyticsStandard(this string randomString)
+    private static string ToAnalyticsStandard(this string text)
     {
         // Spaces become underscores and letters go lowercase: "Fire Sword" gives "fire_sword".
-        return randomString.Replace(' ', '_').ToLower();
+        return text.Replace(' ', '_').ToLower();
     }
 
     private static string ToAnalyticsStandard(this bool b)
@@ -401,10 +401,10 @@ public static class Analytics
         return b ? "TRUE" : "FALSE";
     }
 
-    private static string ToAnalyticsStandard(this int randomInt)
+    private static string ToAnalyticsStandard(this int number)
     {
         // Pads to at least three digits: 5 gives "005", 1234 stays "1234".
-        return randomInt.ToString("000");
+        return number.ToString("000");
     }
 
     private static string ToAnalyticsStandard(this Stage stage)

@@ -259,9 +259,9 @@ public class ApplicationController : MonoBehaviour {
     /// not used.
     /// </summary>
     void RecordStaminaUse(PlayerCharacter pc, int current, int diff) {
-		SecureInt sstied = SecurePrefs.GetInt("session_stamina_use", 0);
-		sstied += diff;
-        SecurePrefs.SetInt("session_stamina_use", (int)sstied);
+		SecureInt sessionStaminaUse = SecurePrefs.GetInt("session_stamina_use", 0);
+		sessionStaminaUse += diff;
+        SecurePrefs.SetInt("session_stamina_use", (int)sessionStaminaUse);
     }
 
     void RecordSessionStart() {

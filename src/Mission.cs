@@ -41,11 +41,11 @@ public class Mission {
 	public string GetCompletionString(){
 		// Truncation means 0.5 left rounds down to 0 and already reads as complete, while
 		// isCompleted stays false until the goal is reached.
-		int togo = (int) (goal - progress);
-		if(togo <= 0){
+		int remaining = (int) (goal - progress);
+		if(remaining <= 0){
 			return Localization.Get("mission.label.complete");
 		}else{
-			return "[00FF00]" + togo.ToString("0") + "[-] " + Localization.Get("mission.label.togo");
+			return "[00FF00]" + remaining.ToString("0") + "[-] " + Localization.Get("mission.label.togo");
 		}
 	}
 }

@@ -59,17 +59,17 @@ public class PlayerDataManager : MonoBehaviour
 			if (forceCopy)
 				Storage.Delete(BASE_DB_NAME);
 
-			int basePragma = SQLite.OpenAtPersistent(BASE_DB_NAME);
-			int baseVersion = basePragma <= 1
+			int baseOpenResult = SQLite.OpenAtPersistent(BASE_DB_NAME);
+			int baseVersion = baseOpenResult <= 1
 				? (int)SQLite.ExecuteQuery("PRAGMA user_version", true)[0]["user_version"]
 				: 0;
 			SQLite.Close();
 
-			int dataPragma = SQLite.OpenAtPersistent(DB_NAME);
+			int dataOpenResult = SQLite.OpenAtPersistent(DB_NAME);
 			// A working database that cannot be opened reads as -1, so any base version of 0 or
 			// more counts as newer and forces CopyData. This connection stays open because
 			// CopyData reads from it first.
-			int versionNum = dataPragma <= 1
+			int versionNum = dataOpenResult <= 1
 				? (int)SQLite.ExecuteQuery("PRAGMA user_version", true)[0]["user_version"]
 				: -1;
 

@@ -46,9 +46,9 @@ public class PlayerSkin
 			// once, and later reads see a balance of 1.
 			if (unlockStatus && balance == 0)
 			{
-				// Ids divisible by 10 pass false for useCrystal; all other ids pass true.
-				bool useCrystal = id % 10 != 0;
-				Store.Give(storeId, 1, useCrystal);
+				// Ids divisible by 10 pass false for notify; all other ids pass true.
+				bool notify = id % 10 != 0;
+				Store.Give(storeId, 1, notify);
 				return true;
 			}
 			return balance > 0;

@@ -190,8 +190,8 @@ public static class ZombieManager {
 
     public static ZombieSkin GetSkinBySkinId(int skinId) {
         var table = GetAllSkin();
-        foreach (var pair in table.Values) {
-            foreach (var s in pair) {
+        foreach (var skins in table.Values) {
+            foreach (var s in skins) {
                 if (s.id == skinId)
                     return s;
             }

@@ -26,11 +26,11 @@ namespace Fentaza.Framework
 			}
 
 			// The file name is appended to the query without escaping.
-			string persistenSaveUrl = FentazaPlatformSettings.API_URL + "/api/player/saves?fileName=" + fileName;
+			string persistentSaveUrl = FentazaPlatformSettings.API_URL + "/api/player/saves?fileName=" + fileName;
 
 			var restService = injectionBinder.GetInstance<ITTRestService>();
 
-			restService.SetRequest (new Uri (persistenSaveUrl), TThttpMethod.Delete, OnRequestComplete, OnError);
+			restService.SetRequest (new Uri (persistentSaveUrl), TThttpMethod.Delete, OnRequestComplete, OnError);
 			restService.SetHeader ("Authorization", "Bearer " + token.membershipToken);
 			restService.SetHeader ("Device-ID", DeviceInfo.GetUniqueID ());
 			restService.SetHeader("Language", TTLocale.Language);

@@ -25,11 +25,11 @@ namespace Fentaza.Framework
 				Debug.Log("[Cloud Save] Download Save File");
 			}
 
-			string persistenSaveUrl = FentazaPlatformSettings.API_URL + "/api/player/saves?fileName=" + fileName;
+			string persistentSaveUrl = FentazaPlatformSettings.API_URL + "/api/player/saves?fileName=" + fileName;
 
 			var restService = injectionBinder.GetInstance<ITTRestService>();
 
-			restService.SetRequest (new Uri (persistenSaveUrl), TThttpMethod.Get, OnRequestComplete, OnError);
+			restService.SetRequest (new Uri (persistentSaveUrl), TThttpMethod.Get, OnRequestComplete, OnError);
 			restService.SetHeader ("Authorization", "Bearer " + token.membershipToken);
 			restService.SetHeader ("Device-ID", DeviceInfo.GetUniqueID ());
 			restService.SetHeader("Language", TTLocale.Language);

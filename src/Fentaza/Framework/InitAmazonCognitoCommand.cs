@@ -44,14 +44,14 @@ namespace Fentaza.Framework
 	
 		public void GetCognitoId()
 		{
-			_credentials.GetIdentityIdAsync(cognitoId =>
+			_credentials.GetIdentityIdAsync(result =>
 			{
 				// On error, cognitoId keeps its previous value, but Release still runs so the
 				// sequence moves on.
-				if ( cognitoId.Exception == null )
+				if ( result.Exception == null )
 				{
-					if (Debug.isDebugBuild) Debug.Log("Cognito Id: " + cognitoId.Response);
-					model.cognitoId = cognitoId.Response;
+					if (Debug.isDebugBuild) Debug.Log("Cognito Id: " + result.Response);
+					model.cognitoId = result.Response;
 				}
 				Release();
 			});
