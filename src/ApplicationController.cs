@@ -360,7 +360,7 @@ public class ApplicationController : MonoBehaviour {
 
                     // Time until fully recovered: the running timer plus 600 s for each further
                     // point, e.g. max 5, stamina 2, timeLeft 120 gives 120 + 2*600 = 1320 s.
-                    float duration = timeLeft + (Mathf.Max(0, maxStamina - stamina - 1) * 600f);
+                    float duration = timeLeft + (Mathf.Max(0, maxStamina - stamina - 1) * CharacterManager.STAMINA_REGEN_DURATION);
 
                     Notification.CreateNotification(
                         pc.id,

@@ -106,8 +106,8 @@ public static partial class CharacterManager {
   }
 
   public static void Initialize() {
-    ((SoomlaService) (object) FentazaSDK.Instance.iapService).onCharacterUnlocked += OnCharacterUnlocked;
-    ((SoomlaService) (object) FentazaSDK.Instance.iapService).onSkinUnlocked += OnSkinUnlocked;
+    ((SoomlaService) FentazaSDK.Instance.iapService).onCharacterUnlocked += OnCharacterUnlocked;
+    ((SoomlaService) FentazaSDK.Instance.iapService).onSkinUnlocked += OnSkinUnlocked;
   }
 
   public static bool GetRemoteStatus(int id) {

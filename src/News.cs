@@ -70,8 +70,7 @@ public class News {
 
 	public bool isValid {
 		get { 
-			var qTime = _service.ServerTime;
-			var currentTime = DateTimeUtil.ToUnix (qTime);
+			var currentTime = DateTimeUtil.ToUnix (_service.ServerTime);
 			// Both bounds inclusive, in Unix seconds, matching the SQL filter that chose the rows.
 			return currentTime >= validityStart && currentTime <= validityEnd;
 		}

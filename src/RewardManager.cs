@@ -89,9 +89,9 @@ public static class RewardManager
 	private static string GetRewardString(VirtualItemReward vir)
 	{
 		StringBuilder builder = new StringBuilder("Received ");
-		if ((object)vir is RewardGroup)
+		if (vir is RewardGroup)
 		{
-			RewardGroup rGroup = (object)vir as RewardGroup;
+			RewardGroup rGroup = vir as RewardGroup;
 			for (int i = 0; i < rGroup.AssociatedItemIds.Length; i++)
 				builder.Append('\n').Append((int)rGroup.Amounts[i]).Append(' ').Append(StoreInfo.GetItemByItemId(rGroup.AssociatedItemIds[i]).Name);
 		}

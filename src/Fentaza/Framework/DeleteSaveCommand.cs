@@ -41,7 +41,7 @@ namespace Fentaza.Framework
 		private void OnRequestComplete(HttpStatusCode statusCode, string responseText)
 		{
 			// Only 204 No Content counts as a successful delete; any other status fails.
-			if((int)statusCode == 204)
+			if(statusCode == HttpStatusCode.NoContent)
 			{
 				if(UnityEngine.Debug.isDebugBuild)
 				{

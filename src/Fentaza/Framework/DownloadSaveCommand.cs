@@ -40,7 +40,7 @@ namespace Fentaza.Framework
 		private void OnRequestComplete(HttpStatusCode statusCode, string responseText)
 		{
 			// Both 200 and 304 pass the response body on, so on 304 the body may be empty.
-			if((int)statusCode == 200 || (int)statusCode == 304)
+			if(statusCode == HttpStatusCode.OK || statusCode == HttpStatusCode.NotModified)
 			{
 				if(UnityEngine.Debug.isDebugBuild)
 				{
