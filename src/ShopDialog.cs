@@ -311,10 +311,10 @@ public class ShopDialog : BaseMenu
 			pauseBackground = (bool) o[0];
 		}
 
-        var fistChest = false;
+        var firstChest = false;
         if (o.Length > 1)
         {
-            fistChest = (bool)o[1];
+            firstChest = (bool)o[1];
         }
 
         var firstBundle = false;
@@ -336,7 +336,7 @@ public class ShopDialog : BaseMenu
         }
 
 		// A tab is opened only if its button is enabled; otherwise the gem tab opens.
-		if(fistChest && chestTabBtn.isEnabled)
+		if(firstChest && chestTabBtn.isEnabled)
         {
             chestTab.value = true;
         }
