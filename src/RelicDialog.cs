@@ -332,9 +332,9 @@ public class RelicDialog : BaseMenu {
 	
 	public void Buy () {
 		GameObject dialog = UIController.Instance.OpenShop(false, true);
-		ObjectNotifier no = dialog.AddComponent<ObjectNotifier>();
+		ObjectNotifier notifier = dialog.AddComponent<ObjectNotifier>();
 		// The icon grid is rebuilt once the shop closes so bought relics appear.
-		no.onDestroyDelegate += UpdateIconPanel;
+		notifier.onDestroyDelegate += UpdateIconPanel;
 	}
 	
 	public void Select (UIToggle sender) {
@@ -408,9 +408,9 @@ public class RelicDialog : BaseMenu {
 	public void Equip () {
 		if (selectedSlot != null) {
 			GameObject dialog = UIController.Instance.Show(relicEquipDialog, selectedSlot);
-			ObjectNotifier no = dialog.AddComponent<ObjectNotifier>();
+			ObjectNotifier notifier = dialog.AddComponent<ObjectNotifier>();
 			// Assigning with "=" replaces any callback the notifier already had.
-			no.onDestroyDelegate = () => {
+			notifier.onDestroyDelegate = () => {
 				UpdateInfoPanel();
 				UpdateIconPanel();
 			};
@@ -456,8 +456,8 @@ public class RelicDialog : BaseMenu {
 		
 		List<GameObject> targetList = new List<GameObject>();
 		
-		foreach (GameObject rm in materialMap.Values) {
-			targetList.Add(rm);
+		foreach (GameObject materialIcon in materialMap.Values) {
+			targetList.Add(materialIcon);
 		}
 		
 		// Each pass removes one entry from the copied list, so the loop ends after one orb per
