@@ -61,6 +61,6 @@ public class SpeedUpDialog : BaseMenu
 	private void UpdateLabel()
 	{
 		// The price shown is always 10.
-		price.text = 10.ToString();
+		price.text = CharacterManager.SPEED_UP_PRICE.ToString();
 	}
 }
