@@ -21,8 +21,8 @@ public abstract class AbstractZombieSpawner : MonoBehaviour, ISpawner {
 	public int minZombies;
 	public int maxZombies;
 
-	private SpawnDecorator[] _sd;
-	private Pausable _p;
+	private SpawnDecorator[] _decorators;
+	private Pausable _pausable;
 	protected bool preventSpawn;
 
 	private bool isZapFree;
@@ -31,17 +31,17 @@ public abstract class AbstractZombieSpawner : MonoBehaviour, ISpawner {
 	public float elapsedTime {get; protected set;}
 	public float delta {get; protected set;}
 
-	protected SpawnDecorator[] sd {
+	protected SpawnDecorator[] decorators {
 		get {
-			if(_sd == null) _sd = GetComponents<SpawnDecorator>();
-			return _sd;
+			if(_decorators == null) _decorators = GetComponents<SpawnDecorator>();
+			return _decorators;
 		}
 	}
 
-	protected Pausable p {
+	protected Pausable pausable {
 		get {
-			if(_p == null) _p = GetComponent<Pausable>();
-			return _p;
+			if(_pausable == null) _pausable = GetComponent<Pausable>();
+			return _pausable;
 		}
 	}
 
@@ -91,10 +91,9 @@ public abstract class AbstractZombieSpawner : MonoBehaviour, ISpawner {
 	/// </summary>
 	protected virtual bool IsValidToSpawn {
 		get {
-			var zlist = Zombie.zombies;
-			if(zlist.Count >= maxZombies) {
+			if(Zombie.zombies.Count >= maxZombies) {
 				preventSpawn = true;
-			} else if(zlist.Count < minZombies) {
+			} else if(Zombie.zombies.Count < minZombies) {
 				preventSpawn = false;
 			} 
 
@@ -108,19 +107,19 @@ public abstract class AbstractZombieSpawner : MonoBehaviour, ISpawner {
 
 	IEnumerator SpawnCo() {
 		// Prefers the attached Pausable's wait over the plain one.
-		if(p) yield return StartCoroutine(p.WaitForSeconds(spawnDelay));
+		if(pausable) yield return StartCoroutine(pausable.WaitForSeconds(spawnDelay));
 		else yield return new WaitForSeconds(spawnDelay);
 
 		while(true) {
 			// Decorators see the previous tick's delta; on the first pass after Reset it is 0.
-			foreach(SpawnDecorator s in sd) {
+			foreach(SpawnDecorator s in decorators) {
 				s.Modify(this);
 			}
 
 			if(IsValidToSpawn) Spawn();
 			delta = Interval;
 
-			if(p) yield return StartCoroutine(p.WaitForSeconds(delta));
+			if(pausable) yield return StartCoroutine(pausable.WaitForSeconds(delta));
 			else yield return new WaitForSeconds(delta);
 			
 
@@ -139,7 +138,7 @@ public abstract class AbstractZombieSpawner : MonoBehaviour, ISpawner {
 
 	#region public functions
 	public virtual void StartSpawn() {
-		foreach(SpawnDecorator s in sd) {
+		foreach(SpawnDecorator s in decorators) {
 			s.StartSpawn(this);
 		}
 		// Started by name so StopSpawn can stop it by the same name.
@@ -148,7 +147,7 @@ public abstract class AbstractZombieSpawner : MonoBehaviour, ISpawner {
 
 	public virtual	void StopSpawn() {
 		StopCoroutine("SpawnCo");
-		foreach(SpawnDecorator s in sd) {
+		foreach(SpawnDecorator s in decorators) {
 			s.StopSpawn();
 		}
 	}
@@ -157,7 +156,7 @@ public abstract class AbstractZombieSpawner : MonoBehaviour, ISpawner {
 		elapsedTime = 0f;
 		delta = 0f;
 
-		foreach(SpawnDecorator s in sd) {
+		foreach(SpawnDecorator s in decorators) {
 			s.Reset(this);
 		}
 	}

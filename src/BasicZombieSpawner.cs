@@ -172,7 +172,7 @@ public class BasicZombieSpawner : AbstractZombieSpawner, ISpawnByWave {
 			zObj = ZombieManager.GetZombie(id, skinId, transform.position);
 		}
 
-		foreach(SpawnDecorator s in sd) {
+		foreach(SpawnDecorator s in decorators) {
 			s.Decorate(zObj);
 		}
 

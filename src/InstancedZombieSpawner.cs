@@ -111,7 +111,7 @@ public class InstancedZombieSpawner : AbstractZombieSpawner, ISpawnByWave {
             go = ZombieManager.GetZombie(id, skinId, transform.position);
 
         // Decorators run in list order, and each sees the changes made by the ones before it.
-        foreach (SpawnDecorator sd in this.sd) {
+        foreach (SpawnDecorator sd in decorators) {
             sd.Decorate(go);
         }
 
