@@ -54,11 +54,11 @@ public class DropManager : BaseBehavior
 			{
 				int count = r.GetCount();
 
-				PickUpParticle partcicle = drop.GetComponent<PickUpParticle>();
+				PickUpParticle particle = drop.GetComponent<PickUpParticle>();
 
-				if (partcicle)
+				if (particle)
 				{
-					PickUpParticle obj = partcicle.Spawn(position);
+					PickUpParticle obj = particle.Spawn(position);
 					obj.planeRefs = StageDisplayManager.Instance.particlePlanes;
 
 					obj.Play(count);
