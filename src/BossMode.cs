@@ -62,16 +62,12 @@ public class BossMode : BasicGame
 
 	void OnFly(float time)
 	{
-        var display = StageDisplayManager.Instance;
-
-        display.Hide(time);
+        StageDisplayManager.Instance.Hide(time);
 	}
 
 	void OnFall(float time)
 	{
-        var display = StageDisplayManager.Instance;
-                
-        display.Show(time, true, false);
+        StageDisplayManager.Instance.Show(time, true, false);
 	}
 
 	void OnLand(float time)

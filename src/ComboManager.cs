@@ -80,7 +80,7 @@ public class ComboManager : MonoBehaviour {
 
 	public void HalfCombo(){
 		// Integer truncation, e.g. 5 becomes 2 and 1 becomes 0.
-		combo = (int)((float)combo * 0.5f);
+		combo = (int)(combo * 0.5f);
 		if (combo > 1)
 			InvokeOnCombo ();
 		else
@@ -92,7 +92,7 @@ public class ComboManager : MonoBehaviour {
 		if (combo > 1) {
 			// Coins grow with each full ten hits: n = floor(combo/10), coins = 3n² + 30n, e.g.
 			// combo 25 gives n 2 and 12 + 60 = 72; combos under 10 pay 0.
-			comboCoin = (int)(Mathf.Pow (Mathf.Floor ((float)combo * 0.1f), 2f) * 3f + Mathf.Floor ((float)combo * 0.1f) * 30f);
+			comboCoin = (int)(Mathf.Pow (Mathf.Floor (combo * 0.1f), 2f) * 3f + Mathf.Floor (combo * 0.1f) * 30f);
 			RecordMonitor.AddCoin (comboCoin);
 		}
 		// Reset after computing the payout, since the formula reads the current combo.

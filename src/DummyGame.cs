@@ -232,11 +232,9 @@ public class DummyGame : NormalMode{
         state = GameState.GameOver;
         Zombie.SleepAll();
 
-        PickUp item;
         foreach (PickUp o in FindObjectsOfType<PickUp>())
         {
-            item = o as PickUp;
-            item.gameObject.Recycle();
+            o.gameObject.Recycle();
         }
 
         PlayerBehavior playerBehavior = player.GetComponent<PlayerBehavior>();

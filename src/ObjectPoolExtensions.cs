@@ -4,7 +4,7 @@ using UnityEngine;
 // OnDestroy, where the game's objects set themselves up and clean up (Zombie, Targetable, GroundRiser).
 public static class ObjectPoolExtensions {
 	public static GameObject Spawn(this GameObject prefab, Vector3 position, Quaternion rotation) {
-		GameObject obj = (GameObject)Object.Instantiate(prefab, position, rotation);
+		GameObject obj = Object.Instantiate(prefab, position, rotation);
 		obj.SetActive(true);
 		return obj;
 	}
