@@ -67,7 +67,7 @@ public class BlessingManager : MonoBehaviour {
 	/// </summary>
 	public SecureInt usageLimit { get; private set; }
 	
-	private List<Zombie> structZombies;
+	private List<Zombie> strikeQueue;
 	private int killCount;
 	
 	private PlayerBehavior _player;
@@ -93,7 +93,7 @@ public class BlessingManager : MonoBehaviour {
 			Debug.LogError("More than one instance of " + GetType());
 		}
 		
-		structZombies = new List<Zombie>();
+		strikeQueue = new List<Zombie>();
 		killCount = 0;
 	}
 	
@@ -215,10 +215,10 @@ public class BlessingManager : MonoBehaviour {
 	/// empty, and reports the total kills once at the end.
 	/// </summary>
 	private void Strike() {
-		if (structZombies.Count > 0) {
-			var target = structZombies[0];
+		if (strikeQueue.Count > 0) {
+			var target = strikeQueue[0];
 			// Removed before checking null so a destroyed zombie cannot stall the queue.
-			structZombies.RemoveAt(0);
+			strikeQueue.RemoveAt(0);
 			
 			if (target != null) {
 				if (!target.target.IsDead) {
@@ -248,7 +248,7 @@ public class BlessingManager : MonoBehaviour {
 				killCount++;
 			}
 			
-			if (structZombies.Count > 0) {
+			if (strikeQueue.Count > 0) {
 				this.DoAfter(0.1f, Strike);
 			} else {
 				RecordMonitor.RecordBlessingKillCount(killCount);
@@ -420,8 +420,8 @@ public class BlessingManager : MonoBehaviour {
 			if (!zombie.target.IsDead) {
 				// The first live zombie is always queued; each later one is queued with 75 percent
 				// chance.
-				if (structZombies.Count == 0 || Random.value < 0.75f) {
-					structZombies.Add(zombie);
+				if (strikeQueue.Count == 0 || Random.value < 0.75f) {
+					strikeQueue.Add(zombie);
 				}
 			}
 		}
@@ -445,7 +445,7 @@ public class BlessingManager : MonoBehaviour {
 			GameController.Instance.isPausable = true;
 		});
 		
-		Analytics.RecordSpecialAction(StageManager.playedStage, "action_special_zeus", structZombies.Count, source);
+		Analytics.RecordSpecialAction(StageManager.playedStage, "action_special_zeus", strikeQueue.Count, source);
 		StartCoroutine(WaitAndStrike());
 	}
 	
@@ -458,7 +458,7 @@ public class BlessingManager : MonoBehaviour {
 		var player = GameController.Instance.player.GetComponent<PlayerBehavior>();
 		if (player.target.IsDead) return false;
 		// A non-empty queue means a previous Zeus strike chain is still running.
-		if (structZombies.Count > 0) return false;
+		if (strikeQueue.Count > 0) return false;
 		
 		if (UseBlessing(BlessingType.blessing_zeus)) {
 			CastZeus();

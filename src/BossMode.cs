@@ -17,8 +17,8 @@ public class BossMode : BasicGame
 	public override string completionString
 	{
 		get { 
-			BossZombieSpawner ss = (BossZombieSpawner)BasicZombieSpawner.Instance;
-			return ss.zombieKilledCount + "/" + ss.bossCrystalValue + " souls"; 
+			BossZombieSpawner spawner = (BossZombieSpawner)BasicZombieSpawner.Instance;
+			return spawner.zombieKilledCount + "/" + spawner.bossCrystalValue + " souls"; 
 		}
 	}
 	

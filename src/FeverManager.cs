@@ -149,9 +149,9 @@ public class FeverManager : MonoBehaviour
 
 							float zomX = UnityEngine.Random.Range(x - 5f, x + 5f);
 							float zomY = player.transform.position.y - 5f;
-							var z = Quaternion.Euler(new Vector3(0, 0, UnityEngine.Random.Range(0f, 360f)));
+							var rotation = Quaternion.Euler(new Vector3(0, 0, UnityEngine.Random.Range(0f, 360f)));
 
-							var zom = zombiePrefab.Spawn(new Vector2(zomX, zomY), z);
+							var zom = zombiePrefab.Spawn(new Vector2(zomX, zomY), rotation);
 
 							// Each pickup of a spawned zombie adds to killCount, which later sets
 							// the coin rain size.

@@ -9,9 +9,9 @@ public class FleetingZombieChecker : SpawnDecorator {
     public float xMax;
 
     public override void Decorate(GameObject o) {
-        ZombieMortarControl c1 = o.GetComponent<ZombieMortarControl>();
-        ZombieGoldenController c2 = o.GetComponent<ZombieGoldenController>();
-        if (c1 != null || c2 != null) {
+        ZombieMortarControl mortarControl = o.GetComponent<ZombieMortarControl>();
+        ZombieGoldenController goldenController = o.GetComponent<ZombieGoldenController>();
+        if (mortarControl != null || goldenController != null) {
             Vector3 pos = o.transform.position;
             if (pos.x < xMin)
                 pos.x = xMin;

@@ -148,10 +148,10 @@ public class GameCamera : MonoBehaviour {
 	}
 	
 	public void FocusTo(GameObject o, Vector3 offset){
-		Vector3 temp = o.transform.position + offset;
+		Vector3 focusPos = o.transform.position + offset;
 		// Keeps the camera's own depth so the focus target never changes its z position.
-		temp.z = defaultPos.z;
-		this.transform.position = temp;
+		focusPos.z = defaultPos.z;
+		this.transform.position = focusPos;
 	}
 	
 	public void FocusTo(GameObject o){

@@ -182,8 +182,8 @@ public abstract class PickUpParticle : MonoBehaviour
 	private ParticleSystem.Particle PickUp (ParticleSystem.Particle p)
 	{
 		// Size is a diameter, so half of it is the radius used for overlap and bouncing.
-		float sizePerUnit = p.size * 0.5f;
-		if (Physics2D.OverlapCircleNonAlloc (p.position, sizePerUnit, collided, filter) > 0) {
+		float radius = p.size * 0.5f;
+		if (Physics2D.OverlapCircleNonAlloc (p.position, radius, collided, filter) > 0) {
 			if (pickUpSound) {
 				pickUpSound.PlayOneShot ();
 			}
@@ -227,13 +227,13 @@ public abstract class PickUpParticle : MonoBehaviour
 
 	private ParticleSystem.Particle CheckCollision (ParticleSystem.Particle p)
 	{
-		float sizePerUnit = p.size * 0.5f;
+		float radius = p.size * 0.5f;
 		foreach (Plane plane in planes) {
 			float distance = plane.GetDistanceToPoint (p.position);
 			// Contact is counted once the centre is within one radius of the plane, which also
 			// covers a centre behind it.
-			if (distance <= sizePerUnit) {
-				float reverseSize = sizePerUnit - distance;
+			if (distance <= radius) {
+				float reverseSize = radius - distance;
 				p.position += plane.normal * reverseSize;
 
 				float comp = Vector3.Dot (plane.normal, p.velocity);

@@ -63,29 +63,29 @@ public class ZombieDecorator : SpawnDecorator {
         }
 
         // Each value multiplies the base stat at priority -1.
-        StatModifier sm = new StatModifier {
+        StatModifier healthModifier = new StatModifier {
             amount      = currentHealth, 
             stat        = StatModifier.Stat.Health, 
             func        = StatModifier.Func.Mul,
             priority    = -1
         };
-        z.stat.AddModifier(sm);
+        z.stat.AddModifier(healthModifier);
 
-        StatModifier sm2 = new StatModifier {
+        StatModifier damageModifier = new StatModifier {
             amount      = currentDamage, 
             stat        = StatModifier.Stat.Damage, 
             func        = StatModifier.Func.Mul,
             priority    = -1
         };
-        z.stat.AddModifier(sm2);
+        z.stat.AddModifier(damageModifier);
 
         // No stat is set here, so this modifier applies to whatever stat the default is.
-        StatModifier sm3 = new StatModifier {
+        StatModifier speedModifier = new StatModifier {
             amount      = currentSpeed,
             func        = StatModifier.Func.Mul, 
             priority    = -1
         };
-        z.stat.AddModifier(sm3);
+        z.stat.AddModifier(speedModifier);
 
         // Refreshes health so that the multiplied value takes effect right after spawning.
         z.target.UpdateHealth();
