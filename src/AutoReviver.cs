@@ -49,25 +49,25 @@ public class AutoReviver : MonoBehaviour {
 		behavior.target.UpdateHealth(healthScale);
 
 		if (effect != null) {
-			GameObject temp = effect.Spawn(effect.transform.position, effect.transform.rotation);
-			Vector3 pos = temp.transform.position;
+			GameObject spawned = effect.Spawn(effect.transform.position, effect.transform.rotation);
+			Vector3 pos = spawned.transform.position;
 			// The effect keeps its prefab height and rotation and only follows the character on x.
 			pos.x = behavior.GetPosition().x;
-			temp.transform.position = pos;
+			spawned.transform.position = pos;
 		}
 
 		// Revival knocks back every target within 3 units, throwing it away from the reviver.
 		Collider2D[] hits = Physics2D.OverlapCircleAll(behavior.GetPosition(), 3, behavior.targetFilter.value);
-		DefaultBehavior temp2;
-		Vector2 vect;
+		DefaultBehavior other;
+		Vector2 force;
 
 		foreach (Collider2D hit in hits) {
-			temp2 = hit.GetComponent<DefaultBehavior>();
-			if (temp2 != null) {
+			other = hit.GetComponent<DefaultBehavior>();
+			if (other != null) {
 				// Mathf.Sign returns 1 for 0, so a target directly overhead is thrown to the
 				// right.
-				vect = new Vector2(60 * Mathf.Sign(temp2.GetPosition().x - behavior.GetPosition().x), 5);
-				temp2.motion.ForceThrow(vect);
+				force = new Vector2(60 * Mathf.Sign(other.GetPosition().x - behavior.GetPosition().x), 5);
+				other.motion.ForceThrow(force);
 			}
 		}
 

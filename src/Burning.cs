@@ -9,7 +9,7 @@ public class Burning : Buff {
 	
 	private Targetable target;
 	
-	private GameObject o;
+	private GameObject _effect;
 	private float burnTimer;
 
 	/// <summary>
@@ -65,13 +65,13 @@ public class Burning : Buff {
 	}
 
 	protected override void ApplyOnStart () {
-		o = burningEffect.Spawn<GameObject>();
-		o.transform.parent = transform;
-		o.transform.localPosition = burningEffect.transform.localPosition;
+		_effect = burningEffect.Spawn<GameObject>();
+		_effect.transform.parent = transform;
+		_effect.transform.localPosition = burningEffect.transform.localPosition;
 	}
 	
 	public override void Dispose () {
-		o.Recycle();
+		_effect.Recycle();
 		base.Dispose();
 	}
 }

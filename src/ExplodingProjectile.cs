@@ -18,7 +18,7 @@ public class ExplodingProjectile : BasicProjectile {
 
     float scaleDiff;
 
-    Collider2D[] explotionTarget;
+    Collider2D[] explosionTargets;
 
     public bool friendlyFire;
     public bool includeSelf;
@@ -34,7 +34,7 @@ public class ExplodingProjectile : BasicProjectile {
         // center 1 and rim 0.2 give 0.6 at half the radius.
         scaleDiff = rimScale - centerScale;
 
-        explotionTarget = new Collider2D[50];
+        explosionTargets = new Collider2D[50];
     }
 
     protected override void OnHit(GameObject o) {
@@ -56,9 +56,9 @@ public class ExplodingProjectile : BasicProjectile {
         if(weaponSource != null) {
             // No layer filter is used here; layers are sorted out below through skipLayer,
             // friendlyFire and includeSelf. Only the first 50 colliders are taken.
-            int count = Physics2D.OverlapCircleNonAlloc(transform.position, radius * scale, explotionTarget);
+            int count = Physics2D.OverlapCircleNonAlloc(transform.position, radius * scale, explosionTargets);
             for(int i=0; i<count; i++) {
-                GameObject e = explotionTarget[i].collider2D.gameObject;
+                GameObject e = explosionTargets[i].collider2D.gameObject;
 
                 float distance = 0;
 

@@ -4,7 +4,7 @@ public class Invulnerable : Buff {
 
 	public GameObject effect;
 	public GameObject afterEffect;
-	private GameObject o;
+	private GameObject _effect;
 
 	/// <summary>
 	/// When a second Invulnerable is added, the new copy destroys itself and the existing one takes
@@ -27,13 +27,13 @@ public class Invulnerable : Buff {
 	protected override void ApplyOnStart() {
 		if (effect) {
 			// The effect is parented to this object so it follows the character.
-			o = effect.Spawn(transform.position);
-			o.transform.parent = transform;
+			_effect = effect.Spawn(transform.position);
+			_effect.transform.parent = transform;
 		}
 	}
 
 	public override void Dispose() {
-		if (o != null) o.Recycle();
+		if (_effect != null) _effect.Recycle();
 		if (afterEffect) {
 			afterEffect.Spawn(transform.position);
 		}

@@ -64,12 +64,12 @@ public class LichKingControl : GenericZombieControl {
 		}
 
 		// While fake-dead, the lowest pick is DeathRay, so Walk and Pool are excluded.
-		int walkProbability = lkTarget.isFakeDead ? (int)LichKingAction.DeathRay : (int)LichKingAction.Walk;
+		int firstAction = lkTarget.isFakeDead ? (int)LichKingAction.DeathRay : (int)LichKingAction.Walk;
 		if(ReadyToReact) {
 			// The int Random.Range excludes its upper bound, hence the +1 to include Deciding;
 			// each action is equally likely.
-			LichKingAction chance = (LichKingAction)UnityEngine.Random.Range(walkProbability, (int)LichKingAction.Deciding + 1);
-			switch(chance) {
+			LichKingAction action = (LichKingAction)UnityEngine.Random.Range(firstAction, (int)LichKingAction.Deciding + 1);
+			switch(action) {
 				case LichKingAction.Walk:
 					Walk();
 					break;

@@ -16,10 +16,10 @@ public class PowerSkill : BaseBehavior {
 	public AudioClip[] skillDialogs;
 	public float dialogDelay;
 	
-	System.Action<float> amp;
+	System.Action<float> _onCutCooldown;
 	public event System.Action<float> onCutCooldown {
-		add { amp += value; }
-		remove { amp -= value; }
+		add { _onCutCooldown += value; }
+		remove { _onCutCooldown -= value; }
 	}
 	
 	[NotSerialized]
@@ -43,7 +43,7 @@ public class PowerSkill : BaseBehavior {
 	}
 	
 	protected void InvokeOnCutCooldown(float amount) {
-		if(amp!=null) amp(amount);
+		if(_onCutCooldown!=null) _onCutCooldown(amount);
 	}
 	
 	/// <summary>
@@ -52,8 +52,8 @@ public class PowerSkill : BaseBehavior {
 	protected void Pause() {
 		Pausable.PauseObject();
 		
-		EquipRelic relik = GetComponent<EquipRelic>();
-		if(relik!=null) relik.enabled = false;
+		EquipRelic relic = GetComponent<EquipRelic>();
+		if(relic!=null) relic.enabled = false;
 		
 		behavior.Exclude();
 		
@@ -69,8 +69,8 @@ public class PowerSkill : BaseBehavior {
 	protected void Resume() {
 		Pausable.ResumeObject();
 		
-		EquipRelic relik = GetComponent<EquipRelic>();
-		if(relik!=null) relik.enabled = true;
+		EquipRelic relic = GetComponent<EquipRelic>();
+		if(relic!=null) relic.enabled = true;
 		
 		behavior.Include();
 		

@@ -97,9 +97,9 @@ public class Targetable : MonoBehaviour {
             // Effects for hits from the left are mirrored on x, then parented so they follow the
             // unit.
             if ((hitPos.x - transform.position.x) < 0) {
-                Vector3 pos = go.transform.localScale;
-                pos.x = -1f;
-                go.transform.localScale = pos;
+                Vector3 scale = go.transform.localScale;
+                scale.x = -1f;
+                go.transform.localScale = scale;
             }
             go.transform.parent = transform;
         }
