@@ -69,7 +69,7 @@ public class BuffOnSpecificTime : IItemFunctionEquip, IItemFunctionUnequip, IEqu
     }
     #endregion
 
-    #region IItemFuncitonUnequip implementation
+    #region IItemFunctionUnequip implementation
 
     public void OnUnequip(DefaultBehavior user)
     {

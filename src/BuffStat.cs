@@ -17,7 +17,7 @@ public class BuffStat : IItemFunctionEquip, IItemFunctionUnequip, IEquippable {
 	}
     #endregion
 
-    #region IItemFuncitonUnequip implementation
+    #region IItemFunctionUnequip implementation
 
     public void OnUnequip(DefaultBehavior user)
     {

@@ -20,7 +20,7 @@ public class ChangeDayCycle : IItemFunctionEquip, IItemFunctionUnequip, IEquippa
 	}
     #endregion
 
-    #region IItemFuncitonUnequip implementation
+    #region IItemFunctionUnequip implementation
 
     public void OnUnequip(DefaultBehavior user)
     {
