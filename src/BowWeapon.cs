@@ -52,7 +52,7 @@ public class BowWeapon : RangedWeapon{
 			if (theta < 0f) {
 				// Negative angles move into the leftward half-plane, so shots fire toward a target
 				// behind.
-				theta += 3.1415927f;
+				theta += Mathf.PI;
 			}
 		}
 		return new Vector2(Mathf.Cos(theta) * projectile.speed, Mathf.Sin(theta) * projectile.speed);
@@ -97,7 +97,7 @@ public class BowWeapon : RangedWeapon{
 				if (i % 2 == 0) {
 					// Even arrows turn by -1.5°·i and odd ones by 3° times their step, mirrored by
 					// facing.
-					radian = (dir * (-1.5f) * Mathf.Deg2Rad) * (float)i;
+					radian = (dir * (-1.5f) * Mathf.Deg2Rad) * i;
 				} else {
 					radian = (dir * 3 * Mathf.Deg2Rad) * (i - (int)(i * 0.5f));
 				}

@@ -23,8 +23,8 @@ public class GroundChecker : MonoBehaviour { /// Checks if behavior is touching 
         // The line runs between the two stake transforms, so onGround means something on the
         // filter layers crosses that segment.
         groundCount = Physics2D.LinecastNonAlloc(
-            (Vector2)stakeA.position,
-            (Vector2)stakeB.position, 
+            stakeA.position,
+            stakeB.position, 
             groundData,
             filter.value
         );

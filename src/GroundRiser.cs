@@ -222,10 +222,9 @@ public class GroundRiser : MonoBehaviour, Bounceable {
 
     public void Bounce() {
         if(buriable && !_buried) {
-            float duration = bounceDuration;
             // The bounceDuration value is passed as the delay: the sprite drops to
             // buriedPos*bounceScale, waits that long, then rises over 0.5*bounceScale seconds.
-            RiseFromGround(bounceScale, 0.5f, duration, false);
+            RiseFromGround(bounceScale, 0.5f, bounceDuration, false);
         }
     }
 }

@@ -78,7 +78,7 @@ public class MeteorShower : PowerSkill {
 		
 		foreach(var t in Zombie.zombies) {
 			if(!t.target.IsDead) {
-				t.target.Hurt((baseDamage+bonusDamage)*ratioApplied, (Vector2)t.transform.position, behavior);
+				t.target.Hurt((baseDamage+bonusDamage)*ratioApplied, t.transform.position, behavior);
 				((FireBallWeapon)behavior.weapon).Burn(t.gameObject);
 				count++;
 			}
@@ -96,6 +96,6 @@ public class MeteorShower : PowerSkill {
 		Quaternion q = new Quaternion();
 		q.eulerAngles = new Vector3(0,0,Random.Range(minRot,maxRot));
 		// The meteor's speed is turned by a random z angle measured from the right.
-		ep.SetVelocity((Vector2)(q*Vector3.right * ep.speed));
+		ep.SetVelocity(q*Vector3.right * ep.speed);
 	}
 }

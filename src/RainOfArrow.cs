@@ -48,7 +48,7 @@ public class RainOfArrow : PowerSkill {
 				
 		foreach(var t in Zombie.zombies) {
 			if(!t.target.IsDead) {
-				t.target.Hurt((baseDamage+bonusDamage)*ratioApplied, (Vector2)t.transform.position, behavior);
+				t.target.Hurt((baseDamage+bonusDamage)*ratioApplied, t.transform.position, behavior);
 				// A new Rootable is added on each cast, even when the zombie is already rooted.
 				var root = t.gameObject.AddComponent<Rootable>();
 				root.duration = rootDuration;

@@ -18,7 +18,7 @@ public class Shadow : MonoBehaviour {
 
 	void Awake () {
 		origin = transform.parent;
-		initScl = (Vector2)transform.localScale;
+		initScl = transform.localScale;
 		sr = (SpriteRenderer)renderer;
 		initAlpha = sr.color.a;
 		hit = new RaycastHit2D[1];

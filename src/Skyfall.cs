@@ -73,7 +73,7 @@ public class Skyfall : PowerSkill {
 					int dir = pos.x < 0 ? 1 : -1;
 					// The vertical throw is always half of the horizontal force.
 					m.ForceThrow (new Vector2(stompForce*ratioApplied*dir, 0.5f*stompForce*ratioApplied));
-					t.target.Hurt((baseDamage+bonusDamage)*ratioApplied, (Vector2)t.transform.position, behavior);
+					t.target.Hurt((baseDamage+bonusDamage)*ratioApplied, t.transform.position, behavior);
 					count++;
 				}
 			}

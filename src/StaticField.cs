@@ -59,7 +59,7 @@ public class StaticField : MonoBehaviour {
 		// A strike at ratio 0 is skipped, so a fresh field can strike at once while one that has
 		// just fired waits.
 		if(ratio > 0) {
-			target.Hurt(damage*ratio, (Vector2)target.transform.position, behavior);
+			target.Hurt(damage*ratio, target.transform.position, behavior);
 			lightningEffect.Spawn(target.transform.position);
 			Audio2DExtension.PlayOneShot(lightningSound, false);
 			// Every strike empties the charge, so the next one is weaker until it refills.

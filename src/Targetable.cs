@@ -108,7 +108,7 @@ public class Targetable : MonoBehaviour {
     protected virtual void GenerateDodgeEffect() {
         if (dodgeEffect != null && dodgeEffect.Length > 0) {
             int rand = Random.Range(0, dodgeEffect.Length);
-            var go = dodgeEffect[rand].Spawn(transform.position);
+            dodgeEffect[rand].Spawn(transform.position);
         }
     }
 
@@ -170,8 +170,7 @@ public class Targetable : MonoBehaviour {
 	/// </summary>
 	public virtual bool Hurt(float dmg, Vector2 hitPos, DefaultBehavior source) {
         lastDmgSource = source;
-        var res = Hurt(dmg, hitPos);
-        return res;
+        return Hurt(dmg, hitPos);
     }
 
     public virtual void Heal(float amount) {
