@@ -32,9 +32,9 @@ public class Bouncer : MonoBehaviour {
 				// Every ground collider under the character that has a Bounceable is told it was
 				// bounced on.
 				for (int i = 0; i < groundChecker.groundCount; i++) {
-					Component temp = groundChecker.groundData[i].transform.gameObject.GetComponent(typeof(Bounceable));
-					if (temp) {
-						((Bounceable) temp).Bounce();
+					Component bounceable = groundChecker.groundData[i].transform.gameObject.GetComponent(typeof(Bounceable));
+					if (bounceable) {
+						((Bounceable) bounceable).Bounce();
 					}
 				}
 				if (bounceClip) {

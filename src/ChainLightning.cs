@@ -88,11 +88,11 @@ public class ChainLightning : MonoBehaviour {
 		}
 
 		Vector2 distance = dst - src;
-		GameObject temp = effect.Spawn(src);
+		GameObject bolt = effect.Spawn(src);
 		float deg = Mathf.Atan2(distance.y, distance.x) * Mathf.Rad2Deg;
-		temp.transform.Rotate(0, 0, deg);
+		bolt.transform.Rotate(0, 0, deg);
 		float len = distance.magnitude;
 		// The effect prefab is effectLength long along x, so it is stretched to span src to dst.
-		temp.transform.localScale = new Vector3(len/effectLength, 1, 1);
+		bolt.transform.localScale = new Vector3(len/effectLength, 1, 1);
 	}
 }
