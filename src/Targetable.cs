@@ -97,9 +97,9 @@ public class Targetable : MonoBehaviour {
             // Effects for hits from the left are mirrored on x, then parented so they follow the
             // unit.
             if ((hitPos.x - transform.position.x) < 0) {
-                Vector3 pos = go.transform.localScale;
-                pos.x = -1f;
-                go.transform.localScale = pos;
+                Vector3 scale = go.transform.localScale;
+                scale.x = -1f;
+                go.transform.localScale = scale;
             }
             go.transform.parent = transform;
         }
@@ -108,7 +108,7 @@ public class Targetable : MonoBehaviour {
     protected virtual void GenerateDodgeEffect() {
         if (dodgeEffect != null && dodgeEffect.Length > 0) {
             int rand = Random.Range(0, dodgeEffect.Length);
-            var go = dodgeEffect[rand].Spawn(transform.position);
+            dodgeEffect[rand].Spawn(transform.position);
         }
     }
 
@@ -170,8 +170,7 @@ public class Targetable : MonoBehaviour {
 	/// </summary>
 	public virtual bool Hurt(float dmg, Vector2 hitPos, DefaultBehavior source) {
         lastDmgSource = source;
-        var res = Hurt(dmg, hitPos);
-        return res;
+        return Hurt(dmg, hitPos);
     }
 
     public virtual void Heal(float amount) {
